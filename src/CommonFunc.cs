@@ -1,0 +1,4 @@
+/// <summary>
+/// 汎用コールバック
+/// </summary>
+public delegate void CommonFunc();

@@ -1,0 +1,5 @@
+public class InvcodeMstr
+{
+    public int dispflg;
+    public string msg;
+}

@@ -1,0 +1,6 @@
+public class InviteInfo
+{
+    public int invitecnt;
+    public int ticket;
+    public int possiblecnt;
+}

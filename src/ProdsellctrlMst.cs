@@ -1,0 +1,5 @@
+public class ProdsellctrlMst
+{
+    public int flg;
+    public string msg;
+}

@@ -1,0 +1,5 @@
+public class TipsMst
+{
+	public int tipsid;				// TipsID
+	public string caption;			// 表示メッセージ
+}

@@ -1,0 +1,8 @@
+public class UrgentInfoMst
+{
+    public int id;
+    public string data;
+    public string title;
+    public string caption;
+    public string url;
+}
