@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using NADebug;
 public class BuyItemInterface : NADB
 {
     private int m_tryalcnt;

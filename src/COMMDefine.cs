@@ -292,6 +292,9 @@ public static class COMMDefine
 		new int[] { 6, 11 }
 	};
 
+	// 特殊演出（ルート別）のある話数：後編の最終話（StoryStartEndNo[2][1]）
+	public const int ScriptSeqCnt = 11;
+
 	// テクスチャーのリスト
 	public static readonly string[] TEX_PATH_LIST = {
 		"Texture/common/texture_common_01",

@@ -173,7 +173,7 @@ public class DataBase
 		if(!string.IsNullOrEmpty(pass))
 		{
             m_url = "http://" + pass + "/";
-            NADebug.NADebug.Log("db_connect:" + m_url);
+            NADebug.Log("db_connect:" + m_url);
 		}
     }
 
@@ -224,7 +224,7 @@ public class DataBase
         {
             code = -1;
         }
-        NADebug.NADebug.Log("error_code:" + code);
+        NADebug.Log("error_code:" + code);
         return code;
     }
     /******************************************************************************/
@@ -258,7 +258,7 @@ public class DataBase
     public void ChangeURL(string url)
     {
         m_url = "http://" + url + "/";
-        NADebug.NADebug.Log("db_connect:" + m_url);
+        NADebug.Log("db_connect:" + m_url);
     }
 
     /******************************************************************************/
@@ -349,7 +349,7 @@ public class DataBase
 
         m_www = new NAWww(m_url + Command(), true);
 
-        NADebug.NADebug.Log(m_url + Command().Split('?')[0]);
+        NADebug.Log(m_url + Command().Split('?')[0]);
 
         if (flg)
         {
@@ -389,7 +389,7 @@ public class DataBase
 
         if (waitTime > DB_LIMIT_TIME)
         {
-			NADebug.NADebug.Log("通信時間超過");
+			NADebug.Log("通信時間超過");
             
             Exit();
             m_error_flag = true;
@@ -413,7 +413,7 @@ public class DataBase
             if (string.IsNullOrEmpty(m_www.error) == false)
             {
                 m_error = m_www.error;
-				NADebug.NADebug.Log("error01:" + m_error);
+				NADebug.Log("error01:" + m_error);
 
                 Exit();
                 // エラーフラグオン
@@ -422,7 +422,7 @@ public class DataBase
                 return true;
             }
 
-			NADebug.NADebug.Log("text length:" + (m_www.text ?? string.Empty).Length);
+			NADebug.Log("text length:" + (m_www.text ?? string.Empty).Length);
 
             ConvertData();
 
@@ -451,11 +451,11 @@ public class DataBase
                         break;
                 }
 
-                NADebug.NADebug.Log("retSubcode:" + RetSubCode());
-                NADebug.NADebug.Log("errorType:" + m_errorType);
+                NADebug.Log("retSubcode:" + RetSubCode());
+                NADebug.Log("errorType:" + m_errorType);
             }
 
-			NADebug.NADebug.Log("DB通信にかかった時間:" + waitTime);
+			NADebug.Log("DB通信にかかった時間:" + waitTime);
             Exit();
             return true;
         }

@@ -163,7 +163,7 @@ public class GachaBuyInterface : NADB
 				repeatCardInfo.characterid = 0;
 				// Only card rows carry "characterid"; reading it for other types would fail on a
 				// missing key.
-				if (repeatCardInfo.itemtype == DBGDefine.ITEM_CARD) {
+				if (repeatCardInfo.itemtype == (int)COMMDefine.ItemType.AnimeFilm) {
 					repeatCardInfo.characterid = Convert.ToInt32(hstable[ "characterid" ]);
 				}
 				repeatCardInfo.itemid = hstable[ "itemid" ].ToString();

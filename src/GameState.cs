@@ -3,6 +3,12 @@ using System.Collections.Generic;
 
 public class GameState
 {
+    // ガチャ種別（getGachaPrice の gachatype）。ボイスコレ以外はミニコレ
+    public enum GACHA_TYPE
+    {
+        VOICE_COLLE = 1,
+    }
+
     // アプリ初回起動用.
     private static bool m_first_load = false;
     // アプリ一時停止フラグ.

@@ -48,7 +48,7 @@ public class NADB
         {
             msg = "通信に失敗しました。";
         }
-        NADebug.NADebug.Log("error_message:" + msg);
+        NADebug.Log("error_message:" + msg);
         return msg;
     }
 

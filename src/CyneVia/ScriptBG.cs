@@ -81,7 +81,7 @@ namespace CyneVia
 
 			// 背景作成
 			m_bg = new NAMesh("BG");
-			m_bg.Anchor(NAMesh.AnchorType.UpperLeft);
+			m_bg.Anchor((int)NAMesh.AnchorType.MIDDLE_CENTER);
 			m_bg.SetMesh(mat, IMG_SIZE.x, IMG_SIZE.y);
 			m_bg.UV(new Rect(0, 0, IMG_SIZE.x, IMG_SIZE.y));
 			m_pos.x = NAUtil.ScreenWidth() / 2.0f;

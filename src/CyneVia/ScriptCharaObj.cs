@@ -131,7 +131,7 @@ namespace CyneVia
 				m_cos = null;
 			}
 			m_cos = new NAMesh ();
-			m_cos.Anchor ((int)NA.ANCHOR.CENTER);
+			m_cos.Anchor ((int)NAMesh.AnchorType.MIDDLE_CENTER);
 			m_cos.SetMesh (mat, IMG_UV [0].width, IMG_UV [0].height);
 			m_cos.UV (IMG_UV [0]);
 			m_cos.Pos (IMG_COS_POS);
@@ -153,7 +153,7 @@ namespace CyneVia
 			if (mat != null) {
 				//１つ目の口
 				m_face1 = new NAMesh ();
-				m_face1.Anchor ((int)NA.ANCHOR.CENTER);
+				m_face1.Anchor ((int)NAMesh.AnchorType.MIDDLE_CENTER);
 				m_face1.SetMesh (mat, IMG_UV [1].width, IMG_UV [1].height);
 				m_face1.UV(IMG_UV[1]);
 				m_face1.Pos (IMG_POS [getCharaID ()]);
@@ -161,7 +161,7 @@ namespace CyneVia
 				m_face1.Parent(m_parent.Obj());
 				//２つ目の口
 				m_face2 = new NAMesh ();
-				m_face2.Anchor ((int)NA.ANCHOR.CENTER);
+				m_face2.Anchor ((int)NAMesh.AnchorType.MIDDLE_CENTER);
 				m_face2.SetMesh (mat, IMG_UV [1].width, IMG_UV [1].height);
 				m_face2.UV(IMG_UV[1]);
 				m_face2.Pos (IMG_POS [getCharaID ()]);
@@ -181,7 +181,7 @@ namespace CyneVia
 			}
 			if (mat != null) {
 				m_cheek = new NAMesh ();
-				m_cheek.Anchor ((int)NA.ANCHOR.CENTER);
+				m_cheek.Anchor ((int)NAMesh.AnchorType.MIDDLE_CENTER);
 				m_cheek.SetMesh (mat, IMG_UV [2].width, IMG_UV [2].height);
 				m_cheek.UV (IMG_UV[2]);
 				m_cheek.Pos (IMG_POS [getCharaID ()]+IMG_CHEEK_POS);
@@ -194,7 +194,7 @@ namespace CyneVia
 		{
 			m_parent.Obj().transform.localPosition = Vector2.zero;
 			m_emoAnim = new NAAnim (mat, m_emo.EmoUV [0]);
-			m_emoAnim.Anchor ((int)NA.ANCHOR.CENTER);
+			m_emoAnim.Anchor ((int)NAMesh.AnchorType.MIDDLE_CENTER);
 			m_emoAnim.Pos (m_emo.EmoPos [getHeightID ()]);
 			m_emoAnim.PosZ (0.03f);
 			m_emoAnim.Visible (false);

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using COMMDefine;
 
 
 namespace CyneVia{
@@ -230,7 +229,7 @@ public class ScriptEngin
 			m_SkipArrow = new PrileLin.NAButton();
 			m_SkipArrow.NAButtonTap(string.Empty, m_matWnd, skipArrowPos, skipArrowRect, skipArrowRect, null, null);
 			m_SkipArrow.PosZ(7.0f);
-			m_SkipArrow.Anchor(UnityEngine.TextAnchor.MiddleCenter);	
+			m_SkipArrow.Anchor((int)PrileLin.NAMesh.AnchorType.MIDDLE_CENTER);	
 			m_SkipArrow.Visible(false);
 		}
 		
@@ -239,7 +238,7 @@ public class ScriptEngin
 		
 		// 条件が合っていなければ非表示
 		COMMDefine.StoryType eStoryType = PrileLin.NAUtil.CheckStoryType(GameState.GetScriptPlayData().label);
-		if((eStoryType != COMMDefine.StoryType.MainVolume && eStoryType != COMMDefine.StoryType.Start)
+		if((eStoryType != COMMDefine.StoryType.MainVolume && eStoryType != COMMDefine.StoryType.Prologue)
 			|| (GameState.GetScriptPlayData().No != 1 )
 			|| (GameState.GetScriptPlayData().Part != 1 )
 			|| (GameState.GetScriptPlayData().line != 0 ))

@@ -367,10 +367,10 @@ namespace CyneVia
 		public void MenuButton( bool flg ) {
 			if( flg == false ) {
 				m_button[(int)Button.Menuopen].AnimLock( false );
-				m_button[(int)Button.Menuopen].ButtonType( NAButton.BUTTON_UP );
+				m_button[(int)Button.Menuopen].ButtonType( 0 );
 			} else {
 				m_button[(int)Button.Menuopen].AnimLock( true );
-				m_button[(int)Button.Menuopen].ButtonType( NAButton.BUTTON_NOWORK );
+				m_button[(int)Button.Menuopen].ButtonType( 2 );
 			}
 		}
 		

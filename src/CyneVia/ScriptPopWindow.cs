@@ -46,7 +46,7 @@ namespace CyneVia
 			Release();
 			
 			m_win = new NAMesh( "Pop Window" );
-			m_win.Anchor( NAMesh.CENTER );
+			m_win.Anchor( (int)NAMesh.AnchorType.MIDDLE_CENTER );
 			m_win.SetMesh( mat, IMG_SIZE.x, IMG_SIZE.y );
 			m_win.UV( new Rect( 0, 0, IMG_SIZE.x, IMG_SIZE.y ) );
 			m_win.Pos( new Vector2( NAUtil.ScreenWidth() / 2, NAUtil.ScreenHeight() / 2 ) );

@@ -228,7 +228,7 @@ namespace MilaLia
             PrileLin.NAFileSave.Inst().FileSave(PrileLin.NAFileSave.Type.Collection);
 
             //フェードアウト開始
-            m_scene.Fade.FadeOut();
+            m_scene.Fade.FadeOut(0);
             m_phase = emPhase.FadeOutWait;
         }
 

@@ -495,7 +495,7 @@ namespace MilaLia
 							m_buttons[i].SetValid( true );
 							// Locked stills show their unlock condition instead of a caption, with
 							// a lock-styled button and no thumbnail.
-							m_buttons[i].ButtonType( (int)emButtonType.Lock );
+							m_buttons[i].ButtonType( 2 );
 							m_thumbnails[i].Visible( false );
 							m_newIcons[i].Visible( false );
 						}

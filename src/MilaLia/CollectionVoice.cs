@@ -466,7 +466,7 @@ namespace MilaLia
 							m_buttons[i].SetValid( true );
 							// Locked voices show their unlock condition with a lock-styled button,
 							// no thumbnail and no marker.
-							m_buttons[i].ButtonType( (int)emButtonType.Lock );
+							m_buttons[i].ButtonType( 2 );
 							m_thumbnails[i].Visible( false );
 							m_newIcons[i].Visible( false );
 						}

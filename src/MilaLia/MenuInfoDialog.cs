@@ -67,7 +67,7 @@ namespace MilaLia
 			
 			for( int i = 0; i < MESSAGE_NUM_MAX; i++ ){
 				m_textMeshs.Add( new PrileLin.NATextMesh() );
-				m_textMeshs[i].Align( (byte)PrileLin.NATextMesh.emAlign.Left );
+				m_textMeshs[i].Align( (byte)PrileLin.NATextMesh.AlignType.LEFT );
 			}
 			
 			m_type													= type;

@@ -355,7 +355,7 @@ namespace MilaLia
 					{
 						m_cahra.EmoChannel((byte)m_emo);
 						m_cahra.EmoPlay();
-						m_cahra.EmoVisible();
+						m_cahra.EmoVisible(true);
 					}
 					else
 					{

@@ -229,7 +229,7 @@ namespace MilaLia
                 }
                 else
                 {
-                    SetErrorType(CYTAVIADefine.emErrorType.NetTop, CYTAVIADefine.emErrorProcType.IsDone);
+                    SetErrorType(HKADefine.emErrorType.NetTop, HKADefine.emErrorProcType.IsDone);
                 }
             }
         }
@@ -246,7 +246,7 @@ namespace MilaLia
                 }
                 else
                 {
-                    SetErrorType(CYTAVIADefine.emErrorType.NetTop, CYTAVIADefine.emErrorProcType.IsDone);
+                    SetErrorType(HKADefine.emErrorType.NetTop, HKADefine.emErrorProcType.IsDone);
                     m_mainFunc = waitErrorDialog;
                 }
             }
@@ -615,7 +615,7 @@ namespace MilaLia
                 }
                 else
                 {
-                    SetErrorType(CYTAVIADefine.emErrorType.NetTop, CYTAVIADefine.emErrorProcType.IsDone);
+                    SetErrorType(HKADefine.emErrorType.NetTop, HKADefine.emErrorProcType.IsDone);
                     m_mainFunc = UpdateError;
                 }
             }
@@ -637,7 +637,7 @@ namespace MilaLia
 
             if (m_fileUpdate.ErrorFlg() == true)
             {
-                SetErrorType(CYTAVIADefine.emErrorType.ProgramTop, CYTAVIADefine.emErrorProcType.Loading);
+                SetErrorType(HKADefine.emErrorType.ProgramTop, HKADefine.emErrorProcType.Loading);
                 m_mainFunc = UpdateError;
             }
             else if (m_fileUpdate.ZipFlg() == true)
@@ -1001,7 +1001,7 @@ namespace MilaLia
                 }
                 else
                 {
-                    SetErrorType(CYTAVIADefine.emErrorType.NetTop, CYTAVIADefine.emErrorProcType.IsDone);
+                    SetErrorType(HKADefine.emErrorType.NetTop, HKADefine.emErrorProcType.IsDone);
                 }
             }
         }
@@ -1018,7 +1018,7 @@ namespace MilaLia
                 }
                 else
                 {
-                    SetErrorType(CYTAVIADefine.emErrorType.NetTop, CYTAVIADefine.emErrorProcType.IsDone);
+                    SetErrorType(HKADefine.emErrorType.NetTop, HKADefine.emErrorProcType.IsDone);
                     m_mainFunc = waitErrorDialog;
                 }
             }
@@ -1277,7 +1277,7 @@ namespace MilaLia
                 }
                 else
                 {
-                    SetErrorType(CYTAVIADefine.emErrorType.NetTop, CYTAVIADefine.emErrorProcType.IsDone);
+                    SetErrorType(HKADefine.emErrorType.NetTop, HKADefine.emErrorProcType.IsDone);
                 }
             }
         }
@@ -1294,7 +1294,7 @@ namespace MilaLia
                 }
                 else
                 {
-                    SetErrorType(CYTAVIADefine.emErrorType.NetTop, CYTAVIADefine.emErrorProcType.IsDone);
+                    SetErrorType(HKADefine.emErrorType.NetTop, HKADefine.emErrorProcType.IsDone);
                     m_mainFunc = waitErrorDialog;
                 }
             }

@@ -314,7 +314,7 @@ namespace MilaLia
             if (button.GetVarInt() != 2 && m_id != -1)
             {
                 NAButton lastButton = this.m_layout.GetButton(m_id);
-                lastButton.ButtonType(NAButton.emType.NORMAL);
+                lastButton.ButtonType(0);
                 lastButton.AnimLock(false);
             }
             m_id = button.GetVarInt();
@@ -329,7 +329,7 @@ namespace MilaLia
                 this.m_mainFunc = this.Change;
                 // The selected tab stays highlighted with its animation locked until another tab
                 // replaces it.
-                button.ButtonType(NAButton.emType.SELECT);
+                button.ButtonType(1);
                 button.AnimLock(true);
             }
         }
@@ -427,30 +427,30 @@ namespace MilaLia
             {
                 // ストーリー
                 case CollectionMenu.emMenuType.Story:
-                    this.m_storyButton.ButtonType(NAButton.emType.SELECT);
+                    this.m_storyButton.ButtonType(1);
                     m_storyButton.AnimLock(true);
                     m_id = m_storyButton.GetVarInt();
                     break;
                 // アニメ劇場版
                 case CollectionMenu.emMenuType.AnimeFilm:
-                    this.m_animeFilmButton.ButtonType(NAButton.emType.SELECT);
+                    this.m_animeFilmButton.ButtonType(1);
                     m_animeFilmButton.AnimLock(true);
                     m_id = m_animeFilmButton.GetVarInt();
                     break;
                 // ボイス
                 case CollectionMenu.emMenuType.Voice:
-                    this.m_voiceButton.ButtonType(NAButton.emType.SELECT);
+                    this.m_voiceButton.ButtonType(1);
                     m_voiceButton.AnimLock(true);
                     m_id = m_voiceButton.GetVarInt();
                     break;
                 // その他
                 case CollectionMenu.emMenuType.Other:
-                    this.m_otherButton.ButtonType(NAButton.emType.SELECT);
+                    this.m_otherButton.ButtonType(1);
                     m_otherButton.AnimLock(true);
                     m_id = m_otherButton.GetVarInt();
                     break;
                 default:
-                    this.m_storyButton.ButtonType(NAButton.emType.SELECT);
+                    this.m_storyButton.ButtonType(1);
                     m_storyButton.AnimLock(true);
                     m_id = m_storyButton.GetVarInt();
                     break;

@@ -385,15 +385,15 @@ namespace MilaLia
 			m_layout.GetMesh(28).Visible(false);
 
 			// ボタン初期化
-			m_voisceParchaseButton = m_layout.GetButton((int)UIBUTTON.VOISCE_PARCHASE);
-			m_noVoisceParchaseButton = m_layout.GetButton((int)UIBUTTON.NOVOISCE_PARCHASE);
-			m_startButton = m_layout.GetButton((int)UIBUTTON.START);
-			m_continueButton = m_layout.GetButton((int)UIBUTTON.CONTINUE);
+			m_voisceParchaseButton = m_layout.GetButton((int)layOut_story_explanation.btn_common_03_l);
+			m_noVoisceParchaseButton = m_layout.GetButton((int)layOut_story_explanation.btn_common_03_r);
+			m_startButton = m_layout.GetButton((int)layOut_story_explanation.btn_start_01);
+			m_continueButton = m_layout.GetButton((int)layOut_story_explanation.btn_next_01);
 			m_layout.GetButton(15).Visible(false);
-			m_ticketreadButton = m_layout.GetButton((int)UIBUTTON.TICKETREAD);
-			m_ticketbuyButton = m_layout.GetButton((int)UIBUTTON.TICKETBUY);
-			m_endButton = m_layout.GetButton((int)UIBUTTON.END);
-			m_memoriesButton = m_layout.GetButton((int)UIBUTTON.MEMORIES);
+			m_ticketreadButton = m_layout.GetButton((int)layOut_story_explanation.btn_ticketread_01);
+			m_ticketbuyButton = m_layout.GetButton((int)layOut_story_explanation.btn_ticketbuy_01);
+			m_endButton = m_layout.GetButton((int)layOut_story_explanation.btn_end_01);
+			m_memoriesButton = m_layout.GetButton((int)layOut_story_explanation.btn_memories);
 			m_layout.GetMesh(34).Visible(false);
 
 			m_charaFileFileMng = new NAFileMng();
@@ -490,7 +490,7 @@ namespace MilaLia
 				setParchaseButton();
 
 				m_charaFileFileMng.SetSelect(0);
-				m_layout.GetMesh((int)UIMESH.MESH_CHARA).ChangeMaterial(m_charaFileFileMng.GetMaterial());
+				m_layout.GetMesh((int)layOut_story_explanation.story_chara).ChangeMaterial(m_charaFileFileMng.GetMaterial());
 
 				m_mainFunc = FadeIn;
 			}
@@ -649,9 +649,9 @@ namespace MilaLia
 
 		private void change()
 		{
-			switch((UIBUTTON)m_id)
+			switch((layOut_story_explanation)m_id)
 			{
-			case UIBUTTON.BACK:
+			case layOut_story_explanation.btn_back:
 				//特典だったら戻る場所が違う
 				if ((int)m_StoryType == 0)
 				{
@@ -659,23 +659,23 @@ namespace MilaLia
 				}
 				m_scene.ChangeScene(new SceneSelectStory(m_scene,m_StoryType, true));
 				break;
-			case UIBUTTON.MEMORIES:
+			case layOut_story_explanation.btn_memories:
 				//メモリーズ
 				m_scene.ChangeScene(new SceneMemories(m_scene, m_StoryType, m_Type, m_storyID));
 				break;
-			case UIBUTTON.START:
+			case layOut_story_explanation.btn_start_01:
 				changeScene(false);
 				break;
 			
-			case UIBUTTON.CONTINUE:
+			case layOut_story_explanation.btn_next_01:
 				changeScene(true);
 				break;
 
-			case UIBUTTON.TICKETBUY:
+			case layOut_story_explanation.btn_ticketbuy_01:
 				checkPurchase(-1);
 				break;
 
-			case UIBUTTON.TICKETREAD:
+			case layOut_story_explanation.btn_ticketread_01:
 				if (m_isTicketFromBigining)
 				{
 					changeScene(false);
@@ -688,17 +688,17 @@ namespace MilaLia
 				}
 				break;
 
-			case UIBUTTON.VOISCE_PARCHASE:
+			case layOut_story_explanation.btn_common_03_l:
 				checkPurchase(0);
 				// Purchase cases return without clearing m_mainFunc, because checkPurchase has
 				// already set the next state.
 				return;
 
-			case UIBUTTON.NOVOISCE_PARCHASE:
+			case layOut_story_explanation.btn_common_03_r:
 				checkPurchase(1);
 				return;
 
-			case UIBUTTON.GAMEMONEY:
+			case layOut_story_explanation.btn_silver:
 				m_purchaseDialog.Open( PurchaseGameMoneyDialog.emType.Normal );
 				m_mainFunc = purchaseDialogWait;
 				return;
@@ -711,11 +711,11 @@ namespace MilaLia
 		{
 			m_id = button.GetVarInt();
 
-			if (m_id == (int)UIBUTTON.BACK)
+			if (m_id == (int)layOut_story_explanation.btn_back)
 			{
 				CommonSE.Inst().Play(CommonSE.SE_TYPE.SE003);
 			}
-			else if (m_id == (int)UIBUTTON.MEMORIES)
+			else if (m_id == (int)layOut_story_explanation.btn_memories)
 			{
 				NAFileSave.Inst().setMemoriesBtn();
 				NAFileSave.Inst().ScriptMemoryBtnSave(m_storyID);
@@ -769,7 +769,7 @@ namespace MilaLia
 				}
 			}
 
-			if (((UIBUTTON)m_id) == UIBUTTON.START)
+			if (((layOut_story_explanation)m_id) == layOut_story_explanation.btn_start_01)
 			{
 				//前編はセーブデータがある場合だけ上書き確認ダイアログを出す
 				bool isExplain = false;
@@ -855,25 +855,25 @@ namespace MilaLia
 				}
 			}
 
-			if (((UIBUTTON)m_id) == UIBUTTON.VOISCE_PARCHASE)
+			if (((layOut_story_explanation)m_id) == layOut_story_explanation.btn_common_03_l)
 			{
 				m_selectedPurchaseIndex = 0;
 				checkUserMoney(m_leftPrice);
 				return;
 			}
-			else if (((UIBUTTON)m_id) == UIBUTTON.NOVOISCE_PARCHASE)
+			else if (((layOut_story_explanation)m_id) == layOut_story_explanation.btn_common_03_r)
 			{
 				m_selectedPurchaseIndex = 1;
 				checkUserMoney(m_rightPrice);
 				return;
 			}
-			else if (((UIBUTTON)m_id) == UIBUTTON.TICKETBUY)
+			else if (((layOut_story_explanation)m_id) == layOut_story_explanation.btn_ticketbuy_01)
 			{
 				m_selectedPurchaseIndex = -1;
 				checkUserMoney(m_ticketPrice);
 				return;
 			}
-			else if (((UIBUTTON)m_id) == UIBUTTON.TICKETREAD)
+			else if (((layOut_story_explanation)m_id) == layOut_story_explanation.btn_ticketread_01)
 			{
 				bool isAlert = false;
 				m_isTicketFromBigining = false;
@@ -970,7 +970,7 @@ namespace MilaLia
 					return;
 				}
 			}
-			else if (((UIBUTTON)m_id) == UIBUTTON.END)
+			else if (((layOut_story_explanation)m_id) == layOut_story_explanation.btn_end_01)
 			{
 				CommonDialog.Inst().Open(CommonDialog.emType.CLOSE, CommonDialog.emSize.Large);
 				if (this.m_label == 1)
@@ -992,7 +992,7 @@ namespace MilaLia
 				m_mainFunc = waitFinishDialogBegin;
 				return;
 			}
-			else if(((UIBUTTON)m_id) == UIBUTTON.GAMEMONEY)
+			else if(((layOut_story_explanation)m_id) == layOut_story_explanation.btn_silver)
 			{
 				m_mainFunc = change;
 				return;
@@ -1054,13 +1054,13 @@ namespace MilaLia
 
 			//タイトル
 			m_titleTextMesh = new NATextMesh();
-			m_titleTextMesh.SetPositionToNAMesh(m_layout.GetMesh((int)UIMESH.MESH_TITLETEXT), NATextMesh.AnchorType.LEFT_UP, true);
-			m_titleTextMesh.Align(NATextMesh.ALIGN.LEFT);
+			m_titleTextMesh.SetPositionToNAMesh(m_layout.GetMesh((int)layOut_story_explanation.txtbox_title), NATextMesh.AnchorType.LEFT_UP, true);
+			m_titleTextMesh.Align((int)NATextMesh.AlignType.LEFT);
 			m_titleTextMesh.FontSize(17.0f);
 			m_titleTextMesh.Draw(storyList.storyList[m_storyID].title);
 
 			UserInfo	userInfo = DataBase.Inst().User().User();
-			m_layout.GetButton((int)UIBUTTON.GAMEMONEY).TextDraw(userInfo.silver.ToString());
+			m_layout.GetButton((int)layOut_story_explanation.btn_silver).TextDraw(userInfo.silver.ToString());
 
 			//あらすじ
 			m_msg[0] = new NAMsgTag();
@@ -1090,12 +1090,12 @@ namespace MilaLia
 			m_memoriesButton.Visible(false);
 
 
-			m_layout.GetMesh((int)UIMESH.MESH_SALETYPE_1).Visible(false);
-			m_layout.GetMesh((int)UIMESH.MESH_SALETYPE_2).Visible(false);
-			m_layout.GetMesh((int)UIMESH.MESH_SALETYPE_3).Visible(false);
+			m_layout.GetMesh((int)layOut_story_explanation.ui_common_icon_01).Visible(false);
+			m_layout.GetMesh((int)layOut_story_explanation.ui_common_icon_02).Visible(false);
+			m_layout.GetMesh((int)layOut_story_explanation.ui_common_icon_03).Visible(false);
 
-			m_layout.GetMesh((int)UIMESH.MESH_SALETYPE_SP_1).Visible(false);
-			m_layout.GetMesh((int)UIMESH.MESH_SALETYPE_SP_2).Visible(false);
+			m_layout.GetMesh((int)layOut_story_explanation.ui_limit_01).Visible(false);
+			m_layout.GetMesh((int)layOut_story_explanation.ui_limit_02).Visible(false);
 			
 
 			if (m_leftLabelTextMesh != null)
@@ -1171,7 +1171,7 @@ namespace MilaLia
 							m_ticketreadButton.Visible(true);
 							m_ticketbuyButton.Visible(true);
 
-							m_layout.GetMesh((int)UIMESH.MESH_SALETYPE_3).Visible(false);
+							m_layout.GetMesh((int)layOut_story_explanation.ui_common_icon_03).Visible(false);
 						}
 					}
 				}
@@ -1224,7 +1224,7 @@ namespace MilaLia
 			}
 
 			StoryInfo param = DataBase.Inst().StoryInfo().StoryInfo(m_storyID);
-			m_layout.GetMesh((int)UIMESH.MESH_SALETYPE_3).Visible(false);
+			m_layout.GetMesh((int)layOut_story_explanation.ui_common_icon_03).Visible(false);
 			if(param!=null && param.list!=null)
 			{
 				if (!m_bOpened)
@@ -1253,7 +1253,7 @@ namespace MilaLia
 						m_rightLabelTextMesh.Visible(false);
 					}
 
-					m_layout.GetMesh((int)UIMESH.MESH_LOCKED).Visible(true);
+					m_layout.GetMesh((int)layOut_story_explanation.ui_unopened).Visible(true);
 					StringBuilder tempStr = new StringBuilder();
 					tempStr.Append("前編の状態：");
 					tempStr.Append(m_prevNo.ToString());
@@ -1263,22 +1263,22 @@ namespace MilaLia
 
 					//タイトル
 					m_unopenTextMesh1 = new NATextMesh();
-					m_unopenTextMesh1.SetPositionToNAMesh(m_layout.GetMesh((int)UIMESH.MESH_UNLOCK1), NATextMesh.AnchorType.LEFT_UP, true);
-					m_unopenTextMesh1.Align(NATextMesh.ALIGN.LEFT);
+					m_unopenTextMesh1.SetPositionToNAMesh(m_layout.GetMesh((int)layOut_story_explanation.text_unopened1), NATextMesh.AnchorType.LEFT_UP, true);
+					m_unopenTextMesh1.Align((int)NATextMesh.AlignType.LEFT);
 					m_unopenTextMesh1.FontSize(14.0f);
 					m_unopenTextMesh1.Draw(tempStr.ToString());
 
 
 					
 					m_unopenTextMesh2 = new NATextMesh();
-					m_unopenTextMesh2.SetPositionToNAMesh(m_layout.GetMesh((int)UIMESH.MESH_UNLOCK2), NATextMesh.AnchorType.LEFT_UP, true);
-					m_unopenTextMesh2.Align(NATextMesh.ALIGN.LEFT);
+					m_unopenTextMesh2.SetPositionToNAMesh(m_layout.GetMesh((int)layOut_story_explanation.text_unopened2), NATextMesh.AnchorType.LEFT_UP, true);
+					m_unopenTextMesh2.Align((int)NATextMesh.AlignType.LEFT);
 					m_unopenTextMesh2.FontSize(11.0f);
 					m_unopenTextMesh2.Draw("「" + m_prevTitle + "」");
 
 					m_unopenTextMesh3 = new NATextMesh();
-					m_unopenTextMesh3.SetPositionToNAMesh(m_layout.GetMesh((int)UIMESH.MESH_UNLOCK3), NATextMesh.AnchorType.LEFT_UP, true);
-					m_unopenTextMesh3.Align(NATextMesh.ALIGN.LEFT);
+					m_unopenTextMesh3.SetPositionToNAMesh(m_layout.GetMesh((int)layOut_story_explanation.text_unopened3), NATextMesh.AnchorType.LEFT_UP, true);
+					m_unopenTextMesh3.Align((int)NATextMesh.AlignType.LEFT);
 					m_unopenTextMesh3.FontSize(11.0f);
 					m_unopenTextMesh3.Draw("を読み終わると、読めるようになります。");
 					return;
@@ -1322,13 +1322,13 @@ namespace MilaLia
 						if (param.list[0].price != param.list[0].listprice)
 						{
 							isSpSale = true;
-							m_layout.GetMesh((int)UIMESH.MESH_SALETYPE_2).Visible(false);
-							m_layout.GetMesh((int)UIMESH.MESH_SALETYPE_SP_2).Visible(true);
+							m_layout.GetMesh((int)layOut_story_explanation.ui_common_icon_02).Visible(false);
+							m_layout.GetMesh((int)layOut_story_explanation.ui_limit_02).Visible(true);
 						}
 						else
 						{
-							m_layout.GetMesh((int)UIMESH.MESH_SALETYPE_2).Visible(true);
-							m_layout.GetMesh((int)UIMESH.MESH_SALETYPE_SP_2).Visible(false);
+							m_layout.GetMesh((int)layOut_story_explanation.ui_common_icon_02).Visible(true);
+							m_layout.GetMesh((int)layOut_story_explanation.ui_limit_02).Visible(false);
 						}
 
 						string tempType = string.Empty;
@@ -1366,9 +1366,9 @@ namespace MilaLia
 						if (m_centerLabelTextMesh == null)
 						{
 							m_centerLabelTextMesh = new NATextMesh();
-							m_centerLabelTextMesh.SetPositionToNAMesh(m_layout.GetMesh((int)UIMESH.MESH_SALETYPE_2), NATextMesh.AnchorType.CENTER_MID, false);
+							m_centerLabelTextMesh.SetPositionToNAMesh(m_layout.GetMesh((int)layOut_story_explanation.ui_common_icon_02), NATextMesh.AnchorType.CENTER_MID, false);
 						}
-						m_centerLabelTextMesh.Align(NATextMesh.ALIGN.CENTER);
+						m_centerLabelTextMesh.Align((int)NATextMesh.AlignType.CENTER);
 						m_centerLabelTextMesh.Pos(new Vector2(92.0f, 32.0f));
 						m_centerLabelTextMesh.Visible(true);
 						m_centerLabelTextMesh.Draw(stringBuilder.ToString());
@@ -1383,13 +1383,13 @@ namespace MilaLia
 						if (param.list[0].price != param.list[0].listprice)
 						{
 							isSpSale = true;
-							m_layout.GetMesh((int)UIMESH.MESH_SALETYPE_1).Visible(false);
-							m_layout.GetMesh((int)UIMESH.MESH_SALETYPE_SP_1).Visible(true);
+							m_layout.GetMesh((int)layOut_story_explanation.ui_common_icon_01).Visible(false);
+							m_layout.GetMesh((int)layOut_story_explanation.ui_limit_01).Visible(true);
 						}
 						else
 						{
-							m_layout.GetMesh((int)UIMESH.MESH_SALETYPE_1).Visible(true);
-							m_layout.GetMesh((int)UIMESH.MESH_SALETYPE_SP_1).Visible(false);
+							m_layout.GetMesh((int)layOut_story_explanation.ui_common_icon_01).Visible(true);
+							m_layout.GetMesh((int)layOut_story_explanation.ui_limit_01).Visible(false);
 						}
 
 						string tempType = string.Empty;
@@ -1424,9 +1424,9 @@ namespace MilaLia
 						if (m_leftLabelTextMesh == null)
 						{
 							m_leftLabelTextMesh = new NATextMesh();
-							m_leftLabelTextMesh.SetPositionToNAMesh(m_layout.GetMesh((int)UIMESH.MESH_SALETYPE_1), NATextMesh.AnchorType.CENTER_MID, false);
+							m_leftLabelTextMesh.SetPositionToNAMesh(m_layout.GetMesh((int)layOut_story_explanation.ui_common_icon_01), NATextMesh.AnchorType.CENTER_MID, false);
 						}
-						m_leftLabelTextMesh.Align(NATextMesh.ALIGN.CENTER);
+						m_leftLabelTextMesh.Align((int)NATextMesh.AlignType.CENTER);
 						m_leftLabelTextMesh.Pos(new Vector2(92.0f, 32.0f));
 						m_leftLabelTextMesh.Visible(true);
 						m_leftLabelTextMesh.Draw(stringBuilder.ToString());
@@ -1441,13 +1441,13 @@ namespace MilaLia
 					if (param.list[0].price != param.list[0].listprice)
 					{
 						isSpSale = true;
-						m_layout.GetMesh((int)UIMESH.MESH_SALETYPE_1).Visible(false);
-						m_layout.GetMesh((int)UIMESH.MESH_SALETYPE_SP_1).Visible(true);
+						m_layout.GetMesh((int)layOut_story_explanation.ui_common_icon_01).Visible(false);
+						m_layout.GetMesh((int)layOut_story_explanation.ui_limit_01).Visible(true);
 					}
 					else
 					{
-						m_layout.GetMesh((int)UIMESH.MESH_SALETYPE_1).Visible(true);
-						m_layout.GetMesh((int)UIMESH.MESH_SALETYPE_SP_1).Visible(false);
+						m_layout.GetMesh((int)layOut_story_explanation.ui_common_icon_01).Visible(true);
+						m_layout.GetMesh((int)layOut_story_explanation.ui_limit_01).Visible(false);
 					}
 
 					string tempType = string.Empty;
@@ -1482,9 +1482,9 @@ namespace MilaLia
 					if (m_leftLabelTextMesh == null)
 					{
 						m_leftLabelTextMesh = new NATextMesh();
-						m_leftLabelTextMesh.SetPositionToNAMesh(m_layout.GetMesh((int)UIMESH.MESH_SALETYPE_1), NATextMesh.AnchorType.CENTER_MID, false);
+						m_leftLabelTextMesh.SetPositionToNAMesh(m_layout.GetMesh((int)layOut_story_explanation.ui_common_icon_01), NATextMesh.AnchorType.CENTER_MID, false);
 					}
-					m_leftLabelTextMesh.Align(NATextMesh.ALIGN.CENTER);
+					m_leftLabelTextMesh.Align((int)NATextMesh.AlignType.CENTER);
 					m_leftLabelTextMesh.Pos(new Vector2(92.0f, 32.0f));
 					m_leftLabelTextMesh.Visible(true);
 					m_leftLabelTextMesh.Draw(stringBuilder.ToString());
@@ -1500,13 +1500,13 @@ namespace MilaLia
 						if (param.list[1].price != param.list[1].listprice)
 						{
 							isSpSale = true;
-							m_layout.GetMesh((int)UIMESH.MESH_SALETYPE_2).Visible(false);
-							m_layout.GetMesh((int)UIMESH.MESH_SALETYPE_SP_2).Visible(true);
+							m_layout.GetMesh((int)layOut_story_explanation.ui_common_icon_02).Visible(false);
+							m_layout.GetMesh((int)layOut_story_explanation.ui_limit_02).Visible(true);
 						}
 						else
 						{
-							m_layout.GetMesh((int)UIMESH.MESH_SALETYPE_2).Visible(true);
-							m_layout.GetMesh((int)UIMESH.MESH_SALETYPE_SP_2).Visible(false);
+							m_layout.GetMesh((int)layOut_story_explanation.ui_common_icon_02).Visible(true);
+							m_layout.GetMesh((int)layOut_story_explanation.ui_limit_02).Visible(false);
 						}
 
 						tempType = string.Empty;
@@ -1542,9 +1542,9 @@ namespace MilaLia
 					if (m_centerLabelTextMesh == null)
 					{
 						m_centerLabelTextMesh = new NATextMesh();
-						m_centerLabelTextMesh.SetPositionToNAMesh(m_layout.GetMesh((int)UIMESH.MESH_SALETYPE_2), NATextMesh.AnchorType.CENTER_MID, false);
+						m_centerLabelTextMesh.SetPositionToNAMesh(m_layout.GetMesh((int)layOut_story_explanation.ui_common_icon_02), NATextMesh.AnchorType.CENTER_MID, false);
 					}
-					m_centerLabelTextMesh.Align(NATextMesh.ALIGN.CENTER);
+					m_centerLabelTextMesh.Align((int)NATextMesh.AlignType.CENTER);
 					m_centerLabelTextMesh.Pos(new Vector2(92.0f, 32.0f));
 					m_centerLabelTextMesh.Visible(true);
 					m_centerLabelTextMesh.Draw(stringBuilder.ToString());
@@ -1589,15 +1589,15 @@ namespace MilaLia
 						if (m_rightLabelTextMesh == null)
 						{
 							m_rightLabelTextMesh = new NATextMesh();
-							m_rightLabelTextMesh.SetPositionToNAMesh(m_layout.GetMesh((int)UIMESH.MESH_SALETYPE_3), NATextMesh.AnchorType.CENTER_MID, false);
+							m_rightLabelTextMesh.SetPositionToNAMesh(m_layout.GetMesh((int)layOut_story_explanation.ui_common_icon_03), NATextMesh.AnchorType.CENTER_MID, false);
 						}
-						m_rightLabelTextMesh.Align(NATextMesh.ALIGN.CENTER);
+						m_rightLabelTextMesh.Align((int)NATextMesh.AlignType.CENTER);
 						m_rightLabelTextMesh.Pos(new Vector2(92.0f, 32.0f));
 						m_rightLabelTextMesh.Visible(true);
 						m_rightLabelTextMesh.Draw(stringBuilder.ToString());
 						m_rightLabelTextMesh.FontSize(8.0f);
 
-						m_layout.GetMesh((int)UIMESH.MESH_SALETYPE_3).Visible(true);
+						m_layout.GetMesh((int)layOut_story_explanation.ui_common_icon_03).Visible(true);
 
 						//物語券持っていない場合
 						if (tryalcnt == 0)
@@ -1608,7 +1608,7 @@ namespace MilaLia
 							m_ticketbuyButton.Visible(true);
 							m_ticketbuyButton.SetValid(false);
 
-							ItemInfo item = DataBase.Inst().StoryInfo().ItemInfo((int)COMMDefine.PaymentSettleKind.Tryal);
+							ItemInfo item = DataBase.Inst().StoryInfo().ItemInfo((int)COMMDefine.ItemType.TryalTicket);
 
 							//物語券を購入していい
 							if (item != null)
@@ -1618,11 +1618,11 @@ namespace MilaLia
 								// and for the local deduction after purchase.
 								this.m_ticketPrice = item.price;
 								this.m_ticketCnt = item.sellcnt;
-								m_layout.GetMesh((int)UIMESH.MESH_TICKETBUY).Visible(item.salestate == (int)COMMDefine.SaleItemState.WEBSALE);
+								m_layout.GetMesh((int)layOut_story_explanation.ui_sale).Visible(item.salestate == (int)ItemInfo.ItemSalestate.Sale);
 							}
 							else
 							{
-								m_layout.GetMesh((int)UIMESH.MESH_TICKETBUY).Visible(false);
+								m_layout.GetMesh((int)layOut_story_explanation.ui_sale).Visible(false);
 							}
 						}
 						else
@@ -1662,13 +1662,13 @@ namespace MilaLia
 			m_purchaseDialog.Proc();
 			switch (m_purchaseDialog.Result)
 			{
-			case DialogBase.emResult.Cancel:
+			case DialogBase.emResult.None:
 				break;
 
 			case DialogBase.emResult.Yes:
 				UserInfo	userInfo = DataBase.Inst().User().User();
 				// After currency is bought, the balance display is refreshed from the user data.
-				m_layout.GetButton((int)UIBUTTON.GAMEMONEY).TextDraw(userInfo.silver.ToString());
+				m_layout.GetButton((int)layOut_story_explanation.btn_silver).TextDraw(userInfo.silver.ToString());
 				m_purchaseDialog.Close();
 				m_mainFunc = Update;
 				break;
@@ -1687,10 +1687,10 @@ namespace MilaLia
 			// nothing is sent and the current state is kept.
 			if (index < 0)
 			{
-				ItemInfo item = DataBase.Inst().StoryInfo().ItemInfo((int)COMMDefine.PaymentSettleKind.Tryal);
+				ItemInfo item = DataBase.Inst().StoryInfo().ItemInfo((int)COMMDefine.ItemType.TryalTicket);
 				if (item != null)
 				{
-					DataBase.Inst().BuyItem().Command((int)COMMDefine.PaymentSettleKind.Tryal, item.selltype);
+					DataBase.Inst().BuyItem().Command((int)COMMDefine.ItemType.TryalTicket, item.selltype);
 					DataBase.Inst().Access(DataBase.Type.BuyItem, true);
 					
 					m_mainFunc = waitcommunicateTicket;
@@ -1732,7 +1732,7 @@ namespace MilaLia
 					// The server reply is not used to update the currency here. The local balance
 					// is lowered by the ticket price shown in the dialog.
 					userInfo.silver -= this.m_ticketPrice;
-					m_layout.GetButton((int)UIBUTTON.GAMEMONEY).TextDraw(userInfo.silver.ToString());
+					m_layout.GetButton((int)layOut_story_explanation.btn_silver).TextDraw(userInfo.silver.ToString());
 					m_mainFunc = Update;
 				}
 				else
@@ -1757,7 +1757,7 @@ namespace MilaLia
 					StoryBuyInterface.StoryBuyReturnValue param = DataBase.Inst().StoryBuy().Param();
 					UserInfo userInfo = DataBase.Inst().User().User();
 					userInfo.silver = param.silver;
-					m_layout.GetButton((int)UIBUTTON.GAMEMONEY).TextDraw(userInfo.silver.ToString());
+					m_layout.GetButton((int)layOut_story_explanation.btn_silver).TextDraw(userInfo.silver.ToString());
 
 					//ここでの処理はサバイバルのパターンしか処理してないので注意！！！
 					StoryInfo list = DataBase.Inst().StoryInfo().StoryInfo(m_storyID);
@@ -1865,7 +1865,7 @@ namespace MilaLia
 			CommonDialog.Inst().Proc();
 			switch (CommonDialog.Inst().Result)
 			{
-			case DialogBase.emResult.Cancel:
+			case DialogBase.emResult.None:
 				break;
 
 			case DialogBase.emResult.Yes:
@@ -1916,7 +1916,7 @@ namespace MilaLia
 			CommonDialog.Inst().Proc();
 			switch (CommonDialog.Inst().Result)
 			{
-			case DialogBase.emResult.Cancel:
+			case DialogBase.emResult.None:
 				break;
 
 			case DialogBase.emResult.Yes:
@@ -1945,7 +1945,7 @@ namespace MilaLia
 
 			switch (m_rewardDialog.Result)
 			{
-			case DialogBase.emResult.Cancel:
+			case DialogBase.emResult.None:
 				break;
 
 			case DialogBase.emResult.Yes:

@@ -120,7 +120,7 @@ public class SceneGacha : Scene
 			break;
 		case 1:
 			m_purchaseDialog = new PurchaseGameMoneyDialog(ref m_scene);
-			m_purchaseDialog.Load((byte)PurchaseGameMoneyDialog.emLoad.Main);
+			m_purchaseDialog.Load(0);
 			break;
 		}
 	}
@@ -144,7 +144,7 @@ public class SceneGacha : Scene
 			}
 			break;
 		case 1:
-			return m_purchaseDialog.IsDone((byte)PurchaseGameMoneyDialog.emLoad.Main);
+			return m_purchaseDialog.IsDone(0);
 		}
 		return false;
 	}
@@ -162,7 +162,7 @@ public class SceneGacha : Scene
 		// 親を生成
 		m_parent = new GameObject();
 		m_parent.name = "SceneGacha::Parent";
-		m_parent.layer = (int)NAGlobal.Layer.Scene;
+		m_parent.layer = (int)LAYERDefine.emLayerID.UI;
 
 		// 初期化
 		m_selectedSaleType = -1;
@@ -535,7 +535,7 @@ public class SceneGacha : Scene
 			m_explanationTextMesh = new NATextMesh();
 			// This sets alignment on the title mesh, not on the explanation mesh, so setTitleText
 			// must already have created m_titleTextMesh.
-			m_titleTextMesh.Align((int)NATextMesh.TextAlignMode.LEFT);
+			m_titleTextMesh.Align((int)NATextMesh.AlignType.LEFT);
 			m_explanationTextMesh.SetPositionToNAMesh(m_layout.GetMesh(19), NATextMesh.AnchorType.LEFT_UP, true);
 		}
 
@@ -908,7 +908,7 @@ public class SceneGacha : Scene
 		saleTypeStr = getSaleTypeButtonText(list.saletype) + "\n" + labelStr;
 
 		button.TextDraw(saleTypeStr);
-		button.TextAlign((int)NATextMesh.TextAlignMode.CENTER);
+		button.TextAlign((int)NATextMesh.AlignType.CENTER);
 		button.TextFontSize(10);
 		// The label is pushed 115 units right of the button's origin.
 		button.SetTextOffset(new Vector2(115, 0));
@@ -1181,7 +1181,7 @@ public class SceneGacha : Scene
 		{
 			// タイトル
 			m_titleTextMesh = new NATextMesh();
-			m_titleTextMesh.Anchor((int)NATextMesh.TextAnchorMode.LOWER_LEFT);
+			m_titleTextMesh.Anchor((int)NATextMesh.AnchorType.LEFT_DOWN);
 			m_titleTextMesh.SetPositionToNAMesh(m_layout.GetMesh(2),NATextMesh.AnchorType.LEFT_MID, true);
 			m_titleTextMesh.FontSize(15);
 		}

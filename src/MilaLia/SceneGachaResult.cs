@@ -559,7 +559,7 @@ public class SceneGachaResult : Scene {
         {
             m_titleTextMesh = new NATextMesh();
             m_titleTextMesh.SetPositionToNAMesh(m_layout.GetMesh(30), NATextMesh.AnchorType.LEFT_UP,true);
-            m_titleTextMesh.Anchor(TextAnchor.UpperLeft);
+            m_titleTextMesh.Anchor((int)NATextMesh.AnchorType.LEFT_UP);
             m_titleTextMesh.FontSize(15);
         }
         m_titleTextMesh.Draw("獲得品");

@@ -709,7 +709,7 @@ public class SceneGachaTop : Scene
 				{
 						m_fileManager.Add("Texture/banner/" + current.icon);
 				}
-				m_fileManager.LoadStart(false, 0u);
+				m_fileManager.LoadStart(false, 0);
 		}
 }
 }

@@ -99,7 +99,7 @@ namespace MilaLia
 				if( ( GameState.GetScriptPlayData().fromMemories == true || GameState.GetScriptPlayData().ticketType == true )
 						|| ( scriptType == COMMDefine.StoryType.Mini || scriptType == COMMDefine.StoryType.Sample || scriptType == COMMDefine.StoryType.Extra ) ){
 					m_layout.GetButton( 3 ).SetValid( true );
-					m_layout.GetButton( 3 ).ButtonType( NAButton.emButtonType.Normal );
+					m_layout.GetButton( 3 ).ButtonType( 0 );
 				}
 			}
 		}

@@ -11,7 +11,7 @@ namespace MilaLia
 	public class SceneMemories : Scene
 	{
 		private COMMDefine.StoryType     m_StoryType     = COMMDefine.StoryType.MainVolume;
-		private COMMDefine.StoryPurchase m_Type          = COMMDefine.StoryPurchase.FREE_STORY;
+		private COMMDefine.StoryPurchase m_Type          = COMMDefine.StoryPurchase.None;
 
 		private PrileLin.NALayOut      m_layout        = null;
 		private string                   m_storyID       = string.Empty;

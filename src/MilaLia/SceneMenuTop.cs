@@ -704,7 +704,7 @@ namespace MilaLia
 		{
 			CommonDialog.Inst().Proc();
 			DialogBase.emResult result = CommonDialog.Inst().Result;
-			if( result == DialogBase.emResult.Nothing )
+			if( result == DialogBase.emResult.None )
 			{
 				return;
 			}
@@ -723,7 +723,7 @@ namespace MilaLia
 			if( m_info != null )
 			{
 				m_info.Proc();
-				if( m_info.Result != DialogBase.emResult.Nothing )
+				if( m_info.Result != DialogBase.emResult.None )
 				{
 					m_mainFunc = this.Update;
 				}
@@ -736,7 +736,7 @@ namespace MilaLia
             m_rewardDialog.Proc();
 
             DialogBase.emResult res = m_rewardDialog.Result;
-            if(res != DialogBase.emResult.Nothing)
+            if(res != DialogBase.emResult.None)
             {
                 if(res == DialogBase.emResult.Yes)
                 {
@@ -777,7 +777,7 @@ namespace MilaLia
             m_rewardDialog.Proc();
 
             DialogBase.emResult res = m_rewardDialog.Result;
-            if(res != DialogBase.emResult.Nothing)
+            if(res != DialogBase.emResult.None)
             {
                 if(res == DialogBase.emResult.Yes)
                 {
@@ -807,7 +807,7 @@ namespace MilaLia
             m_rewardDialog.Proc();
 
             DialogBase.emResult res = m_rewardDialog.Result;
-            if(res != DialogBase.emResult.Nothing)
+            if(res != DialogBase.emResult.None)
             {
                 if(res == DialogBase.emResult.Yes)
                 {
@@ -1199,7 +1199,7 @@ namespace MilaLia
             m_bonusDialog.Proc();
 
             DialogBase.emResult res = m_bonusDialog.Result;
-            if(res != DialogBase.emResult.Nothing)
+            if(res != DialogBase.emResult.None)
             {
                 if(res == DialogBase.emResult.Yes)
                 {
@@ -1256,7 +1256,7 @@ namespace MilaLia
         {
             CommonDialog.Inst().Proc();
 
-            if(CommonDialog.Inst().Result != DialogBase.emResult.Nothing)
+            if(CommonDialog.Inst().Result != DialogBase.emResult.None)
             {
                 CommonDialog.Inst().Close();
 
@@ -1273,7 +1273,7 @@ namespace MilaLia
 			if(m_info != null)
 			{
 				m_info.Proc();
-				if( m_info.Result != DialogBase.emResult.Nothing )
+				if( m_info.Result != DialogBase.emResult.None )
 				{
 					m_mainFunc = this.Update;
 				}
@@ -1286,7 +1286,7 @@ namespace MilaLia
             m_menuInfoDialog.Proc();
 
             DialogBase.emResult res = m_menuInfoDialog.Result;
-            if(res != DialogBase.emResult.Nothing)
+            if(res != DialogBase.emResult.None)
             {
                 if(res == DialogBase.emResult.Yes)
                 {
@@ -1301,7 +1301,7 @@ namespace MilaLia
             m_menuInfoDialog.Proc();
 
             DialogBase.emResult res = m_menuInfoDialog.Result;
-            if(res != DialogBase.emResult.Nothing)
+            if(res != DialogBase.emResult.None)
             {
                 if(res == DialogBase.emResult.Yes)
                 {
@@ -1326,7 +1326,7 @@ namespace MilaLia
             m_rewardDialog.Proc();
 
             DialogBase.emResult res = m_rewardDialog.Result;
-            if(res != DialogBase.emResult.Nothing)
+            if(res != DialogBase.emResult.None)
             {
                 if(res == DialogBase.emResult.Yes)
                 {
@@ -1412,7 +1412,7 @@ namespace MilaLia
             m_purchaseDialog.Proc();
 
             DialogBase.emResult res = m_purchaseDialog.Result;
-            if(res != DialogBase.emResult.Nothing)
+            if(res != DialogBase.emResult.None)
             {
                 if(res == DialogBase.emResult.Yes)
                 {

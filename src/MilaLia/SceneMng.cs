@@ -239,7 +239,7 @@ namespace MilaLia{
 					CommonDialog.Inst().Proc();
 					// When any answer is given, the dialog closes and normal processing resumes.
 					// The app quits only on Yes.
-					if( CommonDialog.Inst().Result != DialogBase.emResult.NoAnswer )
+					if( CommonDialog.Inst().Result != DialogBase.emResult.None )
 					{
 						CommonDialog.Inst().Close();
 						m_exitFlg = false;
@@ -532,6 +532,7 @@ namespace MilaLia{
 
 			NATouch.Update();
 			m_now.Proc();
+			if( !DBGDefine.RELEASE_FLAG ) DBGTouch();
 
 			// A scene requested by number is built here, after this frame's Proc, so a change
 			// asked for inside Proc takes effect within the same frame.
@@ -642,7 +643,7 @@ namespace MilaLia{
 			m_errorDialog.Proc();
 
 			// エラー表示中
-			if( m_errorDialog.Result != DialogBase.emResult.NoAnswer )
+			if( m_errorDialog.Result != DialogBase.emResult.None )
 			{
 				m_errorDialog.Close();
 
@@ -664,7 +665,7 @@ namespace MilaLia{
 						{
 							m_changeSceneNo	= emSceneNo.FileLoad;
 							m_fade.Speed( 30 );
-							m_fade.FadeOut();	// フェードアウト
+							m_fade.FadeOut(0);	// フェードアウト
 							m_stepFunc = Rotuine_Proc;
 						}
 					}

@@ -55,7 +55,7 @@ namespace MilaLia
 			m_mesh[1] = new NAMesh();
 			// The anchor is set before SetMesh so the corner mesh is built around its bottom-right
 			// point, which is placed at the screen size to sit in the bottom-right corner.
-			m_mesh[1].Anchor (NAMesh.AnchorType.RightDown);
+			m_mesh[1].Anchor ((int)NAMesh.AnchorType.RIGHT_DOWN);
 			m_mesh[1].SetMesh(m_mat,100,100);
 			m_mesh[1].UV (new Rect(100,100,100,100));
 			// Uses the screen size at Init; Proc sets it again each frame so the mesh follows
@@ -65,12 +65,12 @@ namespace MilaLia
 			
 			m_text[0] = new NATextMesh ();
 			m_text [0].ColorNo (3);
-			m_text [0].Anchor (NAMesh.AnchorType.LeftTop);
+			m_text [0].Anchor ((int)NAMesh.AnchorType.LEFT_UP);
 			m_text [0].Pos (new Vector2 (150, 0));
 			m_text [0].PosZ (8);
 			m_text[1] = new NATextMesh ();
 			m_text [1].ColorNo (3);
-			m_text [1].Anchor (NAMesh.AnchorType.LeftTop);
+			m_text [1].Anchor ((int)NAMesh.AnchorType.LEFT_UP);
 			m_text [1].Pos (new Vector2 (150, 30));
 			m_text [1].PosZ (8);
 			

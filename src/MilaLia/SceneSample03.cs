@@ -67,7 +67,7 @@ namespace MilaLia
 
 			for (int i = 0; i < 2; i++) {
 				m_mesh [i] = new NAMesh ();
-				m_mesh [i].Anchor (NAMesh.AnchorType.Center);
+				m_mesh [i].Anchor ((int)NAMesh.AnchorType.MIDDLE_CENTER);
 				m_mesh [i].SetMesh (m_mat [0], 100, 100);
 				m_mesh [i].UV (new Rect (0, 0, 100, 100));
 				m_mesh [i].Pos (pos[i]);

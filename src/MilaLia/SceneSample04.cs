@@ -61,7 +61,7 @@ namespace MilaLia
 
 			m_text = new NATextMesh ();
 			m_text.ColorNo (3);
-			m_text.Anchor (NAMesh.AnchorType.RightTop);
+			m_text.Anchor ((int)NAMesh.AnchorType.RIGHT_UP);
 			// With the RightTop anchor, x 1136 puts the text's right edge at that fixed coordinate
 			// rather than at the current screen width.
 			m_text.Pos (new Vector2 (1136, 0));

@@ -1,6 +1,5 @@
 using UnityEngine;
 using PrileLin;
-using HKACommon;
 
 namespace MilaLia
 {

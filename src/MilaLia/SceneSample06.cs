@@ -1,5 +1,4 @@
 using UnityEngine;
-using HKACommon;
 using PrileLin;
 using CyneVia;
 

@@ -4,7 +4,6 @@ using System.IO;
 using System.Collections.Generic;
 using ICSharpCode.SharpZipLib.Zip;
 using PrileLin;
-using NAQuest29;
 
 namespace MilaLia
 {
@@ -587,7 +586,7 @@ namespace MilaLia
 						m_scene.ChangeScene(new SceneMemories(m_scene, storytype,
 										(COMMDefine.StoryPurchase)info.possessiontype, GameState.GetScriptPlayData().label));
 					}
-					else if(storytype == COMMDefine.StoryType.Mimerio || storytype == COMMDefine.StoryType.MainVolume || storytype == COMMDefine.StoryType.Extra)
+					else if(storytype == COMMDefine.StoryType.Prologue || storytype == COMMDefine.StoryType.MainVolume || storytype == COMMDefine.StoryType.Extra)
 					{
 						StoryInfo info = DataBase.Inst().StoryInfo().StoryInfo(GameState.GetScriptPlayData().label);
 						m_scene.ChangeScene(new SceneExplainStory(m_scene, storytype, (COMMDefine.StoryPurchase)info.possessiontype, GameState.GetScriptPlayData().label));
@@ -661,7 +660,7 @@ namespace MilaLia
 				if(GameState.GetScriptPlayData().No == chapter &&	// 最終章で
 				   GameState.GetScriptPlayData().Part == part)		// 最終パート
 				{
-					if(type == COMMDefine.StoryType.Mimerio || type == COMMDefine.StoryType.MainVolume)
+					if(type == COMMDefine.StoryType.Prologue || type == COMMDefine.StoryType.MainVolume)
 					{
 						DataBase.Inst().StoryRead().Command(str, GameState.GetScriptPlayData().state);
 					}

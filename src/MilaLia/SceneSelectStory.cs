@@ -3,7 +3,6 @@ using System;
 using System.Reflection;
 using System.Collections.Generic;
 using PrileLin;
-using COMMData;
 
 namespace MilaLia
 {
@@ -591,7 +590,7 @@ namespace MilaLia
 			if (m_eventdlg != null)
 			{
 				m_eventdlg.Proc();
-				if (m_eventdlg.Result != Event01Dialog.emResult.Non)
+				if (m_eventdlg.Result != Event01Dialog.emResult.None)
 				{
 					m_eventdlg.Close();
 					m_mainFunc = Update;
@@ -607,7 +606,7 @@ namespace MilaLia
 			CommonDialog.Inst().Proc();
 
 			DialogBase.emResult result =  CommonDialog.Inst().Result;
-			if (result != DialogBase.emResult.Non)
+			if (result != DialogBase.emResult.None)
 			{
 				// Only a Yes result closes the dialog and returns to normal input.
 				if (result == DialogBase.emResult.Yes)
@@ -845,14 +844,14 @@ namespace MilaLia
 					StoryInfo storyInfo = DataBase.Inst().StoryInfo().StoryInfo(id);
 					if (storyInfo != null)
 					{
-						if (storyInfo.possessiontype == (int)COMMDefine.StoryPurchase.YenPayment)	// 無課金
+						if (storyInfo.possessiontype == (int)COMMDefine.StoryPurchase.None)	// 無課金
 						{
 							// Slots are reused across pages; seq % 6 gives the on-screen slot,
 							// e.g. seq 14 goes to slot 2.
 							m_buyIcons[seq % BUTTON_COUNT].Visible(true);
 							m_noVoiceIcons[seq % BUTTON_COUNT].Visible(false);
 						}
-						else if (storyInfo.possessiontype == (int)COMMDefine.StoryPurchase.VoiceWithoutPayment)	// ボイス
+						else if (storyInfo.possessiontype == (int)COMMDefine.StoryPurchase.VoiceOff)	// ボイス
 						{
 							m_buyIcons[seq % BUTTON_COUNT].Visible(false);
 							m_noVoiceIcons[seq % BUTTON_COUNT].Visible(true);

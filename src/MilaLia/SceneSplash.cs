@@ -45,7 +45,7 @@ namespace MilaLia {
 				// メッシュ制御クラスNAMeshの初期化.
 			m_mesh = new PrileLin.NAMesh();
 			// 中心をアンカーに設定.
-			m_mesh.Anchor((int)PrileLin.NAAnchor.CENTER);
+			m_mesh.Anchor((int)PrileLin.NAMesh.AnchorType.MIDDLE_CENTER);
 			// 取得したマテリアルを代入.
 			m_mesh.SetMesh(material, size.x, size.y);
 			// UVを指定.
@@ -125,7 +125,7 @@ namespace MilaLia {
 			if(!m_fade.EndFlg()){
 				// 念のためIDを取得...
 				int	id = 0;
-				id = (int)SceneMng.emSceneNo.TOP;
+				id = (int)SceneMng.emSceneNo.App;
 				
 				// チェンジシーンで強制終了かけるまで実行しない
 				m_scene.ChangeScene((SceneMng.emSceneNo)id);

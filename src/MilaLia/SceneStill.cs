@@ -94,16 +94,16 @@ namespace MilaLia {
 		
 		public override void Load(byte count){
 			switch(count){
-			case (int)STILL_LAYER.LOAD_A:
+			case 0:
 				m_layout = new PrileLin.NALayOut();
 				m_layout.FileLoad("ui/collection/still",OnButton,false);
 				break;
-			case (int)STILL_LAYER.LOAD_B:
+			case 1:
 				// 各情報ロード.
 				m_header = new HeaderLoad();
 				m_header.LoadFile(HeaderLoad.Type.Still, "still/header/" + m_stillData.id+ ".dat", false);
 				break;
-			case (int)STILL_LAYER.LOAD_C:
+			case 2:
 				m_basePath = Application.persistentDataPath + "/";
 				
 				string file = m_header.Still().file;
@@ -115,7 +115,7 @@ namespace MilaLia {
 				m_scriptFile = new PrileLin.NAFile();
 				m_scriptFile.LocalNet(path, file);
 				break;
-			case (int)STILL_LAYER.LOAD_D:
+			case 3:
 				// 読み込んだファイルが終わるまで待つぺす
 				break;
 			}
@@ -124,7 +124,7 @@ namespace MilaLia {
 		public override bool IsDone(byte count)
 		{
 			switch(count){
-			case (int)STILL_LAYER.LOAD_A:
+			case 0:
 				if(m_layout.FileWait()){
 					// Each stage asks the scene manager for one more load pass. Stage D does not,
 					// because it ends the chain.
@@ -132,14 +132,14 @@ namespace MilaLia {
 					return true;
 				}
 				break;
-			case (int)STILL_LAYER.LOAD_B:
+			case 1:
 				m_header.Proc();
 				if(m_header.EndFlg()){
 					m_scene.OneMoreLoad();
 					return true;
 				}
 				break;
-			case (int)STILL_LAYER.LOAD_C:
+			case 2:
 				if(m_scriptFile.ConectState()){
 					m_script = new CyneVia.ScriptEngin(null, null);
 					m_script.ScriptPlay(0);
@@ -148,7 +148,7 @@ namespace MilaLia {
 					return true;
 				}
 				break;
-			case (int)STILL_LAYER.LOAD_D:
+			case 3:
 				m_script.Proc();
 				if(m_script.ScriptState()){
 					return true;
@@ -161,7 +161,7 @@ namespace MilaLia {
 		public override void Init(){
 			// Init is skipped until loading has reached stage D, since it needs the header, layout
 			// and script.
-			if(m_scene.GetLoadCount() < (int)STILL_LAYER.LOAD_D){
+			if(m_scene.GetLoadCount() < 3){
 				return;
 			}
 			// bgm停止.
@@ -177,13 +177,13 @@ namespace MilaLia {
 
 			// ウィンドウボタン.
 	        		// [注意]ボタン追加時は設定しておく必要がある.
-	        		m_closeButton = m_layout.GetButton((int)STILL_LAYER.BUTTON_CLOSE);
+	        		m_closeButton = m_layout.GetButton((int)PrileLin.layOut_still.btn_close);
 				
 				// メッセージウィンドウ.
-				m_messageWindow = m_layout.GetMesh((int)STILL_LAYER.WINDOW);
+				m_messageWindow = m_layout.GetMesh((int)PrileLin.layOut_still.ui_serihu);
 			
 				// 名前ウィンドウ.
-				m_nameWindow = m_layout.GetMesh((int)STILL_LAYER.WINDOW_NAME);
+				m_nameWindow = m_layout.GetMesh((int)PrileLin.layOut_still.ui_name);
 
 	        		
 			// 親子付け.
@@ -205,7 +205,7 @@ namespace MilaLia {
 			m_stillParent = new GameObject();
 			m_stillParent.name = "stillParent";
 			m_stillParent.layer = 15;
-			m_stillTop = m_layout.GetMesh((int)STILL_LAYER.STILL);
+			m_stillTop = m_layout.GetMesh((int)PrileLin.layOut_still.still_01);
 			m_stillTop.Parent(m_stillParent);
 			m_stillScale = 1f;
 			m_stillParent.transform.localScale = new Vector3(m_stillScale, m_stillScale, m_stillScale);
@@ -218,27 +218,27 @@ namespace MilaLia {
 			m_stillFileMng.LoadStart(false,0);
 
 			// ボタンの登録 
-			m_layout.GetButton((int)STILL_LAYER.BUTTON_SAVE).TapCallBack(TapButton);
-			m_layout.GetButton((int)STILL_LAYER.BUTTON_OUT).TapCallBack(TapButton);
-			m_layout.GetButton((int)STILL_LAYER.BUTTON_IN).TapCallBack(TapButton);
-			m_layout.GetButton((int)STILL_LAYER.BUTTON_CLOSE).TapCallBack(TapButton);
-			m_layout.GetButton((int)STILL_LAYER.BUTTON_BACK).TapCallBack(TapButton);
+			m_layout.GetButton((int)PrileLin.layOut_still.btn_save).TapCallBack(TapButton);
+			m_layout.GetButton((int)PrileLin.layOut_still.btn_small).TapCallBack(TapButton);
+			m_layout.GetButton((int)PrileLin.layOut_still.btn_big).TapCallBack(TapButton);
+			m_layout.GetButton((int)PrileLin.layOut_still.btn_close).TapCallBack(TapButton);
+			m_layout.GetButton((int)PrileLin.layOut_still.btn_back).TapCallBack(TapButton);
 
-			m_layout.GetMesh((int)STILL_LAYER.PLATE).PosZ(0.05f);
+			m_layout.GetMesh((int)PrileLin.layOut_still.title_bg).PosZ(0.05f);
 			
 			
 			if(m_titleTextMesh == null){
 				m_titleTextMesh = new PrileLin.NATextMesh();
-				m_titleTextMesh.SetPositionToNAMesh(m_layout.GetMesh((int)STILL_LAYER.TITLE_PLATE), PrileLin.NATextMesh.AnchorType.LEFT_UP, true);
+				m_titleTextMesh.SetPositionToNAMesh(m_layout.GetMesh((int)PrileLin.layOut_still.title), PrileLin.NATextMesh.AnchorType.LEFT_UP, true);
 				m_titleTextMesh.FontSize(18);
 			}
 			m_titleTextMesh.Draw(m_stillData.name);
 
-			m_layout.GetButton((int)STILL_LAYER.BUTTON_SAVE).Parent(m_windowParent);
-			m_layout.GetButton((int)STILL_LAYER.BUTTON_OUT).Parent(m_windowParent);
-			m_layout.GetButton((int)STILL_LAYER.BUTTON_IN).Parent(m_windowParent);
-			m_layout.GetButton((int)STILL_LAYER.BUTTON_BACK).Parent(m_windowParent);
-			m_layout.GetMesh((int)STILL_LAYER.PLATE).Parent(m_windowParent);
+			m_layout.GetButton((int)PrileLin.layOut_still.btn_save).Parent(m_windowParent);
+			m_layout.GetButton((int)PrileLin.layOut_still.btn_small).Parent(m_windowParent);
+			m_layout.GetButton((int)PrileLin.layOut_still.btn_big).Parent(m_windowParent);
+			m_layout.GetButton((int)PrileLin.layOut_still.btn_back).Parent(m_windowParent);
+			m_layout.GetMesh((int)PrileLin.layOut_still.title_bg).Parent(m_windowParent);
 			m_titleTextMesh.Parent(m_windowParent);
 			
 			// ボイスの有無をチェック.
@@ -340,7 +340,7 @@ namespace MilaLia {
 				// An end state of 3 from the script leaves the viewer the same way the back button
 				// does.
 				if(m_script.EndFlg() == 3){
-					m_id = (int)STILL_LAYER.BUTTON_BACK;
+					m_id = (int)PrileLin.layOut_still.btn_back;
 					m_mainFunc = FadeOut;
 				}
 			}
@@ -438,14 +438,14 @@ namespace MilaLia {
 			bool sw = false;
 			switch(m_id)
 			{
-				case (int)STILL_LAYER.BUTTON_BACK:
+				case (int)PrileLin.layOut_still.btn_back:
 					m_scene.ChangeScene(new SceneCollectionBase(m_scene,MilaLia.CollectionMenu.emMenuType.Story, m_currentPage, m_characterID, true));
 					
 					m_mainFunc = null;
 			
 					return;
 			
-				case (int)STILL_LAYER.BUTTON_IN:
+				case (int)PrileLin.layOut_still.btn_big:
 					// スチル拡大率変更.
 					m_stillScale = m_stillScale + 0.5f;
 					
@@ -453,11 +453,11 @@ namespace MilaLia {
 					// the limit, and zoom-out is enabled again.
 					if(m_stillScale >= 2.0f){
 						m_stillScale = 2.0f;
-						m_layout.GetButton((int)STILL_LAYER.BUTTON_IN).SetValid(true);
-						m_layout.GetButton((int)STILL_LAYER.BUTTON_IN).ButtonType((int)STILL_BUTTON_TYPE.STOP);
+						m_layout.GetButton((int)PrileLin.layOut_still.btn_big).SetValid(true);
+						m_layout.GetButton((int)PrileLin.layOut_still.btn_big).ButtonType(2);
 					}
-					m_layout.GetButton((int)STILL_LAYER.BUTTON_OUT).SetValid(false);
-					m_layout.GetButton((int)STILL_LAYER.BUTTON_OUT).ButtonType((int)STILL_BUTTON_TYPE.RUN);
+					m_layout.GetButton((int)PrileLin.layOut_still.btn_small).SetValid(false);
+					m_layout.GetButton((int)PrileLin.layOut_still.btn_small).ButtonType(0);
 					
 					// 位置を拡大率に合わせて変更.
 					Vector3 pos = m_stillParent.transform.position;
@@ -471,18 +471,18 @@ namespace MilaLia {
 
 					break;
 					
-				case (int)STILL_LAYER.BUTTON_OUT:
+				case (int)PrileLin.layOut_still.btn_small:
 					m_stillScale = m_stillScale - 0.5f;
 					
 					// The lower zoom limit is 0.563, which is about 640/1136 and fits the still's
 					// height to the screen.
 					if(m_stillScale <= 0.563f){
 						m_stillScale = 0.563f;
-						m_layout.GetButton((int)STILL_LAYER.BUTTON_OUT).SetValid(true);
-						m_layout.GetButton((int)STILL_LAYER.BUTTON_OUT).ButtonType((int)STILL_BUTTON_TYPE.STOP);
+						m_layout.GetButton((int)PrileLin.layOut_still.btn_small).SetValid(true);
+						m_layout.GetButton((int)PrileLin.layOut_still.btn_small).ButtonType(2);
 					}
-					m_layout.GetButton((int)STILL_LAYER.BUTTON_IN).SetValid(false);
-					m_layout.GetButton((int)STILL_LAYER.BUTTON_IN).ButtonType((int)STILL_BUTTON_TYPE.RUN);
+					m_layout.GetButton((int)PrileLin.layOut_still.btn_big).SetValid(false);
+					m_layout.GetButton((int)PrileLin.layOut_still.btn_big).ButtonType(0);
 					
 					Vector3 pos2 = m_stillParent.transform.position;
 					
@@ -500,7 +500,7 @@ namespace MilaLia {
 
 					break;
 					
-				case (int)STILL_LAYER.BUTTON_CLOSE:
+				case (int)PrileLin.layOut_still.btn_close:
 					if(m_windowVisble){
 						// ウィンドウ非表示
 						m_windowParent.SetActiveRecursively(false);
@@ -510,7 +510,7 @@ namespace MilaLia {
 					
 					break;
 					
-				case (int)STILL_LAYER.BUTTON_SAVE:
+				case (int)PrileLin.layOut_still.btn_save:
 					// 今の表示スチルを読み込む.
 					// 保存先を指定して保存.
 					Capture();
@@ -607,7 +607,7 @@ namespace MilaLia {
 		{
 			m_id = button.GetVarInt();
 			
-			if(m_id == (int)STILL_LAYER.BUTTON_BACK){
+			if(m_id == (int)PrileLin.layOut_still.btn_back){
 				PrileLin.CommonSE.Inst().Play(PrileLin.CommonSE.SE_TYPE.SE003);
 				m_mainFunc = FadeOut;
 			}else{

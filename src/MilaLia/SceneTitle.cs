@@ -314,7 +314,7 @@ namespace MilaLia
             if (m_info != null) {
                 m_info.Proc();
                 // Any result closes the urgent notice and returns to normal button handling.
-                if (m_info.Result != PrileLin.DialogBase.emResult.NON) {
+                if (m_info.Result != PrileLin.DialogBase.emResult.None) {
                     m_mainFunc = Update;
                 }
             }
@@ -324,7 +324,7 @@ namespace MilaLia
             PrileLin.CommonDialog.Inst().Proc();
             PrileLin.DialogBase.emResult result = PrileLin.CommonDialog.Inst().Result;
 
-            if (result != PrileLin.DialogBase.emResult.NON) {
+            if (result != PrileLin.DialogBase.emResult.None) {
                 //「はい」
                 if (result == PrileLin.DialogBase.emResult.Yes) {
                     PrileLin.CommonDialog.Inst().Close();
@@ -716,7 +716,7 @@ namespace MilaLia
             m_bonusDialog.Proc();
             PrileLin.DialogBase.emResult result = m_bonusDialog.Result;
 
-            if (result != PrileLin.DialogBase.emResult.NON) {
+            if (result != PrileLin.DialogBase.emResult.None) {
 
                 //OKを押した場合通常通り進行
                 if (result == PrileLin.DialogBase.emResult.Yes) {
@@ -731,7 +731,7 @@ namespace MilaLia
         void waitInfoDialog() {
             if (m_info != null) {
                 m_info.Proc();
-                if (m_info.Result != PrileLin.DialogBase.emResult.NON) {
+                if (m_info.Result != PrileLin.DialogBase.emResult.None) {
                     m_mainFunc = FadeOut;
                 }
             }
@@ -742,7 +742,7 @@ namespace MilaLia
             m_menuInfoDialog.Proc();
             PrileLin.DialogBase.emResult result = m_menuInfoDialog.Result;
 
-            if (result != PrileLin.DialogBase.emResult.NON) {
+            if (result != PrileLin.DialogBase.emResult.None) {
 
                 //OKを押した場合通常通り進行
                 if (result == PrileLin.DialogBase.emResult.Yes) {
@@ -760,7 +760,7 @@ namespace MilaLia
             m_rewardDialog.Proc();
             PrileLin.DialogBase.emResult result = m_rewardDialog.Result;
 
-            if (result != PrileLin.DialogBase.emResult.NON) {
+            if (result != PrileLin.DialogBase.emResult.None) {
 
                 //OKを押した場合通常通り進行
                 if (result == PrileLin.DialogBase.emResult.Yes) {
@@ -822,7 +822,7 @@ namespace MilaLia
             m_rewardDialog.Proc();
             PrileLin.DialogBase.emResult result = m_rewardDialog.Result;
 
-            if (result != PrileLin.DialogBase.emResult.NON) {
+            if (result != PrileLin.DialogBase.emResult.None) {
 
                 //OKを押した場合通常通り進行
                 if (result == PrileLin.DialogBase.emResult.Yes) {
@@ -962,7 +962,7 @@ namespace MilaLia
             PrileLin.CommonDialog.Inst().Proc();
             PrileLin.DialogBase.emResult result = PrileLin.CommonDialog.Inst().Result;
 
-            if (result != PrileLin.DialogBase.emResult.NON) {
+            if (result != PrileLin.DialogBase.emResult.None) {
                 //「はい」
                 if (result == PrileLin.DialogBase.emResult.Yes) {
                     PrileLin.CommonDialog.Inst().Close();

@@ -44,7 +44,7 @@ namespace MilaLia
   
 
       m_mesh[0] = new NAMesh();
-      m_mesh[0].Anchor( (int)NAMesh.emAnchor.Center);
+      m_mesh[0].Anchor( (int)NAMesh.AnchorType.MIDDLE_CENTER);
       m_mesh[0].SetMesh( m_mat, 64, 64 );
       m_mesh[0].UV( new UnityEngine.Rect( 0, 0, 64, 64 ) );
       m_mesh[0].PosZ( 1 );

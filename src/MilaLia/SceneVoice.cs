@@ -159,15 +159,15 @@ namespace MilaLia
 			m_parent.layer = 15;
 			m_layout.SetParent( m_parent , 0f );
 
-			m_playButton = m_layout.GetButton( (int)NAConstant.PLAY_DIALOG_BTN.PLAY );
-			m_stopButton = m_layout.GetButton( (int)NAConstant.PLAY_DIALOG_BTN.STOP );
+			m_playButton = m_layout.GetButton( (int)layOut_play_dialog.btn_play );
+			m_stopButton = m_layout.GetButton( (int)layOut_play_dialog.btn_stop );
 		
 			m_playMax				= m_voicePlayList.Count;
 			m_currentPlayIndex		= m_startIndex;
 
 			//キャラ画像指定
 			{
-				m_chara = m_layout.GetMesh((int)NAConstant.PLAY_DIALOG_MESH.IMAGE);
+				m_chara = m_layout.GetMesh((int)layOut_play_dialog.chara);
 
 				Rect uv ;
 				uv = m_chara.UV();
@@ -233,8 +233,8 @@ namespace MilaLia
 			//ダルメシチャンなどの一個しか無い場合の矢印非表示
 			if( m_playMax <= 1 )
 			{
-				m_layout.GetButton((int)NAConstant.PLAY_DIALOG_BTN.BACK).SetValid(true);
-				m_layout.GetButton((int)NAConstant.PLAY_DIALOG_BTN.NEXT).SetValid(true);
+				m_layout.GetButton((int)layOut_play_dialog.btn_playback).SetValid(true);
+				m_layout.GetButton((int)layOut_play_dialog.btn_playnext).SetValid(true);
 			}
 
 			// A file manager passed in by the caller is reused. One is created only when none was
@@ -367,7 +367,7 @@ namespace MilaLia
         {
             switch( m_id )
             {
-            case( (int)NAConstant.PLAY_DIALOG_BTN.RETURN ) :
+            case( (int)layOut_play_dialog.btn_back ) :
                 {
 					NAUtil.Orientation( ScreenOrientation.LandscapeLeft );
                     if( m_type == emReturnType.Collection ) 
@@ -389,12 +389,12 @@ namespace MilaLia
                 // Returns so that m_mainFunc is not set back to Updata after the scene change.
                 return;
 				
-            case( (int)NAConstant.PLAY_DIALOG_BTN.PLAY) :
+            case( (int)layOut_play_dialog.btn_play) :
 				
 				playSound();
                 break;
 				
-            case( (int)NAConstant.PLAY_DIALOG_BTN.STOP ) :
+            case( (int)layOut_play_dialog.btn_stop ) :
 
 				if( m_sound != null )
 				{
@@ -402,7 +402,7 @@ namespace MilaLia
 				}
                 break;
 				
-            case( (int)NAConstant.PLAY_DIALOG_BTN.BACK ) :
+            case( (int)layOut_play_dialog.btn_playback ) :
 				
 				// Stops at the first track and does not wrap. The screen just returns to Updata.
 				if( m_currentPlayIndex - 1 < 0 )
@@ -418,7 +418,7 @@ namespace MilaLia
 					return;
 				}
 				
-            case( (int)NAConstant.PLAY_DIALOG_BTN.NEXT ) :
+            case( (int)layOut_play_dialog.btn_playnext ) :
 				// Stops at the last track and does not wrap.
 				if( m_currentPlayIndex + 1 >= m_playMax )
 				{
@@ -459,7 +459,7 @@ namespace MilaLia
 			m_id = (int)button.GetVarInt();
 			
 			//戻るだけ
-			if( m_id == (int)NAConstant.PLAY_DIALOG_BTN.RETURN )
+			if( m_id == (int)layOut_play_dialog.btn_back )
 			{
 				//再生終了処理 ボイス確認メニュー戻るでは音を残さない
 				CommonSE.Inst().Play( CommonSE.SE_TYPE.SE003 );
@@ -653,8 +653,8 @@ namespace MilaLia
 			{
 				m_titleTextMesh = new PrileLin.NATextMesh();
 
-				m_titleTextMesh.SetPositionToNAMesh( m_layout.GetMesh((int)NAConstant.PLAY_DIALOG_MESH.TITLE_BASE) , PrileLin.NATextMesh.AnchorType.LEFT_UP , true );
-				m_titleTextMesh.ColorNo( (int)NAColor.emNAColorNo.TITLE_NORMAL );
+				m_titleTextMesh.SetPositionToNAMesh( m_layout.GetMesh((int)layOut_play_dialog.txtbox_title) , PrileLin.NATextMesh.AnchorType.LEFT_UP , true );
+				m_titleTextMesh.ColorNo( (int)NATextMesh.ColorType.BLACK );
 				m_titleTextMesh.FontSize( 13f );
 			}
 
@@ -681,8 +681,8 @@ namespace MilaLia
 			{
 				m_titleTextMesh = new PrileLin.NATextMesh();
 				
-				m_titleTextMesh.SetPositionToNAMesh( m_layout.GetMesh((int)NAConstant.PLAY_DIALOG_MESH.TITLE_BASE) , PrileLin.NATextMesh.AnchorType.LEFT_UP , true );
-				m_titleTextMesh.ColorNo( (int)NAColor.emNAColorNo.TITLE_NORMAL  );
+				m_titleTextMesh.SetPositionToNAMesh( m_layout.GetMesh((int)layOut_play_dialog.txtbox_title) , PrileLin.NATextMesh.AnchorType.LEFT_UP , true );
+				m_titleTextMesh.ColorNo( (int)NATextMesh.ColorType.BLACK  );
 				m_titleTextMesh.FontSize( 13f );
 			}
 			

@@ -268,7 +268,7 @@ namespace MilaLia
 			{
 				this.m_downloadDialog.Text(2);
 			}
-			if (result != DialogBase.emResult.Non)
+			if (result != DialogBase.emResult.None)
 			{
 				if (result != DialogBase.emResult.Yes)
 				{

@@ -174,7 +174,7 @@ namespace MilaLia {
 			
 			//引継ぎコード発行ボタン
 			m_layout.GetButton(4).TextDraw("引継ぎコード\n発行");
-			m_layout.GetButton(4).TextAlign(NAText.AlignType.CENTER_MID);
+			m_layout.GetButton(4).TextAlign((int)NATextMesh.AlignType.CENTER);
 			m_layout.GetButton(4).TextScale(new Vector2(0.9f, 0.9f));
 			
 			//課金ボタン
@@ -183,7 +183,7 @@ namespace MilaLia {
 			//見出しの表示
 			if (m_titleTextMesh == null) {
 				m_titleTextMesh = new NATextMesh();
-				m_titleTextMesh.Anchor(NATextMesh.Align.LEFT);
+				m_titleTextMesh.Anchor((int)NATextMesh.AlignType.LEFT);
 				m_titleTextMesh.SetPositionToNAMesh(m_layout.GetMesh(2), NATextMesh.AnchorType.LEFT_MID);
 				m_titleTextMesh.FontSize(18f);
 			}

@@ -82,7 +82,7 @@ namespace MilaLia
                         builder.Append(GameState.GetScriptPlayData().Part.ToString());
                     }
                 }
-                else if (type == COMMDefine.StoryType.Main)
+                else if (type == COMMDefine.StoryType.Prologue)
                 {
                     builder.Append("第");
                     builder.Append(GameState.GetScriptPlayData().No.ToString());
@@ -160,7 +160,7 @@ namespace MilaLia
             // method runs at load step 3.
             int maxStory = this.m_maxStory;
             int maxPart = this.m_maxPart;
-            if (type == COMMDefine.StoryType.Main)
+            if (type == COMMDefine.StoryType.Prologue)
             {
                 refTextureStr = "bg_startend";
                 maskTextureStr = "txt_str_next";
@@ -291,7 +291,7 @@ namespace MilaLia
                     this.m_save = new SaveDialog(bLast, this.m_master.storyList[label].label);
                     // Memories are recorded only at story end, for Main or for a MainVolume read
                     // without a trial ticket. The branch is added at most once.
-                    if (bLast && (((storyType == COMMDefine.StoryType.MainVolume) && !GameState.GetScriptPlayData().ticketType) || (storyType == COMMDefine.StoryType.Main)))
+                    if (bLast && (((storyType == COMMDefine.StoryType.MainVolume) && !GameState.GetScriptPlayData().ticketType) || (storyType == COMMDefine.StoryType.Prologue)))
                     {
                         if (!NAFileSave.Inst().isExistMemories(GameState.GetScriptPlayData().Branch))
                         {
@@ -503,7 +503,7 @@ namespace MilaLia
                         // a branch, as 2 - (state - 100). Example: state 100 gives branch 2, and
                         // state 102 gives branch 0. States from 103 up go below 0 and wrap when
                         // cast to byte.
-                        if ((type2 != COMMDefine.StoryType.Main) && (GameState.GetScriptPlayData().No == this.m_maxStory))
+                        if ((type2 != COMMDefine.StoryType.Prologue) && (GameState.GetScriptPlayData().No == this.m_maxStory))
                         {
                             this.m_type = GameState.GetScriptPlayData().state;
                             if (this.m_type >= 0)
@@ -590,7 +590,7 @@ namespace MilaLia
             {
                 // No is already past m_maxStory here, because FadeInWait incremented it after the
                 // final part.
-                if ((type == COMMDefine.StoryType.Main) && ((GameState.GetScriptPlayData().No > this.m_maxStory) && this.m_bFinalPart))
+                if ((type == COMMDefine.StoryType.Prologue) && ((GameState.GetScriptPlayData().No > this.m_maxStory) && this.m_bFinalPart))
                 {
                     // Sets tutorialflg to 2 only when it is still 0.
                     if (DataBase.Inst().User().User().tutorialflg == 0)

@@ -46,7 +46,7 @@ namespace MilaLia
                 string label = GameState.GetScriptPlayData().label;
                 COMMDefine.StoryType type = NAUtil.CheckStoryType(GameState.GetScriptPlayData().label);
                 StringBuilder builder = new StringBuilder();
-                if (type == COMMDefine.StoryType.Main)
+                if (type == COMMDefine.StoryType.Prologue)
                 {
                     builder.Append("第");
                     builder.Append(GameState.GetScriptPlayData().No.ToString());
@@ -114,7 +114,7 @@ namespace MilaLia
             {
                 str3 = "start";
             }
-            else if (type == COMMDefine.StoryType.Main)
+            else if (type == COMMDefine.StoryType.Prologue)
             {
                 str3 = "00";
             }

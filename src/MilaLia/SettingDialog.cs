@@ -74,7 +74,7 @@ namespace MilaLia
 			m_text	= new PrileLin.NATextMesh();
 			
 			m_text.SetPositionToNAMesh(
-				m_layout.GetMesh((int)SETTING_DIALOG_UI.TITLE),
+				m_layout.GetMesh((int)PrileLin.layOut_setting_dialog.txtarea_title),
 				PrileLin.NATextMesh.AnchorType.CENTER_MID,
 				true);
 			
@@ -84,28 +84,28 @@ namespace MilaLia
 			
 			// 各スライドバー初期化.
 			
-			m_layout.GetButton((int)SETTING_DIALOG_UI.BAR_MUSIC).Anchor(4);
-			m_layout.GetButton((int)SETTING_DIALOG_UI.BAR_MUSIC).TapCallBack(TapButton);
+			m_layout.GetButton((int)PrileLin.layOut_setting_dialog.btn_maru_01).Anchor(4);
+			m_layout.GetButton((int)PrileLin.layOut_setting_dialog.btn_maru_01).TapCallBack(TapButton);
 			m_slidFlg[0] = false;
 			
-			m_layout.GetButton((int)SETTING_DIALOG_UI.BAR_SE).Anchor(4);
-			m_layout.GetButton((int)SETTING_DIALOG_UI.BAR_SE).TapCallBack(TapButton);
+			m_layout.GetButton((int)PrileLin.layOut_setting_dialog.btn_maru_02).Anchor(4);
+			m_layout.GetButton((int)PrileLin.layOut_setting_dialog.btn_maru_02).TapCallBack(TapButton);
 			m_slidFlg[1] = false;
 			
-			m_layout.GetButton((int)SETTING_DIALOG_UI.BAR_VOICE).Anchor(4);
-			m_layout.GetButton((int)SETTING_DIALOG_UI.BAR_VOICE).TapCallBack(TapButton);
+			m_layout.GetButton((int)PrileLin.layOut_setting_dialog.btn_maru_03).Anchor(4);
+			m_layout.GetButton((int)PrileLin.layOut_setting_dialog.btn_maru_03).TapCallBack(TapButton);
 			m_slidFlg[2] = false;
 			
 			
 			// メッセージ速度ボタン初期化.
-			m_layout.GetButton((int)SETTING_DIALOG_UI.SPEED_0).AnimLock(true);
-			m_layout.GetButton((int)SETTING_DIALOG_UI.SPEED_1).AnimLock(true);
-			m_layout.GetButton((int)SETTING_DIALOG_UI.SPEED_2).AnimLock(true);
-			m_layout.GetButton((int)SETTING_DIALOG_UI.SPEED_3).AnimLock(true);
+			m_layout.GetButton((int)PrileLin.layOut_setting_dialog.btn_low).AnimLock(true);
+			m_layout.GetButton((int)PrileLin.layOut_setting_dialog.btn_normal).AnimLock(true);
+			m_layout.GetButton((int)PrileLin.layOut_setting_dialog.btn_quick).AnimLock(true);
+			m_layout.GetButton((int)PrileLin.layOut_setting_dialog.btn_fast).AnimLock(true);
 
 			// とじるボタンテキスト.
-			m_layout.GetButton((int)SETTING_DIALOG_UI.CLOSE).TextDraw("とじる");
-			m_layout.GetButton((int)SETTING_DIALOG_UI.CLOSE).TextColor(1);
+			m_layout.GetButton((int)PrileLin.layOut_setting_dialog.btn_dialog_m0).TextDraw("とじる");
+			m_layout.GetButton((int)PrileLin.layOut_setting_dialog.btn_dialog_m0).TextColor(1);
 
 
 			// レイアウトからパーツを作る
@@ -120,15 +120,15 @@ namespace MilaLia
 			
 			// BGM音量.
 			pos = SlidMin + (PrileLin.NAFileSave.Inst().Option().bgm * x);
-			m_layout.GetButton((int)SETTING_DIALOG_UI.BAR_MUSIC).SetPos(new Vector2 (pos,210));
+			m_layout.GetButton((int)PrileLin.layOut_setting_dialog.btn_maru_01).SetPos(new Vector2 (pos,210));
 			
 			// SE音量.
 			pos = SlidMin + (PrileLin.NAFileSave.Inst().Option().se * x);
-			m_layout.GetButton((int)SETTING_DIALOG_UI.BAR_SE).SetPos(new Vector2 (pos,290));
+			m_layout.GetButton((int)PrileLin.layOut_setting_dialog.btn_maru_02).SetPos(new Vector2 (pos,290));
 			
 			// Voice音量.
 			pos = SlidMin + (PrileLin.NAFileSave.Inst().Option().voice * x);
-			m_layout.GetButton((int)SETTING_DIALOG_UI.BAR_VOICE).SetPos(new Vector2 (pos,372));
+			m_layout.GetButton((int)PrileLin.layOut_setting_dialog.btn_maru_03).SetPos(new Vector2 (pos,372));
 			
 			// シーン跨いだら再生.
 			m_stop_se = true;
@@ -182,36 +182,36 @@ namespace MilaLia
 			
 			case 0:
 				// 遅い.
-				m_layout.GetButton((int)SETTING_DIALOG_UI.SPEED_0).ButtonType((int)SETTING_SPEED_BUTTON_STATE.ON);
-				m_layout.GetButton((int)SETTING_DIALOG_UI.SPEED_1).ButtonType((int)SETTING_SPEED_BUTTON_STATE.OFF);
-				m_layout.GetButton((int)SETTING_DIALOG_UI.SPEED_2).ButtonType((int)SETTING_SPEED_BUTTON_STATE.OFF);
-				m_layout.GetButton((int)SETTING_DIALOG_UI.SPEED_3).ButtonType((int)SETTING_SPEED_BUTTON_STATE.OFF);
+				m_layout.GetButton((int)PrileLin.layOut_setting_dialog.btn_low).ButtonType(1);
+				m_layout.GetButton((int)PrileLin.layOut_setting_dialog.btn_normal).ButtonType(0);
+				m_layout.GetButton((int)PrileLin.layOut_setting_dialog.btn_quick).ButtonType(0);
+				m_layout.GetButton((int)PrileLin.layOut_setting_dialog.btn_fast).ButtonType(0);
 				break;
 			
 			case 1:
 				//　普通.
-				m_layout.GetButton((int)SETTING_DIALOG_UI.SPEED_0).ButtonType((int)SETTING_SPEED_BUTTON_STATE.OFF);
-				m_layout.GetButton((int)SETTING_DIALOG_UI.SPEED_1).ButtonType((int)SETTING_SPEED_BUTTON_STATE.ON);
-				m_layout.GetButton((int)SETTING_DIALOG_UI.SPEED_2).ButtonType((int)SETTING_SPEED_BUTTON_STATE.OFF);
-				m_layout.GetButton((int)SETTING_DIALOG_UI.SPEED_3).ButtonType((int)SETTING_SPEED_BUTTON_STATE.OFF);
+				m_layout.GetButton((int)PrileLin.layOut_setting_dialog.btn_low).ButtonType(0);
+				m_layout.GetButton((int)PrileLin.layOut_setting_dialog.btn_normal).ButtonType(1);
+				m_layout.GetButton((int)PrileLin.layOut_setting_dialog.btn_quick).ButtonType(0);
+				m_layout.GetButton((int)PrileLin.layOut_setting_dialog.btn_fast).ButtonType(0);
 				
 				break;
 				
 			case 2:
 				// 早い.
-				m_layout.GetButton((int)SETTING_DIALOG_UI.SPEED_0).ButtonType((int)SETTING_SPEED_BUTTON_STATE.OFF);
-				m_layout.GetButton((int)SETTING_DIALOG_UI.SPEED_1).ButtonType((int)SETTING_SPEED_BUTTON_STATE.OFF);
-				m_layout.GetButton((int)SETTING_DIALOG_UI.SPEED_2).ButtonType((int)SETTING_SPEED_BUTTON_STATE.ON);
-				m_layout.GetButton((int)SETTING_DIALOG_UI.SPEED_3).ButtonType((int)SETTING_SPEED_BUTTON_STATE.OFF);
+				m_layout.GetButton((int)PrileLin.layOut_setting_dialog.btn_low).ButtonType(0);
+				m_layout.GetButton((int)PrileLin.layOut_setting_dialog.btn_normal).ButtonType(0);
+				m_layout.GetButton((int)PrileLin.layOut_setting_dialog.btn_quick).ButtonType(1);
+				m_layout.GetButton((int)PrileLin.layOut_setting_dialog.btn_fast).ButtonType(0);
 				
 				break;
 				
 			case 3:
 				// 既読なら早く.
-				m_layout.GetButton((int)SETTING_DIALOG_UI.SPEED_0).ButtonType	((int)SETTING_SPEED_BUTTON_STATE.OFF);
-				m_layout.GetButton((int)SETTING_DIALOG_UI.SPEED_1).ButtonType	((int)SETTING_SPEED_BUTTON_STATE.OFF);
-				m_layout.GetButton((int)SETTING_DIALOG_UI.SPEED_2).ButtonType	((int)SETTING_SPEED_BUTTON_STATE.OFF);
-				m_layout.GetButton((int)SETTING_DIALOG_UI.SPEED_3).ButtonType	((int)SETTING_SPEED_BUTTON_STATE.ON);
+				m_layout.GetButton((int)PrileLin.layOut_setting_dialog.btn_low).ButtonType	(0);
+				m_layout.GetButton((int)PrileLin.layOut_setting_dialog.btn_normal).ButtonType	(0);
+				m_layout.GetButton((int)PrileLin.layOut_setting_dialog.btn_quick).ButtonType	(0);
+				m_layout.GetButton((int)PrileLin.layOut_setting_dialog.btn_fast).ButtonType	(1);
 				
 				break;
 			}
@@ -284,7 +284,7 @@ namespace MilaLia
 				if(m_script != null){
 					m_script.bgmVolumeChange();
 				}
-				m_layout.GetButton((int)SETTING_DIALOG_UI.BAR_MUSIC).SetPos(new Vector2 (pos.x,210));
+				m_layout.GetButton((int)PrileLin.layOut_setting_dialog.btn_maru_01).SetPos(new Vector2 (pos.x,210));
 			}
 			
 			// SE.
@@ -326,7 +326,7 @@ namespace MilaLia
 					NADebug.Log("se1:" + PrileLin.NAFileSave.Inst().Option().se);
 				}
 				
-				m_layout.GetButton((int)SETTING_DIALOG_UI.BAR_SE).SetPos(new Vector2 (pos.x,290));
+				m_layout.GetButton((int)PrileLin.layOut_setting_dialog.btn_maru_02).SetPos(new Vector2 (pos.x,290));
 			}
 			// Voice.
 			if(m_slidFlg[2]){
@@ -366,7 +366,7 @@ namespace MilaLia
 					NADebug.Log("voice1:" + PrileLin.NAFileSave.Inst().Option().voice);
 				}
 				
-				m_layout.GetButton((int)SETTING_DIALOG_UI.BAR_VOICE).SetPos(new Vector2 (pos.x,372));
+				m_layout.GetButton((int)PrileLin.layOut_setting_dialog.btn_maru_03).SetPos(new Vector2 (pos.x,372));
 			}
 						
 			// タップ終了.
@@ -378,13 +378,13 @@ namespace MilaLia
 
 				// スライダー調整.
 				pos.x = SlidMin + (PrileLin.NAFileSave.Inst().Option().bgm * x);
-				m_layout.GetButton((int)SETTING_DIALOG_UI.BAR_MUSIC).SetPos(new Vector2 (pos.x,210));
+				m_layout.GetButton((int)PrileLin.layOut_setting_dialog.btn_maru_01).SetPos(new Vector2 (pos.x,210));
 				
 				pos.x = SlidMin + (PrileLin.NAFileSave.Inst().Option().se * x);
-				m_layout.GetButton((int)SETTING_DIALOG_UI.BAR_SE).SetPos(new Vector2 (pos.x,290));
+				m_layout.GetButton((int)PrileLin.layOut_setting_dialog.btn_maru_02).SetPos(new Vector2 (pos.x,290));
 				
 				pos.x = SlidMin + (PrileLin.NAFileSave.Inst().Option().voice * x);
-				m_layout.GetButton((int)SETTING_DIALOG_UI.BAR_VOICE).SetPos(new Vector2 (pos.x,372));
+				m_layout.GetButton((int)PrileLin.layOut_setting_dialog.btn_maru_03).SetPos(new Vector2 (pos.x,372));
 				
 				
 			}
@@ -394,13 +394,13 @@ namespace MilaLia
 		private void TapButton(PrileLin.NAButton button){
 			// 変数分岐.
 			switch(button.GetVarInt()){
-			case (int)SETTING_DIALOG_UI.BAR_MUSIC:
+			case (int)PrileLin.layOut_setting_dialog.btn_maru_01:
 				m_slidFlg[0] = true;
 				break;
-			case (int)SETTING_DIALOG_UI.BAR_SE:
+			case (int)PrileLin.layOut_setting_dialog.btn_maru_02:
 				m_slidFlg[1] = true;
 				break;
-			case (int)SETTING_DIALOG_UI.BAR_VOICE:
+			case (int)PrileLin.layOut_setting_dialog.btn_maru_03:
 				m_slidFlg[2] = true;
 				break;
 			}
@@ -412,29 +412,29 @@ namespace MilaLia
 			// 変数分岐.
 			switch(button.GetVarInt())
 			{
-			case (int)SETTING_DIALOG_UI.CLOSE:
+			case (int)PrileLin.layOut_setting_dialog.btn_dialog_m0:
 				// Optionの保存.
 				PrileLin.NAFileSave.Inst().FileSave(PrileLin.NAFileSave.Type.Option);
 					PrileLin.CommonSE.Inst().Play(PrileLin.CommonSE.SE_TYPE.SE005);
 				m_result = PrileLin.DialogBase.emResult.Yes;
 				break;
 				
-			case (int)SETTING_DIALOG_UI.SPEED_0:
+			case (int)PrileLin.layOut_setting_dialog.btn_low:
 				PrileLin.CommonSE.Inst().Play(PrileLin.CommonSE.SE_TYPE.SE001);
 				PrileLin.NAFileSave.Inst().Option().msg = 0;
 				break;
 			
-			case (int)SETTING_DIALOG_UI.SPEED_1:
+			case (int)PrileLin.layOut_setting_dialog.btn_normal:
 				PrileLin.CommonSE.Inst().Play(PrileLin.CommonSE.SE_TYPE.SE001);
 				PrileLin.NAFileSave.Inst().Option().msg = 1;
 				break;
 				
-			case (int)SETTING_DIALOG_UI.SPEED_2:
+			case (int)PrileLin.layOut_setting_dialog.btn_quick:
 				PrileLin.CommonSE.Inst().Play(PrileLin.CommonSE.SE_TYPE.SE001);
 				PrileLin.NAFileSave.Inst().Option().msg = 2;
 				break;
 				
-			case (int)SETTING_DIALOG_UI.SPEED_3:
+			case (int)PrileLin.layOut_setting_dialog.btn_fast:
 				PrileLin.CommonSE.Inst().Play(PrileLin.CommonSE.SE_TYPE.SE001);
 				PrileLin.NAFileSave.Inst().Option().msg = 3;
 				break;

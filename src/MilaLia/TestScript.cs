@@ -354,7 +354,7 @@ namespace MilaLia{
 		}
 		
 		private void Change(){
-			m_scene.ChangeScene( new ScriptStart( this.m_scene ) );
+			m_scene.ChangeScene( new ScriptStart( this.m_scene, null, false ) );
 			m_mainFunc = null;
 		}
 		

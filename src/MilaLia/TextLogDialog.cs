@@ -1,6 +1,5 @@
 using UnityEngine;
 using PrileLin;
-using NAUtil;
 
 namespace MilaLia
 {
@@ -87,7 +86,7 @@ namespace MilaLia
 			for(int i=0; i<m_text.Length; i++)
 			{
 				m_text[i] = new NATextMesh();
-				m_text[i].Align(NATextMesh.TEXTALIGN_LEFT);
+				m_text[i].Align((int)NATextMesh.AlignType.LEFT);
 				m_text[i].ColorNo(0);
 				m_text[i].FontSize(11);
 				m_text[i].Parent(m_parent);

@@ -463,7 +463,7 @@ namespace PrileLin {
 		void ReAccess() {
 			// 同じシーンならそのままシーン再入
 			if( m_scene.Fade.Alpha() == m_scene.Fade.AlphaMin() ) {
-				MilaLia.NADebug.Log( "同じシーンに入り直します" );
+				NADebug.Log( "同じシーンに入り直します" );
 				
 				ResetSubState();
 				m_scene.ChangeNowScene();
@@ -514,7 +514,7 @@ namespace PrileLin {
 				}
 				// またエラーが発生した
 				else {
-					MilaLia.NADebug.Log( "再エラー" );
+					NADebug.Log( "再エラー" );
 					// Reopens without text; a Large Retry dialog shows Yes and No again.
 					Open( emType.OK , emSize.Large );
 					m_proc_type = ProcType.Wait;

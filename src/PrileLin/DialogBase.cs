@@ -21,6 +21,8 @@ namespace PrileLin {
 		static private bool m_isOpen;
 		protected GameObject m_parent = null;
 		protected bool m_stop_se = false;
+		// レイアウトの奥行き：シーン（0）より手前、上に開くダイアログ（5、CommonDialog 10）より奥
+		protected const float LAY_DEPTH = 3.0f;
 
 		//proparty--------------
 		public emResult Result {

@@ -197,7 +197,7 @@ namespace PrileLin
 					m_result = emResult.No;
 
 					// SE 次へをした
-					SE.CommonSE.Inst().Play(SE.CommonSE.SE_TYPE.SE003);
+					PrileLin.CommonSE.Inst().Play(PrileLin.CommonSE.SE_TYPE.SE003);
 				}
 				break;
 
@@ -205,7 +205,7 @@ namespace PrileLin
 				{
 					m_result = emResult.Yes;					
 					// SE タイトル画面へ進行
-					SE.CommonSE.Inst().Play(SE.CommonSE.SE_TYPE.SE008);	
+					PrileLin.CommonSE.Inst().Play(PrileLin.CommonSE.SE_TYPE.SE008);	
 
 					//強制スリープ解除
 					Screen.sleepTimeout = SleepTimeout.SystemSetting;

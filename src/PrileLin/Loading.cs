@@ -99,14 +99,14 @@ namespace PrileLin
 
 			//DB通信用アイコン
 			NAMesh mesh = m_layout.GetMesh( 1 );
-			m_layout.GetMesh( 1 ).Anchor( NAMesh.emAnchor.CENTER_MID );
+			m_layout.GetMesh( 1 ).Anchor( (int)NAMesh.AnchorType.MIDDLE_CENTER );
 			// Moves each icon's anchor to its centre and shifts it by half its UV size so it stays
 			// in the same place, which lets Proc scale it around its middle.
 			m_layout.GetMesh( 1 ).Pos( new Vector2( mesh.Pos().x + mesh.UV().width / 2, mesh.Pos().y + mesh.UV().height / 2 ) );
 
 			//DB以外アイコン
 			mesh = m_layout.GetMesh( 2 );
-			m_layout.GetMesh( 2 ).Anchor( NAMesh.emAnchor.CENTER_MID );
+			m_layout.GetMesh( 2 ).Anchor( (int)NAMesh.AnchorType.MIDDLE_CENTER );
 			m_layout.GetMesh( 2 ).Pos( new Vector2( mesh.Pos().x + mesh.UV().width / 2, mesh.Pos().y + mesh.UV().height / 2 ) );
 
 			// Only mesh 2, the general icon, has stored positions; SetPos never moves the DB icon.

@@ -123,7 +123,7 @@ namespace PrileLin
 			m_layout.SetParent( m_parent , LAY_DEPTH );
 			// Button 2 is the OK button that starts handing out rewards.
 			m_layout.GetButton( 2 ).TextDraw("ＯＫ");
-			m_layout.GetButton( 2 ).TextColor( NATextMesh.ColorType.WHITE );
+			m_layout.GetButton( 2 ).TextColor( (int)NATextMesh.ColorType.WHITE );
 			
 			for( int i = 0; i < m_stampsID.Length; ++i)
 			{

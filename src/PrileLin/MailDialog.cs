@@ -97,7 +97,7 @@ namespace PrileLin
 			m_layout.SetParent( m_parent , LAY_DEPTH );
 
 			m_layout.GetButton( 2 ).TextDraw("とじる");
-			m_layout.GetButton( 2 ).TextColor( NATextMesh.ColorType.WHITE );
+			m_layout.GetButton( 2 ).TextColor( (int)NATextMesh.ColorType.WHITE );
 
 			//button set, 登録するのかしないのか
 			SetEntryText();
@@ -492,7 +492,7 @@ namespace PrileLin
 			}
 
 			m_layout.GetButton(3).TextDraw( entry_text );
-			m_layout.GetButton(3).TextColor( NATextMesh.ColorType.WHITE );
+			m_layout.GetButton(3).TextColor( (int)NATextMesh.ColorType.WHITE );
 			m_layout.GetButton(3).TextAlign( (int)NATextMesh.AnchorType.CENTER_MID );
 		}
 

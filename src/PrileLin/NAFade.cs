@@ -225,7 +225,7 @@ namespace PrileLin
 						m_alpha = m_alphaMin;
 						m_flg = false;
 						// Once the fade-out finishes, the loading indicator is turned on.
-						Loading.Inst().ON();
+						Loading.Inst().ON(true, false);
 					}
 				}
 				// The pixel index becomes a texel coordinate: column = index % 8, row = index / 8.

@@ -39,21 +39,21 @@ namespace PrileLin
 		List<NAMesh> m_gTextBoxs = new List<NAMesh>();
 		List<NATextMesh> m_gTextMeshs = new List<NATextMesh>();
 		readonly int[] m_gTextBoxsID = new int[]{
-			(int)COMMDefine.Resource2D.MESH_GTEXT000,
-			(int)COMMDefine.Resource2D.MESH_GTEXT001,
-			(int)COMMDefine.Resource2D.MESH_GTEXT002,
-			(int)COMMDefine.Resource2D.MESH_GTEXT003,
-			(int)COMMDefine.Resource2D.MESH_GTEXT004,
+			(int)layOut_dialog_silver.txtarea_g_01,
+			(int)layOut_dialog_silver.txtarea_g_02,
+			(int)layOut_dialog_silver.txtarea_g_03,
+			(int)layOut_dialog_silver.txtarea_g_04,
+			(int)layOut_dialog_silver.txtarea_g_05,
 		};
 
 		List<NAMesh> m_moneyTextBoxs = new List<NAMesh>();
 		List<NATextMesh> m_moneyTextMeshs = new List<NATextMesh>();
 		readonly int[] m_moneyTextBoxsID = new int[]{
-			(int)COMMDefine.Resource2D.MESH_MONEYTEXT000,
-			(int)COMMDefine.Resource2D.MESH_MONEYTEXT001,
-			(int)COMMDefine.Resource2D.MESH_MONEYTEXT002,
-			(int)COMMDefine.Resource2D.MESH_MONEYTEXT003,
-			(int)COMMDefine.Resource2D.MESH_MONEYTEXT004,
+			(int)layOut_dialog_silver.txtarea_price_01,
+			(int)layOut_dialog_silver.txtarea_price_02,
+			(int)layOut_dialog_silver.txtarea_price_03,
+			(int)layOut_dialog_silver.txtarea_price_04,
+			(int)layOut_dialog_silver.txtarea_price_05,
 		};
 
 		Phase m_phaseType;
@@ -98,35 +98,35 @@ namespace PrileLin
 			m_layout.SetParent( m_parent, 5);
 
 			m_titleTextMesh = new NATextMesh();
-			m_titleTextMesh.SetPositionToNAMesh( m_layout.GetMesh((int)COMMDefine.Resource2D.MESH_TITLE),NATextMesh.AnchorType.CENTER_MID,true);
+			m_titleTextMesh.SetPositionToNAMesh( m_layout.GetMesh((int)layOut_dialog_silver.txtarea_title),NATextMesh.AnchorType.CENTER_MID,true);
 			m_titleTextMesh.FontSize( 15.0f );
 			m_titleTextMesh.Draw("Ｇ購入");
 
 			m_explanationTextMesh = new NATextMesh();
-			m_explanationTextMesh.SetPositionToNAMesh( m_layout.GetMesh((int)COMMDefine.Resource2D.PURCHASE_EXPLANATION_TEXT_MESH),NATextMesh.AnchorType.CENTER_MID,true);
-			m_explanationTextMesh.Align(NATextMesh.ALIGN_LEFT);
+			m_explanationTextMesh.SetPositionToNAMesh( m_layout.GetMesh((int)layOut_dialog_silver.txtarea_txt),NATextMesh.AnchorType.CENTER_MID,true);
+			m_explanationTextMesh.Align((int)NATextMesh.AlignType.LEFT);
 			m_explanationTextMesh.FontSize( 12.0f );
 			m_explanationTextMesh.Draw("購入したいＧを選んでください。");
 
 			UserInfo user_info = DataBase.Inst().User().User();
-			NAButton token_button = m_layout.GetButton((int)COMMDefine.Resource2D.NOW_TOKEN_BUTTON);
+			NAButton token_button = m_layout.GetButton((int)layOut_dialog_silver.btn_silver);
 			token_button.TextDraw ( user_info.silver.ToString() );
-			token_button.TextColor(NATextMesh.FONT_BIG);
-			token_button.ButtonType((int)NAButton.emType.TYPE_NOBUTTON);
+			token_button.TextColor((int)NATextMesh.ColorType.WHITE);
+			token_button.ButtonType(0);
 			token_button.SetValid( true );
 			//とじる
-			m_layout.GetButton((int)COMMDefine.Resource2D.BACK_BUTTON).TextDraw("とじる");
-			m_layout.GetButton((int)COMMDefine.Resource2D.BACK_BUTTON).TextColor(NATextMesh.FONT_BIG);
+			m_layout.GetButton((int)layOut_dialog_silver.btn_dialog_close).TextDraw("とじる");
+			m_layout.GetButton((int)layOut_dialog_silver.btn_dialog_close).TextColor((int)NATextMesh.ColorType.WHITE);
 
 			//特定商取引法
-			m_layout.GetButton((int)COMMDefine.Resource2D.OPEN_APP_UP).TextDraw("特定商取引法\nの表記");
-			m_layout.GetButton((int)COMMDefine.Resource2D.OPEN_APP_UP).TextColor(NATextMesh.FONT_BIG);
-			m_layout.GetButton((int)COMMDefine.Resource2D.OPEN_APP_UP).TextFontSize(8.0f);
+			m_layout.GetButton((int)layOut_dialog_silver.btn_dialog_info).TextDraw("特定商取引法\nの表記");
+			m_layout.GetButton((int)layOut_dialog_silver.btn_dialog_info).TextColor((int)NATextMesh.ColorType.WHITE);
+			m_layout.GetButton((int)layOut_dialog_silver.btn_dialog_info).TextFontSize(8.0f);
 
 			//資金決済法
-			m_layout.GetButton((int)COMMDefine.Resource2D.OPEN_APP_DOWN).TextDraw("資金決済法\nに基づく表示");
-			m_layout.GetButton((int)COMMDefine.Resource2D.OPEN_APP_DOWN).TextColor(NATextMesh.FONT_BIG);
-			m_layout.GetButton((int)COMMDefine.Resource2D.OPEN_APP_DOWN).TextFontSize(8.0f);
+			m_layout.GetButton((int)layOut_dialog_silver.btn_dialog_info_01).TextDraw("資金決済法\nに基づく表示");
+			m_layout.GetButton((int)layOut_dialog_silver.btn_dialog_info_01).TextColor((int)NATextMesh.ColorType.WHITE);
+			m_layout.GetButton((int)layOut_dialog_silver.btn_dialog_info_01).TextFontSize(8.0f);
 
 			// Both lists start from PRICE_LIST as placeholders until server values replace them;
 			// they are cloned so those later writes never change the shared array.
@@ -263,7 +263,7 @@ namespace PrileLin
 			m_id = button.GetVarInt();
 
 			// Back closes with Yes right away and plays a different sound from every other button.
-			if( m_id == (int)COMMDefine.Resource2D.BACK_BUTTON ){
+			if( m_id == (int)layOut_dialog_silver.btn_dialog_close ){
 				m_result = emResult.Yes;
 				CommonSE.Inst().Play(CommonSE.SE_TYPE.SE005);
 				return;
@@ -273,30 +273,30 @@ namespace PrileLin
 			switch(m_id){
 			// Each buy button maps to a fixed product index, 0 to 4, used later by CheckSNO and
 			// updateCache.
-			case (int)COMMDefine.Resource2D.BUY_BUTTON_5:		//Ｇ購入
+			case (int)layOut_dialog_silver.btn_silver_waku_01:		//Ｇ購入
 				m_selectedPurchaseIndex = 0;
 				this.HspReturn();
 				break;
-			case (int)COMMDefine.Resource2D.BUY_BUTTON_24:		//Ｇ購入
+			case (int)layOut_dialog_silver.btn_silver_waku_02:		//Ｇ購入
 				m_selectedPurchaseIndex = 1;
 				this.HspReturn();
 				break;
-			case (int)COMMDefine.Resource2D.BUY_BUTTON_60:		//Ｇ購入
+			case (int)layOut_dialog_silver.btn_silver_waku_03:		//Ｇ購入
 				m_selectedPurchaseIndex = 2;
 				this.HspReturn();
 				break;
-			case (int)COMMDefine.Resource2D.BUY_BUTTON_136:		//Ｇ購入
+			case (int)layOut_dialog_silver.btn_silver_waku_04:		//Ｇ購入
 				m_selectedPurchaseIndex = 3;
 				this.HspReturn();
 				break;
-			case (int)COMMDefine.Resource2D.BUY_BUTTON_290:		//Ｇ購入
+			case (int)layOut_dialog_silver.btn_silver_waku_05:		//Ｇ購入
 				m_selectedPurchaseIndex = 4;
 				this.HspReturn();
 				break;
-			case (int)COMMDefine.Resource2D.OPEN_APP_UP:		//特定商取引法の表記
+			case (int)layOut_dialog_silver.btn_dialog_info:		//特定商取引法の表記
 				NAHsp.WebView("http://static.gameportal.example/help/legal.html");
 				break;
-			case (int)COMMDefine.Resource2D.OPEN_APP_DOWN:		//資金決済法の表記
+			case (int)layOut_dialog_silver.btn_dialog_info_01:		//資金決済法の表記
 				NAHsp.WebView("http://help.gameportal.example/help/disp/index.nhn?bbsid=2028&docid=7710975");
 				break;
 			}
@@ -318,11 +318,11 @@ namespace PrileLin
 			m_id = -1;
 
 			UserInfo user_info = DataBase.Inst().User().User();
-			NAButton token_button = m_layout.GetButton((int)COMMDefine.Resource2D.NOW_TOKEN_BUTTON);
+			NAButton token_button = m_layout.GetButton((int)layOut_dialog_silver.btn_silver);
 			token_button.TextDraw ( user_info.silver.ToString() );
 			token_button.SetValid( true );	
 			if( m_type == emType.Shortage ){
-				m_explanationTextMesh.Align(NATextMesh.ALIGN_LEFT);
+				m_explanationTextMesh.Align((int)NATextMesh.AlignType.LEFT);
 				m_explanationTextMesh.Draw("Ｇが不足しています。購入してください。\n（未成年者の方は、購入前に保護者の許可を得てください。）" );
 			}
 			//年齢確認

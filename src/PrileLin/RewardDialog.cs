@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using MilaLia;
-using Network;
 
 namespace PrileLin
 {
@@ -198,7 +197,7 @@ namespace PrileLin
 			Open();
 			
 			// SE 報酬アイテムが出てきます。
-			SE.CommonSE.Inst().Play(SE.CommonSE.SE_TYPE.SE011);
+			PrileLin.CommonSE.Inst().Play(PrileLin.CommonSE.SE_TYPE.SE011);
 		}
 
 		public void Open(LoginBonusInfo bonusinfo, int bonusuIndex)
@@ -239,7 +238,7 @@ namespace PrileLin
 
 			//効果音を出す
 			// SE 報酬アイテムが出てきます。
-			SE.CommonSE.Inst().Play(SE.CommonSE.SE_TYPE.SE011);
+			PrileLin.CommonSE.Inst().Play(PrileLin.CommonSE.SE_TYPE.SE011);
 		}
 
 
@@ -423,7 +422,7 @@ namespace PrileLin
 		protected override void OnButton(NAButton button)
 		{
 			// SE ストーリー進行とメニューをした
-			SE.CommonSE.Inst().Play(SE.CommonSE.SE_TYPE.SE001);
+			PrileLin.CommonSE.Inst().Play(PrileLin.CommonSE.SE_TYPE.SE001);
 			
 			switch (button.GetVarInt())
 			{
@@ -704,7 +703,7 @@ namespace PrileLin
 				string title = story.title;
 				string title2 = string.Empty;
 				
-				string story_name = type == COMMDefine.StoryType.PROLOGUE ? "プロローグ" : "本編";
+				string story_name = type == COMMDefine.StoryType.Prologue ? "プロローグ" : "本編";
 
 				// Label 3 is treated as the second half: the route name is added to the title and
 				// "後編" is used in the unlock line.
@@ -726,7 +725,7 @@ namespace PrileLin
 				m_textMeshs[1].FontSize(13);
 				m_textMeshs[1].Parent(m_parent);
 
-				if (type != COMMDefine.StoryType.PROLOGUE)
+				if (type != COMMDefine.StoryType.Prologue)
 				{
 					story_name = story_name + "・" +( story.label == 3 ? "後編" : "前編");
 				}

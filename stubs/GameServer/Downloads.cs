@@ -1,0 +1,224 @@
+// Stand-in for the game's download server (GameState.DL_URL) and banner host: the version list, the
+// master zips, a zip per downloadable item built at run time from data/, and blank placeholders for
+// the art, sound and movie files that don't exist. Answered by path, whatever the base.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Text;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	class Downloads
+	{
+		// Every picture is this PNG: GetImageData refuses 8x8 and smaller (Unity's error image). The
+		// .unity3d asset bundles are served as the same PNG bytes; the engine stand-in reads them.
+		static readonly byte[] PNG = Png( 16, 16 );
+		// Sound is a few silent MPEG-1 Layer III frames (about a quarter second).
+		static readonly byte[] MP3 = Mp3( 10 );
+
+		Catalogue		m_cat;
+		string			m_dataDir;
+
+		public Downloads( Catalogue cat, string dataDir )
+		{
+			m_cat = cat;
+			m_dataDir = dataDir;
+		}
+
+		// null: nothing at this path.
+		public Reply Answer( string path )
+		{
+			string[] seg = path.Split( '/', StringSplitOptions.RemoveEmptyEntries );
+			if( seg.Length == 0 ) return null;
+			string file = seg[seg.Length - 1], dir = seg.Length > 1 ? seg[seg.Length - 2] : string.Empty;
+			if( file == "ver.txt" && dir == "ver" ) return new Reply( 200, "text/plain; charset=utf-8", VerTxt() );
+			if( file.EndsWith( ".zip" ) ){
+				Dictionary<string, byte[]> entries = ZipEntries( dir, file.Substring( 0, file.Length - 4 ) );
+				return entries == null ? null : new Reply( 200, "application/zip", Zip( entries ) );
+			}
+			byte[] blank = Placeholder( file );
+			if( blank == null ) return null;
+			string type = file.EndsWith( ".png" ) ? "image/png" : file.EndsWith( ".mp3" ) ? "audio/mpeg" : file.EndsWith( ".mp4" ) ? "video/mp4" : "application/octet-stream";
+			return new Reply( 200, type, blank );
+		}
+
+		static byte[] Placeholder( string file )
+		{
+			switch( Path.GetExtension( file ) ){
+				case ".png":
+				case ".unity3d":	return PNG;
+				case ".mp3":		return MP3;
+				case ".mp4":		return new byte[0];
+			}
+			return null;
+		}
+
+		// android/ver/ver.txt: the data version and the master zips, in the shape of save/ver.txt
+		// (NAFileSave.VersionListLoad). A master zip is named <type>_<version>.zip.
+		byte[] VerTxt()
+		{
+			JsonObject ver = new JsonObject {
+				["ver"] = m_cat.DataVer,
+				["master"] = new JsonArray( m_cat.List( "masters" ).Select( m => (JsonNode)new JsonObject {
+					["fn"] = Catalogue.Str( m["name"] ) + "_" + m_cat.DataVer + ".zip",
+				} ).ToArray() ),
+			};
+			return Encoding.UTF8.GetBytes( ver.ToJsonString() );
+		}
+
+		// The files of a zip, by the folder getDLDest names (dl/<list>/<id>.zip) or master/.
+		Dictionary<string, byte[]> ZipEntries( string dir, string name )
+		{
+			Dictionary<string, byte[]> e = new Dictionary<string, byte[]>();
+			JsonNode n;
+			switch( dir ){
+				case "master":
+					n = m_cat.Master( name.Substring( 0, Math.Max( 0, name.LastIndexOf( '_' ) ) ) );
+					if( n == null ) return null;
+					foreach( JsonNode f in n["files"].AsArray() ) e[ Catalogue.Str( f ) ] = Placeholder( Catalogue.Str( f ) ) ?? new byte[0];
+					return e;
+
+				// The story's scripts, one file per chapter and part, at the path SceneScript reads
+				// (script/<chara>/<kind>/<scriptfile>_NN_PPA.nasb), and its voice folder.
+				case "stories":
+					n = m_cat.Story( name );
+					if( n == null ) return null;
+					string sf = Catalogue.Str( n["scriptfile"] );
+					byte[] nasb = Nasb.Build( JsonNode.Parse( File.ReadAllText( Path.Combine( m_dataDir, Catalogue.Str( n["script"] ) ) ) ) );
+					for( int ch = 1; ch <= Catalogue.Int( n["chaptercnt"] ); ch++ ){
+						for( int pt = 1; pt <= Catalogue.Int( n["partcnt"] ); pt++ ){
+							e[ "script/" + sf.Substring( 0, 3 ) + "/" + sf.Substring( sf.Length - 3 ) + "/" + sf + "_" + ch.ToString( "D2" ) + "_" + pt.ToString( "D2" ) + "A.nasb" ] = nasb;
+						}
+					}
+					e[ Catalogue.Str( n["voicedir"] ) + "/" + sf + "_01.mp3" ] = MP3;
+					return e;
+
+				// A still: its header (SceneStill, HeaderLoad.Type.Still), its caption script and picture.
+				case "stills":
+					n = m_cat.Collection( 1, name );
+					if( n == null ) return null;
+					e[ "still/header/" + name + ".dat" ] = Header( new JsonObject { ["file"] = "still/script/" + name, ["img0"] = "Texture/still/" + name } );
+					e[ "still/script/" + name + ".nasb" ] = Nasb.Build( new[] {
+						"text_name=\"" + CharaName( n ) + "\"",
+						"text_print=\"" + Catalogue.Str( n["text"] ) + "▼\"",
+					} );
+					e[ "Texture/still/" + name + ".unity3d" ] = PNG;
+					return e;
+
+				// A voice or cd: its header (SceneVoice, HeaderLoad.Type.CD) and its sound.
+				case "voices":
+				case "cds":
+					n = m_cat.Collection( dir == "voices" ? 4 : 5, name );
+					if( n == null ) return null;
+					string sound = dir == "voices" ? "sound/voice/" + name.Split( '_' )[1] + "/" + name : "sound/cd/" + name;
+					e[ "cd/header/" + name + ".dat" ] = Header( new JsonObject { ["file"] = sound } );
+					e[ sound + ".mp3" ] = MP3;
+					return e;
+
+				// A film: the picture the collection checks for (CollectionAnimeFilm).
+				case "films":
+					if( m_cat.Collection( 3, name ) == null ) return null;
+					e[ "Texture/animefilm/" + name + ".unity3d" ] = PNG;
+					return e;
+			}
+			return null;
+		}
+
+		string CharaName( JsonNode item )
+		{
+			JsonNode c = m_cat.Find( "charactermst", "characterid", item["characterid"].ToString() );
+			return c == null ? string.Empty : Catalogue.Str( c["name"] );
+		}
+
+		// Header files are JSON text, like ver.txt.
+		static byte[] Header( JsonObject h )
+		{
+			return Encoding.UTF8.GetBytes( h.ToJsonString() );
+		}
+
+		static byte[] Zip( Dictionary<string, byte[]> entries )
+		{
+			MemoryStream ms = new MemoryStream();
+			using( ZipArchive zip = new ZipArchive( ms, ZipArchiveMode.Create, true ) ){
+				foreach( KeyValuePair<string, byte[]> kv in entries ){
+					using( Stream s = zip.CreateEntry( kv.Key ).Open() ) s.Write( kv.Value, 0, kv.Value.Length );
+				}
+			}
+			return ms.ToArray();
+		}
+
+		//------------------------------------------------------------------
+		// A grey RGBA PNG.
+		static byte[] Png( int w, int h )
+		{
+			byte[] raw = new byte[h * (1 + w * 4)];
+			for( int y = 0; y < h; y++ ){
+				for( int x = 0; x < w; x++ ){
+					int p = y * (1 + w * 4) + 1 + x * 4;
+					raw[p] = raw[p + 1] = raw[p + 2] = 0x80;
+					raw[p + 3] = 0xFF;
+				}
+			}
+			MemoryStream z = new MemoryStream();
+			using( ZLibStream zs = new ZLibStream( z, CompressionLevel.Optimal, true ) ) zs.Write( raw, 0, raw.Length );
+
+			MemoryStream png = new MemoryStream();
+			png.Write( new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A } );
+			byte[] ihdr = new byte[13];
+			BigEndian( ihdr, 0, w );
+			BigEndian( ihdr, 4, h );
+			ihdr[8] = 8;		// bit depth
+			ihdr[9] = 6;		// RGBA
+			Chunk( png, "IHDR", ihdr );
+			Chunk( png, "IDAT", z.ToArray() );
+			Chunk( png, "IEND", new byte[0] );
+			return png.ToArray();
+		}
+
+		static void Chunk( MemoryStream png, string type, byte[] data )
+		{
+			byte[] len = new byte[4], crc = new byte[4];
+			BigEndian( len, 0, data.Length );
+			byte[] body = Encoding.ASCII.GetBytes( type ).Concat( data ).ToArray();
+			BigEndian( crc, 0, (int)Crc32( body ) );
+			png.Write( len );
+			png.Write( body );
+			png.Write( crc );
+		}
+
+		static void BigEndian( byte[] b, int at, int v )
+		{
+			b[at] = (byte)(v >> 24);
+			b[at + 1] = (byte)(v >> 16);
+			b[at + 2] = (byte)(v >> 8);
+			b[at + 3] = (byte)v;
+		}
+
+		static uint Crc32( byte[] data )
+		{
+			uint crc = 0xFFFFFFFF;
+			foreach( byte b in data ){
+				crc ^= b;
+				for( int k = 0; k < 8; k++ ) crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
+			}
+			return ~crc;
+		}
+
+		// MPEG-1 Layer III, 128 kbit/s, 44.1 kHz, mono: 417-byte frames whose side information is all
+		// zero, which decode to silence.
+		static byte[] Mp3( int frames )
+		{
+			byte[] mp3 = new byte[frames * 417];
+			for( int i = 0; i < frames; i++ ){
+				mp3[i * 417] = 0xFF;
+				mp3[i * 417 + 1] = 0xFB;
+				mp3[i * 417 + 2] = 0x90;
+				mp3[i * 417 + 3] = 0xC0;
+			}
+			return mp3;
+		}
+	}
+}

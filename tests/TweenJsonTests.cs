@@ -1,0 +1,136 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using CyneVia;
+using PrileLin;
+using UnityEngine;
+using Xunit;
+
+// The script engine's moves (GoKit tweens, the wipe) and the JSON the game reads (server replies, ver.txt).
+// Host frames and Application.persistentDataPath are global, so these share the collection of the other tests that use them.
+[Collection("UnityHost")]
+public class TweenJsonTests
+{
+	// One frame as the Player runs it: the part's Proc (from the engine's Update), then the frame tick that moves the tweens.
+	private static void Frame(Action proc)
+	{
+		Host.BeginFrame();
+		proc();
+		Host.Update();
+	}
+
+	[Fact]
+	public void PopWindowScalesInAndReleasesTheEngineWaitFromItsCallback()
+	{
+		Material mat = new Material(Shader.Find("Unlit/Transparent"));
+		mat.mainTexture = new Texture2D(256, 256, TextureFormat.RGBA32, false);
+		ScriptPopWindow pop = new ScriptPopWindow();
+		pop.Load(mat);
+		Transform win = GameObject.Find("Pop Window").transform;
+		try {
+			// Tag 46: scale the pop-up in over 0.5 s, 15 frames at 30 fps.
+			pop.TagType(46, new string[] { "46", "0", "0.5" });
+			for (int i = 0; i < 8; i++) Frame(pop.Proc);
+			Assert.False(pop.EndFlg());
+			Assert.InRange(win.localScale.x, 0.5f, 0.55f);
+
+			int frames = 8;
+			while (!pop.EndFlg() && frames < 30) {
+				Frame(pop.Proc);
+				frames++;
+			}
+			Assert.InRange(frames, 15, 16);
+			Assert.Equal(1f, win.localScale.x);
+			Assert.Equal(1f, win.localScale.y);
+			Assert.Equal(0, Go.tweenCount);
+		} finally {
+			pop.Release();
+		}
+	}
+
+	[Fact]
+	public void FadeTagHoldsTheScriptForThirtyFramesOfWipe()
+	{
+		ScriptFade fade = new ScriptFade();
+		try {
+			// Tag 10 with type 0 wipes the screen to black over 30 frames.
+			fade.TagType(10, "0");
+			for (int i = 0; i < 29; i++) {
+				fade.Proc();
+				Assert.False(fade.EndFlg());
+			}
+			fade.Proc();
+			Assert.True(fade.EndFlg());
+
+			// The engine's own fade steps pass "15", which names no wipe: nothing to wait for.
+			fade.TagType(9, "15");
+			Assert.True(fade.EndFlg());
+		} finally {
+			fade.Release();
+		}
+	}
+
+	[Fact]
+	public void LoginReplyIsReadIntoTheLoginData()
+	{
+		GameServer.Server server = new GameServer.Server((string)null);
+		server.Log = null;
+		int port = server.Start(0);
+		try {
+			DataBase db = DataBase.Inst();
+			db.ChangeURL("127.0.0.1:" + port);
+			Action login = () => {
+				db.Login().m_command = "login.privilix?sno=4711&ticket=t&appver=2015111201&dataver=2013111501&os=1&s=1";
+				Assert.True(db.Access(DataBase.Type.Login, false));
+				Stopwatch sw = Stopwatch.StartNew();
+				while (!db.IsDone(false)) {
+					Assert.True(sw.ElapsedMilliseconds < 10000, "no reply");
+					Thread.Sleep(5);
+				}
+				Assert.False(db.ErrorFlag());
+				Assert.Equal(0, db.ErrorCode());
+			};
+
+			login();
+			string uid = db.Login().UID();
+			Assert.False(string.IsNullOrEmpty(uid));
+			login();
+			Assert.Equal(uid, db.Login().UID());
+			// The reply's session number becomes the "s" of every later request.
+			Assert.Equal("2", DBGDefine.CODING);
+		} finally {
+			server.Stop();
+		}
+	}
+
+	[Fact]
+	public void VersionListWrittenWithTrailingCommasReadsBack()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "tweenjson-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(Path.Combine(dir, "save"));
+		Host.PersistentDataPath = dir;
+		try {
+			NAFileSave a = new NAFileSave();
+			a.VersionListLoad();
+			VerList v = a.VersionList();
+			v.ver = "2013111501";
+			v.master.Add("master/storymst.dat");
+			v.still.Add(new FileData { ver = "3", name = "still_0012" });
+			v.still.Add(new FileData { ver = "1", name = "still_0013" });
+			a.VersionListSave();
+
+			NAFileSave b = new NAFileSave();
+			b.VersionListLoad();
+			VerList r = b.VersionList();
+			Assert.Equal("2013111501", r.ver);
+			Assert.Equal(new[] { "storymst.dat" }, r.master);
+			Assert.Equal(2, r.still.Count);
+			Assert.Equal("still_0013", r.still[1].name);
+			Assert.Equal("1", r.still[1].ver);
+			Assert.Empty(r.story);
+		} finally {
+			Directory.Delete(dir, true);
+		}
+	}
+}
