@@ -141,7 +141,7 @@ public class HspTests
 	{
 		Environment.SetEnvironmentVariable("HSP_MEMBER_NO", "20000002");
 		string output = Play("ToastGameExample", PAGES,
-			"click Core", "click Login", "wait 4", "dump", "click Logout", "wait 4", "dump", "click Back to main", "dump");
+			"click Core", "click Login", "wait 4", "dump", "click Logout", "wait 4", "dump", "click Back to main", "wait 1", "dump");
 
 		Assert.Contains("[Member No]\\n20000002\\n[Ticket]\\nSTANDIN-TICKET\\n[Is Logged in]\\nTrue", output);
 		Assert.Contains("[Is Logged in]\\nFalse", output);

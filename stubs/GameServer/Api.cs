@@ -53,6 +53,7 @@ namespace GameServer
 		Store			m_store;
 		Random			m_random = new Random();
 		object			m_lock = new object();
+		string			m_host;
 
 		public Api( Catalogue cat, Store store )
 		{
@@ -60,11 +61,13 @@ namespace GameServer
 			m_store = store;
 		}
 
-		// UTF-8 JSON, no BOM: Procurios fails on one.
-		public byte[] Answer( string name, Dictionary<string, string> q )
+		// UTF-8 JSON, no BOM: Procurios fails on one. host is the one the client asked for; the
+		// download addresses handed out name it, so they reach this server the same way.
+		public byte[] Answer( string name, Dictionary<string, string> q, string host )
 		{
 			JsonObject r;
 			lock( m_lock ){
+				m_host = host;
 				try {
 					r = Call( name, q );
 					m_store.Save();
@@ -116,7 +119,10 @@ namespace GameServer
 					r["prodlist"] = new JsonArray( m_cat.List( "products" ).Select( p => p.DeepClone() ).ToArray() );
 					break;
 				case "getDLDest":		DLDest( User( q ), Num( q, "itemtype" ), Arg( q, "itemid" ), r ); break;
-				case "completeDL":		DLDest( User( q ), Num( q, "itemtype" ), Arg( q, "itemid" ), new JsonObject() ); break;
+				case "completeDL":
+					// Nothing to keep; SceneVoiceDownLoad reports a cd as a voice (kind 4) too.
+					User( q );
+					break;
 				case "getCpTarget":
 					User( q );
 					if( m_cat.Root["campaigninfo"] == null ) throw new Fail( E_NOTYET, "現在キャンペーンは行っていません。" );
@@ -515,8 +521,9 @@ namespace GameServer
 			r["user"] = new JsonObject { ["ticket"] = a.ticket };
 		}
 
-		// getDLDest.privilix (and completeDL): the zip of an item the player has, under the download
-		// base (itemtype as GetDlDestInterface.ItemType: 0 story, 1 still, 3 film, 4 voice, 5 cd).
+		// getDLDest.privilix: the full URL of the zip of an item the player has, which
+		// NAFileUpData fetches as it is (itemtype as GetDlDestInterface.ItemType: 0 story, 1 still,
+		// 3 film, 4 voice, 5 cd).
 		void DLDest( Account a, int itemtype, string id, JsonObject r )
 		{
 			string dir, ver;
@@ -531,7 +538,7 @@ namespace GameServer
 				dir = Catalogue.COLLECTION[itemtype][0];
 				ver = Str( c["ver"] );
 			}
-			r["downloadpass"] = "dl/" + dir + "/" + id + ".zip";
+			r["downloadpass"] = "http://" + m_host + "/dl/" + dir + "/" + id + ".zip";
 			r["ver"] = ver;
 		}
 

@@ -18,6 +18,18 @@ namespace GameServer
 		public Catalogue( string dataDir )
 		{
 			m_root = JsonNode.Parse( File.ReadAllText( Path.Combine( dataDir, "catalogue.json" ) ) ).AsObject();
+			Walk( m_root );
+		}
+
+		// A parsed node fills itself on first use; filled once here, the catalogue is only read after,
+		// from any thread.
+		static void Walk( JsonNode n )
+		{
+			if( n is JsonObject o ){
+				foreach( KeyValuePair<string, JsonNode> p in o ) Walk( p.Value );
+			} else if( n is JsonArray a ){
+				foreach( JsonNode x in a ) Walk( x );
+			}
 		}
 
 		public JsonObject Root { get { return m_root; } }

@@ -89,32 +89,41 @@ namespace GameServer
 			}
 		}
 
-		// One request per connection; the reply closes it.
+		// One request per connection; the reply closes it. A client gone before its reply (the game
+		// disposes a WWW it stops waiting for) only ends that connection.
 		void Serve( TcpClient client )
 		{
-			using( client )
-			using( NetworkStream stream = client.GetStream() ){
-				string head = ReadHead( stream );
-				if( head == null ) return;
-				string[] line = head.Split( "\r\n" )[0].Split( ' ' );
-				Reply reply;
-				string path = string.Empty;
-				if( line.Length != 3 || !line[2].StartsWith( "HTTP/" ) ){
-					reply = Text( 400, "bad request" );
-				} else if( line[0] != "GET" && line[0] != "HEAD" ){
-					reply = Text( 405, "GET only" );
-				} else {
-					path = PathOf( line[1] );
-					string query = line[1].IndexOf( '?' ) >= 0 ? line[1].Substring( line[1].IndexOf( '?' ) + 1 ) : string.Empty;
-					reply = Answer( path, query );
-				}
-				Write( stream, reply, line[0] == "HEAD" );
-				Action<string> log = Log;
-				if( log != null ) log( line[0] + " " + path + " -> " + reply.status + " " + reply.body.Length + "b" );
+			try {
+				Serve( client.GetStream() );
+			} catch( IOException ) {
+			} catch( SocketException ) {
+			} finally {
+				client.Close();
 			}
 		}
 
-		Reply Answer( string path, string query )
+		void Serve( NetworkStream stream )
+		{
+			string head = ReadHead( stream );
+			if( head == null ) return;
+			string[] line = head.Split( "\r\n" )[0].Split( ' ' );
+			Reply reply;
+			string path = string.Empty;
+			if( line.Length != 3 || !line[2].StartsWith( "HTTP/" ) ){
+				reply = Text( 400, "bad request" );
+			} else if( line[0] != "GET" && line[0] != "HEAD" ){
+				reply = Text( 405, "GET only" );
+			} else {
+				path = PathOf( line[1] );
+				string query = line[1].IndexOf( '?' ) >= 0 ? line[1].Substring( line[1].IndexOf( '?' ) + 1 ) : string.Empty;
+				reply = Answer( path, query, HostOf( line[1], head ) );
+			}
+			Write( stream, reply, line[0] == "HEAD" );
+			Action<string> log = Log;
+			if( log != null ) log( line[0] + " " + path + " -> " + reply.status + " " + reply.body.Length + "b" );
+		}
+
+		Reply Answer( string path, string query, string host )
 		{
 			string name = path.Substring( path.LastIndexOf( '/' ) + 1 );
 			// The game server's requests end .nhn or .privilix, whatever prefix the base URL has.
@@ -124,7 +133,7 @@ namespace GameServer
 				if( name == "showCodeInput" ){
 					return new Reply( 200, "text/html; charset=utf-8", Encoding.UTF8.GetBytes( m_api.CodePage( q ) ) );
 				}
-				return new Reply( 200, "application/json; charset=utf-8", m_api.Answer( name, q ) );
+				return new Reply( 200, "application/json; charset=utf-8", m_api.Answer( name, q, host ) );
 			}
 			Reply file = m_dl.Answer( path );
 			return file ?? Text( 404, "not found: " + path );
@@ -146,6 +155,21 @@ namespace GameServer
 				target = slash >= 0 ? target.Substring( slash ) : "/";
 			}
 			return target;
+		}
+
+		// The host the client asked for: the proxy form's, else the Host header, else this server.
+		string HostOf( string target, string head )
+		{
+			int scheme = target.IndexOf( "://" );
+			if( scheme >= 0 ){
+				string rest = target.Substring( scheme + 3 );
+				int end = rest.IndexOfAny( new[] { '/', '?' } );
+				return end >= 0 ? rest.Substring( 0, end ) : rest;
+			}
+			foreach( string h in head.Split( "\r\n" ) ){
+				if( h.StartsWith( "Host:", StringComparison.OrdinalIgnoreCase ) ) return h.Substring( 5 ).Trim();
+			}
+			return "127.0.0.1:" + Port;
 		}
 
 		// The game escapes nothing but names and the "|" of kind, which it writes as %XX of each UTF-8
