@@ -47,8 +47,9 @@ public static class NATouch
 			m_action = 2;
 			m_pos = Design( Input.mousePosition );
 		}else{
-			// 離している間は最後の位置のまま
+			// 離している間は位置なし (SceneMng.DBGTouch は 0 を触れていないと読む)
 			m_action = 0;
+			m_pos = Vector2.zero;
 		}
 	}
 

@@ -96,7 +96,7 @@ public class BillingTests : IDisposable
 		Assert.Contains("text \"1200G\"", screen);
 
 		// The store answers unpaid: the dialog's failure message, the balance as it was.
-		Press(dialog, (int)COMMDefine.Resource2D.BUY_BUTTON_5);
+		Press(dialog, (int)layOut_dialog_silver.btn_silver_waku_01);
 		Until(() => NAKPController.GetPurchaseState() == NAKPController.emPurchaseState.Failure, dialog);
 		Frame(dialog);
 		Assert.Contains("通信に失敗しました。", Shown());
@@ -110,7 +110,7 @@ public class BillingTests : IDisposable
 		HSPPayment.TestPaid = true;
 		dialog.Open(PurchaseGameMoneyDialog.emType.Normal);
 		Until(() => dialog.IsOpen, dialog);
-		Press(dialog, (int)COMMDefine.Resource2D.BUY_BUTTON_5);
+		Press(dialog, (int)layOut_dialog_silver.btn_silver_waku_01);
 		Until(() => NAKPController.GetPurchaseState() == NAKPController.emPurchaseState.Success, dialog);
 		Frame(dialog);
 		Assert.Equal(silver + 100, DataBase.Inst().User().User().silver);

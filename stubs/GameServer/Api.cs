@@ -16,6 +16,7 @@ namespace GameServer
 	{
 		public int code, sub;
 
+		// sub 2 (DataBase.RetSubCodeType.DisPlay): the game only shows the message.
 		public Fail( int code, string msg, int sub = 2 ) : base( msg )
 		{
 			this.code = code;
@@ -35,6 +36,7 @@ namespace GameServer
 		const int E_COMMAND		= 404;		// no such request
 		// retsubcode (DataBase.RetSubCodeType): 1 back to the title, 2 the message only
 		const int SUB_TITLE		= 1;
+		const int SUB_DISPLAY	= 2;
 
 		// The mission whose reward the menu gives after the first story (SceneMenuTop, tutorialflg).
 		const int TUTORIAL_MISSION = 1001;
@@ -74,9 +76,9 @@ namespace GameServer
 				} catch( Fail f ) {
 					r = Envelope( f.code, f.Message, f.sub );
 				} catch( FormatException ) {
-					r = Envelope( E_PARAM, "不正なパラメータです。", 2 );
+					r = Envelope( E_PARAM, "不正なパラメータです。", SUB_DISPLAY );
 				} catch( OverflowException ) {
-					r = Envelope( E_PARAM, "不正なパラメータです。", 2 );
+					r = Envelope( E_PARAM, "不正なパラメータです。", SUB_DISPLAY );
 				}
 			}
 			return Encoding.UTF8.GetBytes( r.ToJsonString( JSON ) );
@@ -108,7 +110,7 @@ namespace GameServer
 					break;
 				case "getStoryPrice":	StoryPrice( User( q ), r ); break;
 				case "buyStory":		BuyStory( User( q ), Arg( q, "storyid" ), Num( q, "selltype" ), r ); break;
-				case "storyReadEnd":	StoryReadEnd( User( q ), Arg( q, "storyid" ), Num( q, "chapterno" ) ); break;
+				case "storyReadEnd":	StoryReadEnd( User( q ), Arg( q, "storyid" ) ); break;
 				case "tryalReadEnd":	TryalReadEnd( User( q ), q, r ); break;
 				case "getGachaPrice":	GachaPrice( User( q ), Num( q, "gachatype" ), r ); break;
 				case "gachaStart":		GachaStart( User( q ), Arg( q, "gachaid" ), Num( q, "selltype" ), r ); break;
@@ -172,19 +174,21 @@ namespace GameServer
 		}
 
 		//------------------------------------------------------------------
-		// getMast.nhn: the catalogue, once the player's data is as new as the download base.
+		// getMast.nhn: the catalogue. When the player's data is older than the download base it comes
+		// with 103, and the game goes to the update (whose dialog shows the tips of this master).
 		void GetMast( Dictionary<string, string> q, JsonObject r )
 		{
-			string ver;
-			q.TryGetValue( "dataver", out ver );
-			if( string.CompareOrdinal( ver ?? string.Empty, m_cat.DataVer ) < 0 ){
-				throw new Fail( E_UPDATE, "最新のデータをダウンロードします。", 0 );
-			}
 			JsonObject m = m_cat.MasterReply();
 			foreach( string key in m.Select( p => p.Key ).ToList() ){
 				JsonNode v = m[key];
 				m.Remove( key );
 				r[key] = v;
+			}
+			string ver;
+			q.TryGetValue( "dataver", out ver );
+			if( string.CompareOrdinal( ver ?? string.Empty, m_cat.DataVer ) < 0 ){
+				r["retcode"] = E_UPDATE;
+				r["retmsg"] = "最新のデータをダウンロードします。";
 			}
 		}
 
@@ -361,7 +365,7 @@ namespace GameServer
 		}
 
 		// storyReadEnd.nhn: a story read to the end gives its stills and clears its missions.
-		void StoryReadEnd( Account a, string id, int chapterno )
+		void StoryReadEnd( Account a, string id )
 		{
 			JsonNode s = m_cat.Story( id );
 			if( s == null || Owned( a, s ) == OWN_NONE ) throw new Fail( E_PARAM, "このストーリーは読めません。" );

@@ -4,6 +4,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.Json;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -17,8 +18,14 @@ namespace GameServer
 
 		public Catalogue( string dataDir )
 		{
-			m_root = JsonNode.Parse( File.ReadAllText( Path.Combine( dataDir, "catalogue.json" ) ) ).AsObject();
+			m_root = Read( Path.Combine( dataDir, "catalogue.json" ) ).AsObject();
 			Walk( m_root );
+		}
+
+		// The data files are JSON with // comments.
+		public static JsonNode Read( string path )
+		{
+			return JsonNode.Parse( File.ReadAllText( path ), null, new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip } );
 		}
 
 		// A parsed node fills itself on first use; filled once here, the catalogue is only read after,

@@ -87,7 +87,7 @@ namespace GameServer
 					n = m_cat.Story( name );
 					if( n == null ) return null;
 					string sf = Catalogue.Str( n["scriptfile"] );
-					byte[] nasb = Nasb.Build( JsonNode.Parse( File.ReadAllText( Path.Combine( m_dataDir, Catalogue.Str( n["script"] ) ) ) ) );
+					byte[] nasb = Nasb.Build( Catalogue.Read( Path.Combine( m_dataDir, Catalogue.Str( n["script"] ) ) ) );
 					for( int ch = 1; ch <= Catalogue.Int( n["chaptercnt"] ); ch++ ){
 						for( int pt = 1; pt <= Catalogue.Int( n["partcnt"] ); pt++ ){
 							e[ "script/" + sf.Substring( 0, 3 ) + "/" + sf.Substring( sf.Length - 3 ) + "/" + sf + "_" + ch.ToString( "D2" ) + "_" + pt.ToString( "D2" ) + "A.nasb" ] = nasb;
