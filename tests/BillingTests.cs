@@ -8,41 +8,44 @@ using PrileLin;
 using UnityEngine;
 using Xunit;
 
-// Buying game money: the game starts (main) against the game server stand-in, then the purchase
-// dialog opens, validates the products with the store (NAKPController over the HSP stand-in's
+// Buying game money: the game's start against the game server stand-in, then the purchase dialog
+// opens, validates the products with the store (NAKPController over the HSP stand-in's
 // payment) and buys one. The store answers unpaid; only this test's own switch makes it answer paid.
 [Collection("UnityHost")]
 public class BillingTests : IDisposable
 {
-	private static GameServer.Server s_server;
+	private readonly GameServer.Server m_server;
 	private readonly string m_dir;
 
 	public BillingTests()
 	{
-		// The game reaches the server only through HTTP_PROXY, read once by the HTTP client.
-		if (s_server == null) {
-			s_server = new GameServer.Server(null);
-			s_server.Log = s => { };
-			Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + s_server.Start(0));
-		}
+		m_server = new GameServer.Server(null);
+		m_server.Log = null;
+		int port = m_server.Start(0);
 		m_dir = Path.Combine(Path.GetTempPath(), "billingtests-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(m_dir);
 		Host.PersistentDataPath = m_dir;
+		NAFileSave.Inst().LoadInit();
+		// A fresh DataBase talking to this server (in this process the proxy setting is not used).
+		typeof(DataBase).GetField("m_db", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		DataBase.Inst().ChangeURL("127.0.0.1:" + port);
 	}
 
 	public void Dispose()
 	{
 		HSPPayment.TestPaid = false;
-		Host.Unload();
+		m_server.Stop();
 		Directory.Delete(m_dir, true);
 	}
 
-	// One frame as the Player runs it; while a request is in flight, frames take real time.
+	// One frame as the Player and the scene manager run it; while a request is in flight, frames
+	// take real time.
 	private static void Frame(PurchaseGameMoneyDialog dialog)
 	{
 		Host.BeginFrame();
 		Host.Update();
 		if (dialog != null) dialog.Proc();
+		Loading.Inst().Proc();
 		Host.OnGUI();
 		if (!Host.Idle) Thread.Sleep(5);
 	}
@@ -71,18 +74,51 @@ public class BillingTests : IDisposable
 		onButton.Invoke(dialog, new object[] { layout.GetButton(id) });
 	}
 
+	// The game as main.Start and the start scenes leave it: the subsystems up, the member signed in
+	// through NAHsp, master data, login and the user's data fetched. The data update is taken as
+	// done: the saved data version is the server's.
+	private void StartGame()
+	{
+		ResourceManager.Initialize();
+		NAKPController.Initialize(NAKPDefine.AndroidLicenseKey);
+		NAUtil.Init();
+		NATouch.Initialize();
+		CommonDialog.Inst().Load(0);
+		Until(() => CommonDialog.Inst().IsDone(0));
+		Loading.Inst().Load();
+		Until(() => Loading.Inst().IsDone());
+		Loading.Inst().Init();
+		CommonSE.Inst().Load();
+		Until(() => CommonSE.Inst().IsDone());
+		CommonSE.Inst().Init();
+
+		NAHsp.Init();
+		NAHsp.Login();
+		Until(() => NAHsp.LoginFlg());
+		Assert.True(NAHsp.LoginSuccessFlg());
+		NAFileSave.Inst().Version().file = m_server.DataVersion;
+		DataBase.Inst().Master().Command(0);
+		Request(DataBase.Type.Master);
+		DataBase.Inst().Login().Command(0);
+		Request(DataBase.Type.Login);
+		DataBase.Inst().User().CreateUserItems();
+		DataBase.Inst().User().Command(0);
+		Request(DataBase.Type.User);
+	}
+
+	private static void Request(DataBase.Type type)
+	{
+		DataBase.Inst().Access(type, true);
+		Until(() => DataBase.Inst().IsDone(true));
+		Assert.Equal(0, DataBase.Inst().ErrorCode());
+	}
+
 	[Fact]
 	public void GameMoneyPurchaseEndsUnpaidAndIsCreditedOnlyWhenTheStorePays()
 	{
-		// From the start to the title: sign-in, master data, login and the user's data.
-		GameObject go = Host.LoadScene("LoadSoundObject", typeof(main));
-		main game = (main)go.GetComponent(typeof(main));
-		FieldInfo sceneField = typeof(main).GetField("m_scene", BindingFlags.NonPublic | BindingFlags.Instance);
-		FieldInfo nowField = typeof(SceneMng).GetField("m_now", BindingFlags.NonPublic | BindingFlags.Instance);
-		Until(() => sceneField.GetValue(game) != null && nowField.GetValue(sceneField.GetValue(game)) is SceneTitle);
-		SceneMng scene = (SceneMng)sceneField.GetValue(game);
+		StartGame();
 		int silver = DataBase.Inst().User().User().silver;
-
+		SceneMng scene = null;
 		PurchaseGameMoneyDialog dialog = new PurchaseGameMoneyDialog(ref scene);
 		dialog.Load(0);
 		Until(() => dialog.IsDone(0));
@@ -90,16 +126,16 @@ public class BillingTests : IDisposable
 		// Opening asks the age, then the server's products, then the store's validation.
 		dialog.Open(PurchaseGameMoneyDialog.emType.Normal);
 		Until(() => dialog.IsOpen, dialog);
-		string screen = Shown();
-		Assert.Contains("text \"100G\"", screen);
-		Assert.Contains("text \"¥120\"", screen);
-		Assert.Contains("text \"1200G\"", screen);
+		string shown = Shown();
+		Assert.Contains("text \"100G\"", shown);
+		Assert.Contains("text \"¥120\"", shown);
+		Assert.Contains("text \"1200G\"", shown);
 
 		// The store answers unpaid: the dialog's failure message, the balance as it was.
 		Press(dialog, (int)layOut_dialog_silver.btn_silver_waku_01);
 		Until(() => NAKPController.GetPurchaseState() == NAKPController.emPurchaseState.Failure, dialog);
 		Frame(dialog);
-		Assert.Contains("通信に失敗しました。", Shown());
+		Assert.Contains("text \"通信に失敗しました。\"", Shown());
 		Assert.Equal(silver, DataBase.Inst().User().User().silver);
 
 		// OK on the message closes the purchase dialog too.
@@ -112,7 +148,6 @@ public class BillingTests : IDisposable
 		Until(() => dialog.IsOpen, dialog);
 		Press(dialog, (int)layOut_dialog_silver.btn_silver_waku_01);
 		Until(() => NAKPController.GetPurchaseState() == NAKPController.emPurchaseState.Success, dialog);
-		Frame(dialog);
 		Assert.Equal(silver + 100, DataBase.Inst().User().User().silver);
 	}
 

@@ -270,7 +270,8 @@ public class HSPAmigo
 		});
 	}
 
-	// The other members of the member's relations of one kind; mine says which end is the member.
+	// The other ends of the member's relations of one kind: those it made (fromMe) or those made to it;
+	// a mate relation counts both ways.
 	static List<long> Others(int kind, bool fromMe)
 	{
 		long me = HSPMember.Current.m_memberNo;

@@ -140,7 +140,7 @@ public class HSPRanking
 		return list;
 	}
 
-	// index counts from 1.
+	// count scores from place start (0 is the top); the queries' index counts from 1.
 	static List<HSPScore> Page(List<HSPScore> list, int start, int count)
 	{
 		start = Math.Max(0, start);

@@ -1,8 +1,9 @@
 // Stand-in for the HSP SDK (the sign-in, social and payment service's Unity plugin): the service's
 // side, held in this process. One member signs in, with the member number and ticket of the
 // settings HSP_MEMBER_NO and HSP_TICKET (defaults: a number and a ticket of no real account) and
-// the age of HSP_MEMBER_AGE; what the calls set is kept for the later calls, and every answer comes
-// back on a later frame, when the host's frame tick (UnityEngine.Host.FrameTick) runs the queue.
+// the age of HSP_MEMBER_AGE (HSP_MAINTENANCE=1 makes sign-in answer that the service is under
+// maintenance); what the calls set is kept for the later calls, and every answer comes back on a
+// later frame, when the host's frame tick (UnityEngine.Host.FrameTick) runs the queue.
 using System;
 using System.Collections.Generic;
 using System.Runtime.ExceptionServices;
