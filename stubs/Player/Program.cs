@@ -1,11 +1,13 @@
 // Stand-in for the Unity player (the host that loads a scene and runs its frames): a console program.
-//   Player <Class> [<Class> ...] [--input FILE] [--data DIR] [--frames N]
-// Loads a scene of one GameObject holding the named MonoBehaviours of the game (the first enabled),
+//   Player <Class> [<Class> ...] [--input FILE] [--data DIR] [--frames N] [--level NAME]
+// Loads a scene (named NAME for Application.loadedLevelName; unnamed by default) of one GameObject
+// holding the named MonoBehaviours of the game (the first enabled),
 // then runs 30 frames a second of game time: this frame's input, Update, FrameTick, OnGUI. It stops at
 // Application.Quit, when the input is used up and the game has been idle (no WWW in flight) for 90
 // frames, or at the frame cap; then every behaviour hears OnDestroy.
 // Input file, one action a line (design pixels 1136x640, origin top left; # starts a comment):
-//   tap X Y | drag X1 Y1 X2 Y2 | key Escape | click TEXT | type TEXT | wait N | pause | dump
+//   tap X Y | drag X1 Y1 X2 Y2 | hold X Y N (pressed N frames, then up) | key Escape | click TEXT | type TEXT | wait N | pause | dump
+//   | clock H:mm (sets the device clock to that time, the nearest one)
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -46,10 +48,11 @@ public static class Player
 			if (args[i] == "--input" && i + 1 < args.Length) input = args[++i];
 			else if (args[i] == "--data" && i + 1 < args.Length) data = args[++i];
 			else if (args[i] == "--frames" && i + 1 < args.Length) frames = int.Parse(args[++i]);
+			else if (args[i] == "--level" && i + 1 < args.Length) Host.LevelName = args[++i];
 			else classes.Add(args[i]);
 		}
 		if (classes.Count == 0) {
-			Console.Error.WriteLine("usage: Player <Class> [<Class> ...] [--input FILE] [--data DIR] [--frames N]");
+			Console.Error.WriteLine("usage: Player <Class> [<Class> ...] [--input FILE] [--data DIR] [--frames N] [--level NAME]");
 			return 2;
 		}
 
@@ -154,6 +157,13 @@ public static class Player
 			}
 			steps.Add(Mouse(to, false));
 			break;
+		case "hold":
+			int held;
+			if (w.Length != 4 || !int.TryParse(w[3], out held) || held < 1) return null;
+			Vector2 at = Point(w[1], w[2]);
+			for (int i = 0; i < held; i++) steps.Add(Mouse(at, true));
+			steps.Add(Mouse(at, false));
+			break;
 		case "key":
 			KeyCode key;
 			if (w.Length != 2 || !Enum.TryParse(w[1], out key)) return null;
@@ -170,6 +180,11 @@ public static class Player
 			if (w.Length != 2 || !int.TryParse(w[1], out n)) return null;
 			for (int i = 0; i < n; i++) steps.Add(new Step { m_act = () => { } });
 			break;
+		case "clock":
+			DateTime hm;
+			if (w.Length != 2 || !DateTime.TryParseExact(w[1], "H:mm", CultureInfo.InvariantCulture, DateTimeStyles.None, out hm)) return null;
+			steps.Add(new Step { m_act = () => SetClock(hm.Hour * 60 + hm.Minute), m_frame = false });
+			break;
 		case "pause":
 			steps.Add(new Step { m_act = () => Host.Pause(true) });
 			steps.Add(new Step { m_act = () => Host.Pause(false) });
@@ -182,6 +197,34 @@ public static class Player
 		}
 		if (steps.Count > 0) steps[0].m_line = line;
 		return steps;
+	}
+
+	// The device's clock set to the nearest H:mm (within 12 hours), as a tester sets a phone's clock:
+	// the local zone's offset from UTC becomes the difference, in a zone file that TZ names, which
+	// DateTime.Now reads once its cached zone is dropped.
+	private static void SetClock(int minutes)
+	{
+		DateTime utc = DateTime.UtcNow;
+		int off = ((minutes - (utc.Hour * 60 + utc.Minute)) % 1440 + 1440) % 1440;
+		if (off >= 720) off -= 1440;
+		string file = Path.GetTempFileName();
+		using (BinaryWriter z = new BinaryWriter(File.Create(file))) {
+			// TZif version 2 (RFC 8536): the version 1 and 2 blocks, each with one local time type
+			// and no transitions, then an empty footer.
+			for (int block = 0; block < 2; block++) {
+				z.Write("TZif2"u8.ToArray());
+				z.Write(new byte[15]);
+				foreach (int n in new[] { 0, 0, 0, 0, 1, 4 }) z.Write(System.Buffers.Binary.BinaryPrimitives.ReverseEndianness(n));
+				z.Write(System.Buffers.Binary.BinaryPrimitives.ReverseEndianness(off * 60));
+				z.Write((ushort)0);
+				z.Write("DEV\0"u8.ToArray());
+			}
+			z.Write("\n\n"u8.ToArray());
+		}
+		Environment.SetEnvironmentVariable("TZ", file);
+		TimeZoneInfo.ClearCachedData();
+		Console.WriteLine("[frame " + Host.Frame + "] clock now " + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture));
+		File.Delete(file);
 	}
 
 	// Design pixels (origin top left) to Unity screen pixels (origin bottom left).

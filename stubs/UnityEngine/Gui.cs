@@ -1,8 +1,8 @@
 // Stand-in for the Unity engine (UnityEngine namespace, Unity 4 API shape): the immediate-mode GUI and
 // the on-screen keyboard. Nothing is drawn and there is no layout: each control notes what it shows
 // for Host.Dump and returns what the host's input says. A button reports a click when the host queued
-// one for its text (Host.Click); TouchScreenKeyboard.Open gives a keyboard that Host.Type fills and
-// marks done.
+// one for its text (Host.Click); a click on a label opens the keyboard on the text field beside it;
+// TouchScreenKeyboard.Open gives a keyboard that Host.Type fills and marks done.
 using System;
 
 namespace UnityEngine
@@ -60,15 +60,31 @@ namespace UnityEngine
 			return selected;
 		}
 
+		// A click on a field's label taps the field drawn next: the on-screen keyboard opens on its
+		// text, as on the phone, and the field takes the keyboard's text once it is done.
+		internal static bool s_tapped;			// a label was clicked in this pass
+		internal static int s_fields;			// text fields drawn so far in this pass
+		internal static int s_editing = -1;		// the field being edited, by its place in the pass
+		private static TouchScreenKeyboard s_keyboard;
+
 		public static string TextField(string text, params GUILayoutOption[] options)
 		{
 			Host.Drawn("TextField", text);
-			return text;
+			int field = s_fields++;
+			if (s_tapped) {
+				s_tapped = false;
+				s_editing = field;
+				s_keyboard = TouchScreenKeyboard.Open(text);
+			}
+			if (field != s_editing || !s_keyboard.done) return text;
+			s_editing = -1;
+			return s_keyboard.text;
 		}
 
 		public static void Label(string text, params GUILayoutOption[] options)
 		{
 			Host.Drawn("Label", text);
+			if (Host.TakeClick(text)) s_tapped = true;
 		}
 
 		public static void Box(string text, params GUILayoutOption[] options)
