@@ -4,7 +4,11 @@
 public static class DBGDefine
 {
 	// リリースフラグ
+#if DEBUG_TOP
+	public static readonly bool RELEASE_FLAG = false;
+#else
 	public static readonly bool RELEASE_FLAG = true;
+#endif
 	// O.S.
 	public static readonly string OS = "Android";
 	// システムNO

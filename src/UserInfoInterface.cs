@@ -461,9 +461,9 @@ public class UserInfoInterface : NADB
 					list.rewardList.Add(rewardList);
 				}
 				
-				// Add throws on a repeated missionid, including one left from an earlier call when
-				// no was 0.
-				m_mission.Add(list.missionid, list);
+				// A repeated missionid (one left from an earlier call when no was 0, as TestScript's
+				// second getInfo) replaces the old entry.
+				m_mission[list.missionid] = list;
 			}
 		}
 	}
