@@ -1,10 +1,11 @@
 #!/usr/bin/env bash
 # Starts the game: the Player runs `main` against the stand-in game and download server on 127.0.0.1.
 #   ./play.sh [--input FILE] [--data DIR] [--frames N]      (arguments go to the Player)
+# PLAY_BUILD=-p:DebugTop=true ./play.sh ...  runs the debug build.
 # With --data DIR the server keeps its players in DIR.server.json, so a later run goes on from both saves.
 set -euo pipefail
 cd "$(dirname "$0")"
-dotnet build stubs/Player/Player.csproj -nologo -v q >/dev/null
+dotnet build stubs/Player/Player.csproj -nologo -v q ${PLAY_BUILD:-} >/dev/null
 dotnet build stubs/GameServer/GameServer.csproj -nologo -v q >/dev/null
 PORT=${PORT:-18080}
 STATE=()
