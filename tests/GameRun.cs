@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.CompilerServices;
 using Xunit;
 
 // The tests share process-wide state (the host, the game's singletons), so they run one at a time.
@@ -17,12 +18,27 @@ public sealed class GameRun : IDisposable
 	private readonly string m_dir;
 	private readonly int m_port;
 
-	public GameRun()
+	// state: the players the server starts with (its state file's JSON), else none.
+	// catalogue: an edit of the server's catalogue.json (on a copy of its data folder), else none.
+	public GameRun(string state = null, Func<string, string> catalogue = null)
 	{
 		m_dir = Path.Combine(Path.GetTempPath(), "gamerun-" + Guid.NewGuid().ToString("N"));
 		Data = Path.Combine(m_dir, "data");
 		Directory.CreateDirectory(Data);
-		Server = new GameServer.Server(Path.Combine(m_dir, "server.json"));
+		if (state != null) File.WriteAllText(Path.Combine(m_dir, "server.json"), state);
+		string serverData = Path.Combine(AppContext.BaseDirectory, "data");
+		if (catalogue != null) {
+			string copy = Path.Combine(m_dir, "serverdata");
+			foreach (string f in Directory.GetFiles(serverData, "*", SearchOption.AllDirectories)) {
+				string to = Path.Combine(copy, Path.GetRelativePath(serverData, f));
+				Directory.CreateDirectory(Path.GetDirectoryName(to));
+				File.Copy(f, to);
+			}
+			string file = Path.Combine(copy, "catalogue.json");
+			File.WriteAllText(file, catalogue(File.ReadAllText(file)));
+			serverData = copy;
+		}
+		Server = new GameServer.Server(serverData, Path.Combine(m_dir, "server.json"));
 		Server.Log = null;
 		m_port = Server.Start(0);
 	}
@@ -47,11 +63,22 @@ public sealed class GameRun : IDisposable
 		foreach (string a in (player + " " + behaviours).Split(' ')) info.ArgumentList.Add(a);
 		foreach (string a in new[] { "--input", file, "--data", Data, "--frames", frames.ToString() }) info.ArgumentList.Add(a);
 		info.Environment["HTTP_PROXY"] = "http://127.0.0.1:" + m_port;
+		// The user's folders (Pictures, where a still is saved) are the run's own.
+		info.Environment["HOME"] = m_dir;
+		info.Environment.Remove("XDG_CONFIG_HOME");
+		// Built outside the repository (--artifacts-path), the Player can't find Assets/ by walking up.
+		if (!info.Environment.ContainsKey("GAME_ASSETS")) info.Environment["GAME_ASSETS"] = RepoAssets();
 		using (Process p = Process.Start(info)) {
 			var err = p.StandardError.ReadToEndAsync();
 			string output = p.StandardOutput.ReadToEnd();
 			Assert.True(p.WaitForExit(300000), "the Player did not stop");
 			return output + err.Result;
 		}
+	}
+
+	// The repository's Assets/ folder, beside the tests/ folder this file is in.
+	private static string RepoAssets([CallerFilePath] string source = "")
+	{
+		return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "..", "Assets"));
 	}
 }
