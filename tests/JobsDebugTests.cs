@@ -31,7 +31,7 @@ public class JobsDebugTests : IClassFixture<JobsDebugTests.DebugBuild>
 	}
 
 	// The debug top's entries: the centre of each button (DebugScene: 88 + (i % 3) * 180, (i / 3) * 66,
-	// 168x66; the last is "title" at the bottom), and what the scene it opens shows.
+	// 168x66; the last, "back", leads to the title), and what the scene it opens shows.
 	private static readonly (int x, int y, string shows)[] ENTRIES = {
 		(172, 33, "text \"Data Clear\""),			// SceneSampleMng
 		(352, 33, "text \"枝番\""),					// TestScript

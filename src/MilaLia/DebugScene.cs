@@ -3,119 +3,22 @@ using PrileLin;
 namespace MilaLia
 {
   /// <summary>
-  /// Debug top menu (SceneMng's DebugTop): one button per test scene, and back to the title.
+  /// Debug top menu (SceneMng's DebugTop): the sample menu's buttons, one per test scene that nothing
+  /// else creates, and its back button to the title.
   /// </summary>
-  public class DebugScene : Scene
+  public class DebugScene : SceneSampleMng
   {
-    NAFile m_file;
-    UnityEngine.Material m_mat;
-    
-    NAButton[] m_button;
-
-    /// <summary>
-    /// Index of the pressed button; -1 until one is pressed.
-    /// </summary>
-    int m_id;
-
-    string[] ButtonName = new string[]{
-      "Sample Menu", "Script", "BG", "Charging", "Device", "File",
-      "Game Menu", "Header", "Keyboard", "Sample00", "Sample03", "Sample04",
-      "Sample05", "Sample06", "UnComp", "Update",
-    };
-
-    public DebugScene(SceneMng scene)
+    public DebugScene(SceneMng scene) : base(scene)
     {
-      m_scene = scene;
+      ButtonName = new string[]{
+        "Sample Menu", "Script", "BG", "Charging", "Device", "File",
+        "Game Menu", "Header", "Keyboard", "Sample00", "Sample03", "Sample04",
+        "Sample05", "Sample06", "UnComp", "Update",
+      };
     }
 
 
-    /**	初期化
-     */
-    public override void Init()
-    {
-      m_id = -1;
-
-      m_file = new NAFile();
-      m_mat = m_file.LoadMaterial( "Texture/Common/common" );
-      
-      int num = ButtonName.Length;
-      // The last slot is the back button (title).
-      m_button = new NAButton[ num + 1 ];
-      for( int i = 0; i < num; i++ )
-      {
-        m_button[ i ] = new NAButton();
-        m_button[ i ].NAButtonTap( ButtonName[ i ], m_mat,
-          new UnityEngine.Vector2( 88 + ( i % 3 ) * 180, ( i / 3 ) * 66 ), new UnityEngine.Rect( 518, 88, 168, 66 ), new UnityEngine.Rect( 518, 14, 168, 66 ),
-          null, OnButton );
-        m_button[ i ].SetVarInt( i );
-      }
-      m_button[ num ] = new NAButton();
-      m_button[ num ].NAButtonTap( "title", m_mat,
-        new UnityEngine.Vector2( 88, NAUtil.ScreenHeight() - 66 ), new UnityEngine.Rect( 518, 88, 168, 66 ), new UnityEngine.Rect( 518, 14, 168, 66 ),
-        null, OnButton );
-      m_button[ num ].SetVarInt( num );
-
-      m_mainFunc = FadeIn;
-    }
-
-
-    /**	開放
-     */
-    public override void Release()
-    {
-      for( int i = 0; i < m_button.Length; i++ )
-      {
-        if( m_button[ i ] != null )
-        {
-          m_button[ i ].Release();
-          m_button[ i ] = null;
-        }
-      }
-
-      if( m_file != null )
-      {
-        m_file.Release();
-        m_file = null;
-      }
-    }
-
-
-    /**	フェード
-     */
-    void FadeIn()
-    {
-      m_fade.FadeIn( 0, true );
-      m_mainFunc = FadeInWait;
-    }
-    void FadeInWait()
-    {
-      if( !m_fade.EndFlg() )
-      {
-        m_mainFunc = Button;
-      }
-    }
-    public void Button()
-    {
-      for( int i = 0; i < m_button.Length; i++ )
-      {
-        m_button[ i ].Proc();
-      }
-    }
-    void FadeOut()
-    {
-      m_fade.FadeOut( 0 );
-      m_mainFunc = FadeOutWait;
-    }
-    void FadeOutWait()
-    {
-      if( !m_fade.EndFlg() )
-      {
-        m_mainFunc = Change;
-      }
-    }
-
-
-    void Change()
+    protected override void Change()
     {
       switch( m_id )
       {
@@ -137,28 +40,7 @@ namespace MilaLia
       case 15: m_scene.ChangeScene( new SceneUpdateTest( m_scene ) ); break;
       default: m_scene.ChangeScene( new SceneTitle( m_scene ) ); break;
       }
-      
       m_mainFunc = null;
-    }
-    
-  
-    /**	アップデート
-     */
-    public override void Proc()
-    {
-      if( m_mainFunc != null )
-      {
-        m_mainFunc();
-      }
-    }
-
-
-    /**	ボタン入力
-     */
-    void OnButton( NAButton button )
-    {
-      m_id = button.GetVarInt();
-      m_mainFunc = FadeOut;
     }
   }
 }

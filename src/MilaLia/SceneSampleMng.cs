@@ -17,9 +17,9 @@ namespace MilaLia
     /// Index of the pressed button; -1 until one is pressed, and it selects the branch taken in
     /// Change.
     /// </summary>
-    int m_id;
+    protected int m_id;
 
-    string[] ButtonName = new string[]{
+    protected string[] ButtonName = new string[]{
       "Setting", "file test", "DB", "Chara", "Sub Chara", "File Change", "Data Clear",
     };
 
@@ -119,7 +119,7 @@ namespace MilaLia
     }
 
 
-     void Change()
+     protected virtual void Change()
     {
       // Index 4 ("Sub Chara") and the back button (7) have no case of their own and fall to the
       // default DebugScene.
