@@ -181,12 +181,12 @@ ui_new_01 M 1024 240 32 32
 collection_btn B 340 520 220 60""",
 "story/story_memories": f"""menu_bg M {BG}
 btn_back B {BACK}
-""" + "\n".join(f"btn_start_{i + 1:02d} B {96 + i % 6 * 156} {100 + i // 6 * 92} 148 84" for i in range(30)) + f"""
+""" + "\n".join(f"btn_start_{i + 1:02d} B {96 + i % 5 * 188} {96 + i // 5 * 76} 180 68" for i in range(30)) + f"""
 btn_up B 1048 100 80 80
 btn_down B 1048 472 80 80
 txtbox_00 M 96 560 944 40
 txtbox_title M {TITLE}
-""" + "\n".join(f"txtbox_story{i + 1} M {96 + i * 156} 100 148 84" for i in range(6)) + f"""
+""" + "\n".join(f"txtbox_story{i + 1} M 96 {96 + i * 76} 932 68" for i in range(6)) + f"""
 dlg_bg M {FRAME}""",
 "story_menu/dialog_txtlog": f"""bg_black M {BG}
 btn_dialog_m0 B 440 560 256 64

@@ -2336,6 +2336,7 @@ namespace PrileLin {
 			m_nSaveNo = 0;						// 1番
 			m_nSavePart = 0;					// 部
 			m_nSaveBranch = 0;					// 支部
+			m_bFinish = false;
 
 			
 			if( File.Exists(path) ) {

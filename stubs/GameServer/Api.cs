@@ -42,8 +42,8 @@ namespace GameServer
 		const int TUTORIAL_MISSION = 1001;
 
 		// Sale types (COMMDefine.StorySaleType) and what a purchase gives (COMMDefine.StoryPurchase).
-		const int SELL_NOVOICE = 2, SELL_UPDATE = 3;
-		const int OWN_NONE = 0, OWN_NOVOICE = 2, OWN_VOICE = 3;
+		const int SELL_NOVOICE = 2, SELL_UPDATE = 3, SELL_TICKET = 4;	// 4: FileDef.SaleType.Tryal
+		const int OWN_NONE = 0, OWN_TICKET = 1, OWN_NOVOICE = 2, OWN_VOICE = 3;
 
 		// Mission conditions: 1 a story read (condition1 storyid, 2 chapter, 3 part), 2 a story bought,
 		// 3 a gacha drawn.
@@ -161,10 +161,13 @@ namespace GameServer
 		static int Int( JsonNode n ) { return Catalogue.Int( n ); }
 		static string Str( JsonNode n ) { return Catalogue.Str( n ); }
 
-		static string Today()
+		// How far this server's clock is set ahead of the machine's.
+		public TimeSpan Ahead;
+
+		string Today()
 		{
 			// The game's day turns at 4:00 (SceneMng.SetCheckTime).
-			return DateTime.Now.AddHours( -4 ).ToString( "yyyyMMdd" );
+			return (DateTime.Now + Ahead).AddHours( -4 ).ToString( "yyyyMMdd" );
 		}
 
 		static void Pay( ref int balance, int price, string msg )
@@ -308,13 +311,15 @@ namespace GameServer
 			return a.stories.TryGetValue( Str( s["storyid"] ), out own ) ? own : OWN_NONE;
 		}
 
-		// What is left to buy: every edition, the voice for a voiceless copy, or nothing.
+		// What is left to buy: every edition and the read with a story ticket (third, where
+		// SceneExplainStory looks for it), the voice for a voiceless copy, or nothing.
 		List<JsonObject> Offers( Account a, JsonNode s )
 		{
 			List<JsonObject> list = new List<JsonObject>();
 			int own = Owned( a, s );
-			if( own == OWN_NONE ){
+			if( own == OWN_NONE || own == OWN_TICKET ){
 				list.AddRange( s["prices"].AsArray().Select( p => p.DeepClone().AsObject() ) );
+				list.Add( new JsonObject { ["selltype"] = SELL_TICKET, ["listprice"] = 1, ["price"] = 1, ["label"] = "物語券" } );
 			} else if( own == OWN_NOVOICE ){
 				JsonNode voice = s["prices"].AsArray().First( p => Int( p["selltype"] ) != SELL_NOVOICE );
 				JsonNode novoice = s["prices"].AsArray().First( p => Int( p["selltype"] ) == SELL_NOVOICE );
@@ -340,7 +345,8 @@ namespace GameServer
 			r["itemList"] = new JsonArray( m_cat.List( "items" ).Select( i => i.DeepClone() ).ToArray() );
 		}
 
-		// buyStory.nhn: the price comes out of the silver; short silver is refused.
+		// buyStory.nhn: the price comes out of the silver; short silver is refused. The ticket sale
+		// type opens the story for a read with a ticket, which tryalReadEnd uses up.
 		void BuyStory( Account a, string id, int selltype, JsonObject r )
 		{
 			JsonNode s = m_cat.Story( id );
@@ -349,6 +355,14 @@ namespace GameServer
 			if( offer == null ){
 				if( Owned( a, s ) == OWN_VOICE ) throw new Fail( E_DONE, "購入済みです。" );
 				throw new Fail( E_PARAM, "この販売種別では購入できません。" );
+			}
+			if( selltype == SELL_TICKET ){
+				if( a.tryalcnt <= 0 ) throw new Fail( E_MONEY, "物語券がありません。" );
+				a.stories[id] = OWN_TICKET;
+				r["user"] = new JsonObject { ["silver"] = a.silver };
+				r["story"] = new JsonObject { ["storyid"] = id, ["possessiontype"] = OWN_TICKET };
+				r["missionlist"] = new JsonArray();
+				return;
 			}
 			Pay( ref a.silver, Int( offer["price"] ), "Gが足りません。" );
 			a.stories[id] = selltype == SELL_NOVOICE ? OWN_NOVOICE : OWN_VOICE;
@@ -405,7 +419,14 @@ namespace GameServer
 		// Gachas
 		int Poss( Account a, JsonNode g )
 		{
-			return g["itemlist"].AsArray().Count( i => a.Owned( Int( i["itemtype"] ) )?.Contains( Str( i["itemid"] ) ) == true );
+			return g["itemlist"].AsArray().Count( i => Has( a, i ) );
+		}
+
+		// A gacha item the player has: a story (0, a mini episode) drawn, or a collection item.
+		static bool Has( Account a, JsonNode i )
+		{
+			string id = Str( i["itemid"] );
+			return Int( i["itemtype"] ) == 0 ? a.stories.ContainsKey( id ) : a.Owned( Int( i["itemtype"] ) )?.Contains( id ) == true;
 		}
 
 		// A draw is off once everything is owned, and the free draw once a day.
@@ -415,7 +436,7 @@ namespace GameServer
 			bool complete = Poss( a, g ) >= g["itemlist"].AsArray().Count;
 			string day;
 			bool freeUsed = a.freedraw.TryGetValue( id, out day ) && day == Today();
-			return new JsonObject {
+			JsonObject info = new JsonObject {
 				["gachaid"] = id,
 				["posscnt"] = Poss( a, g ),
 				["selltypelist"] = new JsonArray( g["sells"].AsArray().Select( s => {
@@ -425,6 +446,14 @@ namespace GameServer
 					return (JsonNode)o;
 				} ).ToArray() ),
 			};
+			// The mini-collection (type 2) lists its episodes, the story items, as
+			// SceneGacha_minicolle shows them: possst 2 once drawn, 0 before.
+			if( Int( g["gachatype"] ) == 2 ){
+				info["collectlist"] = new JsonArray( g["itemlist"].AsArray().Where( i => Int( i["itemtype"] ) == 0 ).Select( i => (JsonNode)new JsonObject {
+					["title"] = Str( i["caption"] ), ["storyid"] = Str( i["itemid"] ), ["label"] = 0, ["color"] = 0, ["possst"] = Has( a, i ) ? 2 : 0,
+				} ).ToArray() );
+			}
+			return info;
 		}
 
 		// getGachaPrice.privilix
@@ -459,7 +488,8 @@ namespace GameServer
 			JsonArray got = new JsonArray();
 			for( int i = 0; i < Int( sell["cnt"] ); i++ ){
 				JsonNode item = items[ m_random.Next( items.Count ) ];
-				Give( a, Int( item["itemtype"] ), Str( item["itemid"] ), 1 );
+				// A story item (a mini episode) is had with its voice.
+				Give( a, Int( item["itemtype"] ), Str( item["itemid"] ), Int( item["itemtype"] ) == 0 ? OWN_VOICE : 1 );
 				JsonObject row = item.DeepClone().AsObject();
 				JsonNode c = m_cat.Collection( Int( item["itemtype"] ), Str( item["itemid"] ) );
 				row["characterid"] = c == null ? 0 : Int( c["characterid"] );

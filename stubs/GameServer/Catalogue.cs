@@ -129,13 +129,14 @@ namespace GameServer
 			}
 			r["loginbonusmst"] = bonus;
 
-			// Collections are grouped by character, one entry per character.
+			// Collections are grouped by character, one entry for each character (an empty list where
+			// it has none): the collection's tabs look their character up in each.
 			foreach( string[] c in COLLECTION.Values ){
 				JsonArray mst = new JsonArray();
-				foreach( IGrouping<int, JsonNode> chara in List( c[0] ).GroupBy( n => Int( n["characterid"] ) ) ){
+				foreach( int chara in List( "charactermst" ).Select( n => Int( n["characterid"] ) ) ){
 					mst.Add( new JsonObject {
-						["characterid"] = chara.Key,
-						[c[3]] = new JsonArray( chara.Select( n => n.DeepClone() ).ToArray() ),
+						["characterid"] = chara,
+						[c[3]] = new JsonArray( List( c[0] ).Where( n => Int( n["characterid"] ) == chara ).Select( n => n.DeepClone() ).ToArray() ),
 					} );
 				}
 				r[c[2]] = mst;

@@ -82,30 +82,42 @@ namespace GameServer
 					return e;
 
 				// The story's scripts, one file per chapter and part, at the path SceneScript reads
-				// (script/<chara>/<kind>/<scriptfile>_NN_PPA.nasb), and its voice folder.
+				// (script/<chara>/<kind>/<scriptfile>_NN_PPA.nasb), and its voice folder. The last
+				// chapter has one file per ending, A to C: ScriptResult picks it by the state the
+				// chapter before ended on (branch 2 - (state - 100)).
 				case "stories":
 					n = m_cat.Story( name );
 					if( n == null ) return null;
 					string sf = Catalogue.Str( n["scriptfile"] );
 					byte[] nasb = Nasb.Build( Catalogue.Read( Path.Combine( m_dataDir, Catalogue.Str( n["script"] ) ) ) );
-					for( int ch = 1; ch <= Catalogue.Int( n["chaptercnt"] ); ch++ ){
+					// An extra story's kind is the five characters after the chara (BAN01), the others' the last three.
+					string kind = Catalogue.Int( n["storytype"] ) == 4 ? sf.Substring( 3, 5 ) : sf.Substring( sf.Length - 3 );
+					// A mini episode (type 5) is one file, its scriptfile (SceneGacha_minicolle).
+					if( Catalogue.Int( n["storytype"] ) == 5 ) e[ "script/" + sf.Substring( 0, 3 ) + "/MIN/" + sf + ".nasb" ] = nasb;
+					else for( int ch = 1; ch <= Catalogue.Int( n["chaptercnt"] ); ch++ ){
 						for( int pt = 1; pt <= Catalogue.Int( n["partcnt"] ); pt++ ){
-							e[ "script/" + sf.Substring( 0, 3 ) + "/" + sf.Substring( sf.Length - 3 ) + "/" + sf + "_" + ch.ToString( "D2" ) + "_" + pt.ToString( "D2" ) + "A.nasb" ] = nasb;
+							foreach( char b in ch == Catalogue.Int( n["chaptercnt"] ) ? "ABC" : "A" )
+								e[ "script/" + sf.Substring( 0, 3 ) + "/" + kind + "/" + sf + "_" + ch.ToString( "D2" ) + "_" + pt.ToString( "D2" ) + b + ".nasb" ] = nasb;
 						}
 					}
 					e[ Catalogue.Str( n["voicedir"] ) + "/" + sf + "_01.mp3" ] = MP3;
 					return e;
 
-				// A still: its header (SceneStill, HeaderLoad.Type.Still), its caption script and picture.
+				// A still: its header (SceneStill, HeaderLoad.Type.Still), its caption script, picture
+				// and the PNG the SAVE button copies (still/<id>.png). The script loads the picture
+				// first: the engine reads a script only after a data_start has loaded something.
 				case "stills":
 					n = m_cat.Collection( 1, name );
 					if( n == null ) return null;
 					e[ "still/header/" + name + ".dat" ] = Header( new JsonObject { ["file"] = "still/script/" + name, ["img0"] = "Texture/still/" + name } );
 					e[ "still/script/" + name + ".nasb" ] = Nasb.Build( new[] {
+						"data_add=\"Texture/still/" + name + "\"",
+						"data_start",
 						"text_name=\"" + CharaName( n ) + "\"",
 						"text_print=\"" + Catalogue.Str( n["text"] ) + "▼\"",
 					} );
 					e[ "Texture/still/" + name + ".unity3d" ] = PNG;
+					e[ "still/" + name + ".png" ] = PNG;
 					return e;
 
 				// A voice or cd: its header (SceneVoice, HeaderLoad.Type.CD) and its sound.
@@ -118,10 +130,12 @@ namespace GameServer
 					e[ sound + ".mp3" ] = MP3;
 					return e;
 
-				// A film: the picture the collection checks for (CollectionAnimeFilm).
+				// A film: the picture the collection checks for (CollectionAnimeFilm) and the movie
+				// SceneAnimeFilm plays.
 				case "films":
 					if( m_cat.Collection( 3, name ) == null ) return null;
 					e[ "Texture/animefilm/" + name + ".unity3d" ] = PNG;
+					e[ "Texture/animefilm/" + name + ".mp4" ] = Placeholder( ".mp4" );
 					return e;
 			}
 			return null;

@@ -52,6 +52,16 @@ namespace GameServer
 		{
 		}
 
+		// How far the server's clock is set ahead of the machine's (its day turns at 4:00 of that clock).
+		public TimeSpan Ahead { get { return m_api.Ahead; } set { m_api.Ahead = value; } }
+
+		// How long an item download (dl/...) takes to start answering, as on a slow line; none unless set.
+		public TimeSpan DownloadTime;
+
+		// The requests (by path) a test's own call makes this server refuse, as one that can't be
+		// reached: each is answered 503. None unless set.
+		public Func<string, bool> Refuse;
+
 		// The version of the download data; a request with an older dataver is sent to the update.
 		public string DataVersion { get { return m_cat.DataVer; } }
 
@@ -82,8 +92,8 @@ namespace GameServer
 					client = m_listener.AcceptTcpClient();
 				} catch( SocketException ) {
 					return;		// Stop
-				} catch( ObjectDisposedException ) {
-					return;
+				} catch( InvalidOperationException ) {
+					return;		// stopped before it listened, or disposed
 				}
 				ThreadPool.QueueUserWorkItem( _ => Serve( client ) );
 			}
@@ -116,8 +126,10 @@ namespace GameServer
 			} else {
 				path = PathOf( line[1] );
 				string query = line[1].IndexOf( '?' ) >= 0 ? line[1].Substring( line[1].IndexOf( '?' ) + 1 ) : string.Empty;
-				reply = Answer( path, query, HostOf( line[1], head ) );
+				Func<string, bool> refuse = Refuse;
+				reply = refuse != null && refuse( path ) ? Text( 503, "unavailable" ) : Answer( path, query, HostOf( line[1], head ) );
 			}
+			if( path.StartsWith( "/dl/" ) ) Thread.Sleep( DownloadTime );
 			Write( stream, reply, line[0] == "HEAD" );
 			Action<string> log = Log;
 			if( log != null ) log( line[0] + " " + path + " -> " + reply.status + " " + reply.body.Length + "b" );

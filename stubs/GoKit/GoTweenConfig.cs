@@ -17,7 +17,7 @@ public class GoTweenConfig
 
 	public GoTweenConfig position( Vector3 endValue, bool isRelative = false )
 	{
-		m_props.Add( new GoPositionProperty( endValue, isRelative ) );
+		m_props.Add( new GoTransformProperty( endValue, isRelative, false ) );
 		return this;
 	}
 
@@ -30,7 +30,7 @@ public class GoTweenConfig
 
 	public GoTweenConfig scale( Vector3 endValue, bool isRelative = false )
 	{
-		m_props.Add( new GoScaleProperty( endValue, isRelative ) );
+		m_props.Add( new GoTransformProperty( endValue, isRelative, true ) );
 		return this;
 	}
 

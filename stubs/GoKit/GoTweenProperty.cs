@@ -19,55 +19,34 @@ internal abstract class GoTweenProperty
 	}
 }
 
-// Transform.position
-internal class GoPositionProperty : GoTweenProperty
+// Transform.position, or Transform.localScale when scale is asked
+internal class GoTransformProperty : GoTweenProperty
 {
 	Vector3	m_value;
 	bool	m_relative;
+	bool	m_scale;
 	Vector3	m_start;
 	Vector3	m_end;
 
-	public GoPositionProperty( Vector3 value, bool relative )
+	public GoTransformProperty( Vector3 value, bool relative, bool scale )
 	{
 		m_value = value;
 		m_relative = relative;
+		m_scale = scale;
 	}
 
 	public override void begin( object target )
 	{
-		m_start = ( (Transform)target ).position;
+		Transform t = (Transform)target;
+		m_start = m_scale ? t.localScale : t.position;
 		m_end = m_relative ? add( m_start, m_value ) : m_value;
 	}
 
 	public override void apply( object target, float t )
 	{
-		( (Transform)target ).position = lerp( m_start, m_end, t );
-	}
-}
-
-// Transform.localScale
-internal class GoScaleProperty : GoTweenProperty
-{
-	Vector3	m_value;
-	bool	m_relative;
-	Vector3	m_start;
-	Vector3	m_end;
-
-	public GoScaleProperty( Vector3 value, bool relative )
-	{
-		m_value = value;
-		m_relative = relative;
-	}
-
-	public override void begin( object target )
-	{
-		m_start = ( (Transform)target ).localScale;
-		m_end = m_relative ? add( m_start, m_value ) : m_value;
-	}
-
-	public override void apply( object target, float t )
-	{
-		( (Transform)target ).localScale = lerp( m_start, m_end, t );
+		Vector3 v = lerp( m_start, m_end, t );
+		if( m_scale ) ( (Transform)target ).localScale = v;
+		else ( (Transform)target ).position = v;
 	}
 }
 

@@ -2,10 +2,12 @@
 // side, held in this process. One member signs in, with the member number and ticket of the
 // settings HSP_MEMBER_NO and HSP_TICKET (defaults: a number and a ticket of no real account) and
 // the age of HSP_MEMBER_AGE (HSP_MAINTENANCE=1 makes sign-in answer that the service is under
-// maintenance); what the calls set is kept for the later calls, and every answer comes back on a
-// later frame, when the host's frame tick (UnityEngine.Host.FrameTick) runs the queue.
+// maintenance), or of the transfer code typed on the code page (HSPUtil.cs) for the rest of the run;
+// what the calls set is kept for the later calls, and every answer comes back on a later frame,
+// when the host's frame tick (UnityEngine.Host.FrameTick) runs the queue.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Runtime.ExceptionServices;
 
 // The service's replies: a call that takes a callback is answered on the frame after the next one.
@@ -74,8 +76,13 @@ internal static class HSPMember
 	const string	DEFAULT_TICKET		= "STANDIN-TICKET";
 	const int		DEFAULT_AGE			= 20;
 
+	// A transfer code names its member (the service keeps nothing between runs): this prefix, then
+	// the member number.
+	const string	TRANSFER_PREFIX		= "TC";
+
 	static Dictionary<long, HSPMemberData> m_members = new Dictionary<long, HSPMemberData>();
 	static HSPMemberData	m_current;
+	static long				m_transferred;		// the member a transfer code moved this device to, else 0
 	static string			m_ticket;
 	static string			m_loginType;
 
@@ -107,8 +114,8 @@ internal static class HSPMember
 		if (Setting("HSP_MAINTENANCE") == "1") {
 			return HSPResult.Fail(HSPResultCode._HSP_ERROR_SERVICE_MAINTENANCE, "Service is under maintenance.");
 		}
-		long memberNo;
-		if (!long.TryParse(Setting("HSP_MEMBER_NO"), out memberNo) || memberNo <= 0) {
+		long memberNo = m_transferred;
+		if (memberNo == 0 && (!long.TryParse(Setting("HSP_MEMBER_NO"), out memberNo) || memberNo <= 0)) {
 			memberNo = DEFAULT_MEMBER_NO;
 		}
 		int age;
@@ -131,6 +138,22 @@ internal static class HSPMember
 		m_ticket = string.IsNullOrEmpty(Setting("HSP_TICKET")) ? DEFAULT_TICKET : Setting("HSP_TICKET");
 		m_loginType = loginType;
 		return HSPResult.Success();
+	}
+
+	internal static string TransferCode()
+	{
+		return TRANSFER_PREFIX + m_current.m_memberNo;
+	}
+
+	// False for a code of no member.
+	internal static bool Transfer(string code)
+	{
+		long memberNo;
+		if (code == null || !code.StartsWith(TRANSFER_PREFIX) || !long.TryParse(code.Substring(TRANSFER_PREFIX.Length), NumberStyles.None, CultureInfo.InvariantCulture, out memberNo) || memberNo <= 0) {
+			return false;
+		}
+		m_transferred = memberNo;
+		return true;
 	}
 
 	internal static void LogOut()

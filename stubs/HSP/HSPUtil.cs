@@ -1,7 +1,8 @@
 // Stand-in for the HSP SDK (the sign-in, social and payment service's Unity plugin): utilities,
 // alert views, push setting, logs, promotions (CGP) and the UI launcher. Web pages and UI views
 // are not shown: the launcher prints the address it would open, and the view counts as open until
-// the next frame. The alerts are answered by the signed-in member (HSPService.cs).
+// the next frame (the transfer code entry, until a code is typed). The alerts are answered by the
+// signed-in member (HSPService.cs).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -310,7 +311,9 @@ public class HSPUiLauncher
 		return m_instance;
 	}
 
-	// Prints the address instead of showing it; the member closes the view a frame later.
+	// Prints the address instead of showing it; the member closes the view a frame later. The
+	// transfer code pages work: the issue page prints the member's code, the input page takes a code
+	// on the keyboard and stays open until one is typed.
 	public bool Launch(HSPUiUri uri)
 	{
 		string address = uri == null || string.IsNullOrEmpty(uri.m_name) ? null : uri.Address();
@@ -319,8 +322,28 @@ public class HSPUiLauncher
 		}
 		Debug.Log("HSP UI: open " + address);
 		m_showing = true;
+		if (uri.m_name == "transfercode.issue" && HSPMember.IsLoggedIn) {
+			Debug.Log("HSP UI: transfer code " + HSPMember.TransferCode());
+		}
+		if (uri.m_name == "transfercode.input") {
+			TransferInput(TouchScreenKeyboard.Open(string.Empty));
+			return true;
+		}
 		HSPAnswer.Later(() => m_showing = false);
 		return true;
+	}
+
+	// A typed code moves this device to the code's member from the next sign-in on.
+	void TransferInput(TouchScreenKeyboard keyboard)
+	{
+		HSPAnswer.Later(() => {
+			if (!keyboard.done) {
+				TransferInput(keyboard);
+				return;
+			}
+			Debug.Log("HSP UI: transfer code " + keyboard.text + (HSPMember.Transfer(keyboard.text) ? " accepted" : " not valid"));
+			m_showing = false;
+		});
 	}
 
 	public bool IsShowing()

@@ -7,7 +7,8 @@
 // frames, or at the frame cap; then every behaviour hears OnDestroy.
 // Input file, one action a line (design pixels 1136x640, origin top left; # starts a comment):
 //   tap X Y | drag X1 Y1 X2 Y2 | hold X Y N (pressed N frames, then up) | key Escape | click TEXT | type TEXT | wait N | pause | dump
-//   | clock H:mm (sets the device clock to that time, the nearest one)
+//   | clock H:mm (moves the device clock to the nearest such time)
+//   | sleep S (S seconds of wall time pass between two frames, for screens timed by the clock)
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -185,6 +186,11 @@ public static class Player
 			if (w.Length != 2 || !DateTime.TryParseExact(w[1], "H:mm", CultureInfo.InvariantCulture, DateTimeStyles.None, out hm)) return null;
 			steps.Add(new Step { m_act = () => SetClock(hm.Hour * 60 + hm.Minute), m_frame = false });
 			break;
+		case "sleep":
+			double secs;
+			if (w.Length != 2 || !double.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out secs)) return null;
+			steps.Add(new Step { m_act = () => Thread.Sleep(TimeSpan.FromSeconds(secs)), m_frame = false });
+			break;
 		case "pause":
 			steps.Add(new Step { m_act = () => Host.Pause(true) });
 			steps.Add(new Step { m_act = () => Host.Pause(false) });
@@ -199,14 +205,15 @@ public static class Player
 		return steps;
 	}
 
-	// The device's clock set to the nearest H:mm (within 12 hours), as a tester sets a phone's clock:
-	// the local zone's offset from UTC becomes the difference, in a zone file that TZ names, which
-	// DateTime.Now reads once its cached zone is dropped.
+	// The device's clock moved to the nearest H:mm (within 12 hours of what it shows), as a tester
+	// sets a phone's clock: the local zone's offset from UTC changes by the difference, in a zone
+	// file that TZ names, which DateTime.Now reads once its cached zone is dropped.
 	private static void SetClock(int minutes)
 	{
-		DateTime utc = DateTime.UtcNow;
-		int off = ((minutes - (utc.Hour * 60 + utc.Minute)) % 1440 + 1440) % 1440;
-		if (off >= 720) off -= 1440;
+		DateTime now = DateTime.Now;
+		int delta = ((minutes - (now.Hour * 60 + now.Minute)) % 1440 + 1440) % 1440;
+		if (delta >= 720) delta -= 1440;
+		int off = (int)Math.Round((now - DateTime.UtcNow).TotalMinutes) + delta;
 		string file = Path.GetTempFileName();
 		using (BinaryWriter z = new BinaryWriter(File.Create(file))) {
 			// TZif version 2 (RFC 8536): the version 1 and 2 blocks, each with one local time type

@@ -20,11 +20,23 @@ namespace UnityEngine
 			set { m_name = value; }
 		}
 
-		// Destroyed at once (Unity waits for the end of the frame; nothing here depends on that).
+		private static List<Object> s_doomed = new List<Object>();
+
+		// As in Unity, destroyed after this frame's Update (Host.Update): until then it is still
+		// there, and a child given another parent first is not destroyed with it.
 		public static void Destroy(Object obj)
 		{
-			if (obj == null || obj.m_destroyed) return;
-			obj.DestroyNow();
+			if (obj == null || obj.m_destroyed || s_doomed.Contains(obj)) return;
+			s_doomed.Add(obj);
+		}
+
+		internal static void DestroyDoomed()
+		{
+			List<Object> doomed = new List<Object>(s_doomed);
+			s_doomed.Clear();
+			foreach (Object obj in doomed) {
+				if (!obj.m_destroyed) obj.DestroyNow();
+			}
 		}
 
 		internal virtual void DestroyNow()
@@ -160,7 +172,7 @@ namespace UnityEngine
 		{
 			m_destroyed = true;
 			foreach (Transform child in m_transform) {
-				Destroy(child.gameObject);
+				if (!child.gameObject.m_destroyed) child.gameObject.DestroyNow();
 			}
 			foreach (Component c in new List<Component>(m_components)) {
 				if (!c.m_destroyed) c.DestroyNow();

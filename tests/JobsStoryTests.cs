@@ -1,0 +1,283 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json.Nodes;
+using Xunit;
+
+// Jobs of reading a story and of the settings (issue 12, jobs 7 and 13): a bought story downloaded
+// and read with its pages, choice, auto, hold-to-skip, backlog and settings, saved in the middle,
+// continued at the next start, read to its ending and the result's next step; the volumes and the
+// text speed saved and read back at the next start. Each through the Player running `main` against
+// the server stand-in (GameRun).
+public class JobsStoryTests
+{
+	private const string MAIN_STORY = "KH_ST01001";
+
+	// First run to the menu: the title's start, the login stamp card and its reward, the name entry
+	// and the prologue notice.
+	private const string TO_MENU = @"
+wait 300
+tap 568 428
+wait 400
+tap 568 576
+wait 100
+tap 568 516
+wait 300
+tap 390 222
+type 山田
+wait 10
+tap 746 222
+type 花子
+wait 10
+tap 568 540
+wait 100
+tap 568 415
+wait 300
+";
+
+	// A later start to the menu: the title's start, then the notice closed.
+	private const string WARM_TO_MENU = @"
+wait 300
+tap 568 428
+wait 300
+tap 568 540
+wait 300
+";
+
+	// Menu: main story, then its first story's page.
+	private const string TO_MAIN_STORY = @"
+tap 326 210
+wait 150
+tap 444 206
+wait 150
+";
+
+	// The voiceless edition bought for 200 G, its reward closed, START: the story's data is
+	// downloaded, OK reads it.
+	private const string BUY_AND_START = @"
+tap 844 512
+wait 30
+tap 437 415
+wait 60
+tap 568 516
+wait 60
+tap 196 512
+wait 200
+dump
+tap 568 560
+wait 300
+";
+
+	// Menu: the other menu, then its settings button (layout button 4).
+	private const string TO_SETTINGS = @"
+tap 748 580
+wait 200
+tap 562 170
+wait 60
+";
+
+	// One chapter of the story stand-in read from its start: held to skip to the choice, the first
+	// answer, held to its end; the result's save prompt answered Yes and its message closed.
+	private const string READ_CHAPTER = @"
+hold 568 400 40
+wait 5
+tap 568 141
+wait 5
+hold 568 400 40
+wait 100
+dump
+tap 437 415
+wait 30
+tap 568 415
+wait 60
+";
+
+	// The screens the run dumped, in order.
+	private static List<string> Screens(string output)
+	{
+		List<string> screens = new List<string>();
+		string cur = null;
+		foreach (string line in output.Split('\n')) {
+			if (line.StartsWith("[frame ")) {
+				if (cur != null) screens.Add(cur);
+				cur = line.TrimEnd().EndsWith("] dump") ? string.Empty : null;
+			} else if (cur != null) {
+				cur += line + "\n";
+			}
+		}
+		if (cur != null) screens.Add(cur);
+		return screens;
+	}
+
+	// The server's only player, as its state file has it.
+	private static JsonNode Account(GameRun run)
+	{
+		string file = Path.Combine(Path.GetDirectoryName(run.Data), "server.json");
+		return JsonNode.Parse(File.ReadAllText(file)).AsArray()[0];
+	}
+
+	// Job 7: the story is downloaded and read: a page with its background and character, auto on
+	// up to the choice, the backlog, the text speed set from the story menu, a save at the choice.
+	// At the next start CONTINUE comes back to that choice; hold-to-skip reads on to the part's
+	// end, whose result saves and goes on to the next chapter's card; the last chapter is the file
+	// of the ending reached, its ending screen is held (3 s of the clock) before the save prompt,
+	// the server hears the story was read, and the story select follows.
+	[Fact]
+	public void AStoryIsDownloadedReadSavedContinuedAndFinished()
+	{
+		using (GameRun run = new GameRun()) {
+			List<string> s = Screens(run.Play(TO_MENU + TO_MAIN_STORY + BUY_AND_START + @"
+dump
+tap 976 495
+wait 60
+dump
+tap 203 595
+wait 30
+dump
+tap 568 592
+wait 20
+tap 976 587
+wait 20
+tap 976 311
+wait 60
+tap 845 448
+wait 5
+tap 568 536
+wait 20
+tap 976 403
+wait 30
+tap 437 415
+wait 30
+dump
+tap 568 415
+wait 30
+"));
+			Assert.Contains("\"完了\"", s[0]);
+			Assert.True(File.Exists(Path.Combine(run.Data, "script", "YMT", "HON", "YMTHON_01_01A.nasb")));
+			Assert.Contains("tex bg_001", s[1]);
+			Assert.Contains("tex m_ymt_cos_01", s[1]);
+			Assert.Contains("\"花子、おはよう。\"", s[1]);
+			Assert.DoesNotContain("\"屋上へ行く\"", s[1]);
+			Assert.Contains("\"屋上へ行く\"", s[2]);
+			Assert.Contains("\"ヤマト\\n花子、おはよう。\\n放課後はどうする？\"", s[3]);
+			Assert.Contains("\"セーブが完了しました\"", s[4]);
+			Assert.True(File.Exists(Path.Combine(run.Data, "save", "script", MAIN_STORY + ".dat")));
+			Assert.Equal(3, File.ReadAllBytes(Path.Combine(run.Data, "save", "option.dat"))[4]);
+
+			s = Screens(run.Play(WARM_TO_MENU + TO_MAIN_STORY + @"
+tap 412 512
+wait 300
+dump
+tap 568 141
+wait 5
+hold 568 400 40
+wait 100
+dump
+tap 437 415
+wait 30
+tap 568 415
+wait 60
+dump
+wait 240
+" + READ_CHAPTER + @"
+wait 240
+" + READ_CHAPTER + @"
+sleep 3.2
+wait 30
+dump
+tap 437 489
+wait 30
+tap 568 415
+wait 60
+dump
+tap 568 516
+wait 200
+dump
+"));
+			Assert.Contains("\"屋上へ行く\"", s[0]);
+			Assert.Contains("\"セーブしますか？\"", s[1]);
+			Assert.Contains("tex txt_str_next", s[1]);
+			Assert.Contains("tex txt_str_02", s[2]);
+			Assert.Contains("\"セーブしますか？\"", s[3]);
+			Assert.Contains("tex bg_end_00", s[4]);
+			Assert.DoesNotContain("セーブしますか？", s[4]);
+			Assert.Contains("前編が終わりました。", s[5]);
+			Assert.Contains("\"思い出開放\"", s[6]);
+			Assert.Contains("tex story_choice", s[7]);
+			Assert.Contains(MAIN_STORY, Account(run)["read"].ToJsonString());
+		}
+	}
+
+	// Job 7: a story with a save started over from START warns that a save in the story will
+	// overwrite it; No stays on the story's page.
+	[Fact]
+	public void StartingOverASavedStoryWarnsBeforeOverwriting()
+	{
+		using (GameRun run = new GameRun()) {
+			run.Play(TO_MENU + TO_MAIN_STORY + BUY_AND_START + @"
+tap 976 587
+wait 20
+tap 976 403
+wait 30
+tap 437 415
+wait 30
+tap 568 415
+wait 30
+");
+			List<string> s = Screens(run.Play(WARM_TO_MENU + TO_MAIN_STORY + @"
+tap 196 512
+wait 30
+dump
+tap 699 489
+wait 60
+dump
+"));
+			Assert.Contains("既存のデータに上書きされます", s[0]);
+			Assert.Contains("tex story_explanation", s[1]);
+			Assert.DoesNotContain("既存のデータに上書きされます", s[1]);
+		}
+	}
+
+	// Job 13: from the other menu, the music slider dragged past its top, the effects slider past
+	// its bottom, the voice slider to the middle and the fastest text speed; closing saves them,
+	// and at the next start the dialog opens with the knobs where they were left.
+	[Fact]
+	public void SettingsAreSavedAndReadBackAtTheNextStart()
+	{
+		using (GameRun run = new GameRun()) {
+			List<string> s = Screens(run.Play(TO_MENU + TO_SETTINGS + @"
+dump
+drag 526 210 1000 210
+wait 5
+drag 622 290 300 290
+wait 5
+drag 910 372 670 372
+wait 5
+tap 845 448
+wait 5
+tap 568 536
+wait 30
+"));
+			Assert.Contains("pos (526, 210, 7)  size 48x48  tex setting_dialog", s[0]);
+			Assert.Equal(new byte[] { 10, 0, 5, 1, 3 }, File.ReadAllBytes(Path.Combine(run.Data, "save", "option.dat")));
+
+			s = Screens(run.Play(WARM_TO_MENU + TO_SETTINGS + "dump\n"));
+			Assert.Contains("pos (910, 210, 7)  size 48x48  tex setting_dialog", s[0]);
+			Assert.Contains("pos (430, 290, 7)  size 48x48  tex setting_dialog", s[0]);
+			Assert.Contains("pos (670, 372, 7)  size 48x48  tex setting_dialog", s[0]);
+		}
+	}
+
+	// Job 13: settings changed but the dialog never closed (the app ended with it open) are not
+	// saved: the next start shows the defaults.
+	[Fact]
+	public void SettingsLeftOpenAreNotSaved()
+	{
+		using (GameRun run = new GameRun()) {
+			run.Play(TO_MENU + TO_SETTINGS + "drag 526 210 1000 210\nwait 5\ntap 845 448\nwait 5\n");
+			Assert.False(File.Exists(Path.Combine(run.Data, "save", "option.dat")));
+
+			List<string> s = Screens(run.Play(WARM_TO_MENU + TO_SETTINGS + "dump\n"));
+			Assert.Contains("pos (526, 210, 7)  size 48x48  tex setting_dialog", s[0]);
+		}
+	}
+}
