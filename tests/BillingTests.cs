@@ -12,30 +12,12 @@ using Xunit;
 // opens, validates the products with the store (NAKPController over the HSP stand-in's
 // payment) and buys one. The store answers unpaid; only this test's own switch makes it answer paid.
 [Collection("UnityHost")]
-public class BillingTests : IDisposable
+public class BillingTests : InProcessServer
 {
-	private readonly GameServer.Server m_server;
-	private readonly string m_dir;
-
-	public BillingTests()
-	{
-		m_server = new GameServer.Server(null);
-		m_server.Log = null;
-		int port = m_server.Start(0);
-		m_dir = Path.Combine(Path.GetTempPath(), "billingtests-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(m_dir);
-		Host.PersistentDataPath = m_dir;
-		NAFileSave.Inst().LoadInit();
-		// A fresh DataBase talking to this server (in this process the proxy setting is not used).
-		typeof(DataBase).GetField("m_db", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		DataBase.Inst().ChangeURL("127.0.0.1:" + port);
-	}
-
-	public void Dispose()
+	public override void Dispose()
 	{
 		HSPPayment.TestPaid = false;
-		m_server.Stop();
-		Directory.Delete(m_dir, true);
+		base.Dispose();
 	}
 
 	// One frame as the Player and the scene manager run it; while a request is in flight, frames

@@ -1,8 +1,6 @@
 using System;
 using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using PrileLin;
 using UnityEngine;
@@ -13,29 +11,12 @@ using Xunit;
 // fetches master, login and user as SceneAppInit does. DataBase, NAFileSave and the host are
 // process-wide, so these share the collection of the host's tests.
 [Collection("UnityHost")]
-public class GameServerTests : IDisposable
+public class GameServerTests : InProcessServer
 {
-	private const string MAIN_STORY = "KH_ST01001";
-
-	private readonly GameServer.Server m_server;
-	private readonly string m_dir;
-
 	public GameServerTests()
 	{
-		m_server = new GameServer.Server(null);
-		m_server.Log = null;
-		int port = m_server.Start(0);
-
-		m_dir = Path.Combine(Path.GetTempPath(), "gameservertests-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(m_dir);
-		Host.PersistentDataPath = m_dir;
-		NAFileSave.Inst().LoadInit();
 		// The data counts as downloaded already, so getMast does not send the player to the update.
 		NAFileSave.Inst().Version().file = m_server.DataVersion;
-
-		// A fresh DataBase (another test may have released the shared one), talking to this server.
-		typeof(DataBase).GetField("m_db", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		DataBase.Inst().ChangeURL("127.0.0.1:" + port);
 
 		Environment.SetEnvironmentVariable("HSP_MEMBER_NO", "81234567");
 		NAHsp.Init();
@@ -51,12 +32,6 @@ public class GameServerTests : IDisposable
 		DataBase.Inst().Login().Command(0);
 		Run(DataBase.Type.Login);
 		FetchUser();
-	}
-
-	public void Dispose()
-	{
-		m_server.Stop();
-		Directory.Delete(m_dir, true);
 	}
 
 	// One request, polled to its end as the scenes do; it must have been served without error.
@@ -90,12 +65,12 @@ public class GameServerTests : IDisposable
 	[Fact]
 	public void BuyingAStoryTakesItsPriceFromTheSilverAndGivesTheStory()
 	{
-		StoryInfo story = FetchStory(MAIN_STORY);
+		StoryInfo story = FetchStory(GameRun.MainStory);
 		Assert.Equal((int)COMMDefine.StoryPurchase.None, story.possessiontype);
 		SaleTypeList voiceless = story.list.First(l => l.saletype == (int)COMMDefine.StorySaleType.VoiceOff);
 		int silver = DataBase.Inst().User().User().silver;
 
-		DataBase.Inst().StoryBuy().Command(MAIN_STORY, voiceless.saletype);
+		DataBase.Inst().StoryBuy().Command(GameRun.MainStory, voiceless.saletype);
 		Run(DataBase.Type.StoryBuy);
 
 		StoryBuyInterface.StoryBuyReturnValue bought = DataBase.Inst().StoryBuy().Param();
@@ -104,25 +79,25 @@ public class GameServerTests : IDisposable
 		// The first purchase clears its mission, whose reward dialog the story screen opens.
 		int mission = Assert.Single(bought.missionIDList);
 		Assert.Contains(mission, DataBase.Inst().User().Mission().Keys);
-		Assert.Equal((int)COMMDefine.StoryPurchase.VoiceOff, FetchStory(MAIN_STORY).possessiontype);
+		Assert.Equal((int)COMMDefine.StoryPurchase.VoiceOff, FetchStory(GameRun.MainStory).possessiontype);
 	}
 
 	[Fact]
 	public void AStoryDearerThanTheSilverIsRefusedWithAnError()
 	{
-		StoryInfo story = FetchStory(MAIN_STORY);
+		StoryInfo story = FetchStory(GameRun.MainStory);
 		SaleTypeList voiced = story.list.First(l => l.saletype == (int)COMMDefine.StorySaleType.VoiceOn);
 		int silver = DataBase.Inst().User().User().silver;
 		Assert.True(silver < voiced.price);
 
-		DataBase.Inst().StoryBuy().Command(MAIN_STORY, voiced.saletype);
+		DataBase.Inst().StoryBuy().Command(GameRun.MainStory, voiced.saletype);
 		Run(DataBase.Type.StoryBuy, false);
 
 		Assert.NotEqual(0, DataBase.Inst().ErrorCode());
 		Assert.NotEqual(string.Empty, DataBase.Inst().ErrorMsg());
 		FetchUser();
 		Assert.Equal(silver, DataBase.Inst().User().User().silver);
-		Assert.Equal((int)COMMDefine.StoryPurchase.None, FetchStory(MAIN_STORY).possessiontype);
+		Assert.Equal((int)COMMDefine.StoryPurchase.None, FetchStory(GameRun.MainStory).possessiontype);
 	}
 
 	[Fact]
@@ -172,14 +147,14 @@ public class GameServerTests : IDisposable
 	[Fact]
 	public void AStorySaveIsGivenBack()
 	{
-		DataBase.Inst().SetStorySave().Command(MAIN_STORY, 2, 1, 0, "1111", false, 3);
+		DataBase.Inst().SetStorySave().Command(GameRun.MainStory, 2, 1, 0, "1111", false, 3);
 		Run(DataBase.Type.SetStorySave);
 
 		// GetStorySave writes the save file of each story it is given.
 		DataBase.Inst().GetStorySave().Command(0);
 		Run(DataBase.Type.GetStorySave);
 
-		NAFileSave.Inst().ScriptLoad(MAIN_STORY);
+		NAFileSave.Inst().ScriptLoad(GameRun.MainStory);
 		ScriptSave save = NAFileSave.Inst().ScriptSave();
 		Assert.Equal(2, save.scriptData.No);
 		Assert.Equal(1, save.scriptData.Part);

@@ -12,7 +12,6 @@ using Xunit;
 public class JobsCollectionTests
 {
 	// Taps (design pixels) of the layouts in tools/make_assets.py.
-	private const string TO_MENU = "wait 600\ntap 568 428\nwait 300\ntap 568 540\nwait 300\n";	// boot, title start, notices closed
 	private const string TO_CHARA = "tap 560 580\nwait 300\ntap 246 210\nwait 300\n";			// menu button 9, the first character
 	private const string FILM_TAB = "tap 480 124\nwait 200\n", VOICE_TAB = "tap 670 124\nwait 200\n";	// collection_base buttons 4, 5
 	private const string ITEM_1 = "tap 268 268\n";											// collection_chara button 3
@@ -30,16 +29,6 @@ public class JobsCollectionTests
 			+ " \"stills\": [" + stills + "], \"voices\": [" + voices + "], \"films\": [" + films + "] }]";
 	}
 
-	private static List<string> Dumps(string output)
-	{
-		List<string> dumps = new List<string>();
-		foreach (string part in output.Split("] dump\n").AsSpan(1)) {
-			int end = part.IndexOf("\n[frame ");
-			dumps.Add(end >= 0 ? part.Substring(0, end) : part);
-		}
-		return dumps;
-	}
-
 	// Job 12: a still is downloaded, zoomed (in to twice its size, out to the screen's height), panned
 	// with its caption window closed and saved to the pictures folder; a voice is downloaded, played
 	// and stopped, and the next one is downloaded when the player goes on to it; a film is downloaded,
@@ -49,15 +38,15 @@ public class JobsCollectionTests
 	{
 		string items = State("\"st_YMTHON_01\"", "\"vo_YMT_001\", \"vo_YMT_002\"", "\"af_YMT_001\"");
 		using (GameRun run = new GameRun(items)) {
-			string output = run.Play(TO_MENU + TO_CHARA + ITEM_1 + DL_OK + "dump\n"
+			string output = run.Play(GameRun.LaterStartToMenu + TO_CHARA + ITEM_1 + DL_OK + "dump\n"
 				+ "tap 831 44\nwait 10\ntap 1080 512\nwait 10\ndump\ndrag 600 300 700 400\nwait 10\ndump\n"
 				+ "tap 600 300\nwait 10\ntap 1070 44\nwait 30\ndump\ntap 568 415\nwait 10\n"
 				+ "tap 831 44\nwait 5\ndump\n" + string.Concat(Enumerable.Repeat("tap 949 44\nwait 5\n", 3)) + "dump\n" + BACK
 				+ VOICE_TAB + ITEM_1 + DL_OK + "dump\ntap 488 596\nwait 5\ndump\ntap 600 596\nwait 5\ndump\n"
 				+ "tap 712 596\n" + DL_OK + "dump\n" + BACK
 				+ FILM_TAB + ITEM_1 + DL_OK + "dump\n");
-			List<string> dumps = Dumps(output);
-			Assert.DoesNotContain("Exception", output);
+			List<string> dumps = GameRun.Dumps(output);
+			GameRun.AssertNoException(output);
 
 			// The still fills the screen, 1.5 times its size after IN, moved by twice the drag.
 			Assert.Contains("size 1136x640  tex st_YMTHON_01", dumps[0]);
@@ -107,9 +96,9 @@ public class JobsCollectionTests
 			ConcurrentQueue<string> requests = new ConcurrentQueue<string>();
 			run.Server.Log = requests.Enqueue;
 			run.Server.DownloadTime = TimeSpan.FromSeconds(3);
-			string output = run.Play(TO_MENU + TO_CHARA + ITEM_1 + DL_CANCEL + "dump\n"
+			string output = run.Play(GameRun.LaterStartToMenu + TO_CHARA + ITEM_1 + DL_CANCEL + "dump\n"
 				+ VOICE_TAB + ITEM_1 + DL_CANCEL + "dump\n" + FILM_TAB + ITEM_1 + DL_CANCEL + "dump\n");
-			List<string> dumps = Dumps(output);
+			List<string> dumps = GameRun.Dumps(output);
 			for (int i = 0; i < 6; i += 2) {
 				Assert.Contains("\"ダウンロード中\"", dumps[i]);
 				Assert.Contains("\"キャンセル\"", dumps[i]);
@@ -136,9 +125,9 @@ public class JobsCollectionTests
 		using (GameRun run = new GameRun(State("", "\"vo_YMT_001\"", ""))) {
 			ConcurrentQueue<string> requests = new ConcurrentQueue<string>();
 			run.Server.Log = requests.Enqueue;
-			string output = run.Play(TO_MENU + TO_CHARA + VOICE_TAB + "tap 876 268\nwait 100\ndump\n"
+			string output = run.Play(GameRun.LaterStartToMenu + TO_CHARA + VOICE_TAB + "tap 876 268\nwait 100\ndump\n"
 				+ ITEM_1 + DL_OK + BACK + ITEM_1 + "wait 300\ndump\ntap 712 596\nwait 100\ndump\n");
-			List<string> dumps = Dumps(output);
+			List<string> dumps = GameRun.Dumps(output);
 			Assert.Contains("tex collection_chara", dumps[0]);
 			Assert.Contains("\"ボイス召喚\"", dumps[0]);
 			Assert.Contains("\"おはよう\"", dumps[1]);

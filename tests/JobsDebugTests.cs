@@ -66,7 +66,7 @@ public class JobsDebugTests : IClassFixture<JobsDebugTests.DebugBuild>
 	public void DebugBuild_LongPressOpensTheDebugTopAndEachEntryOpensItsScene()
 	{
 		// From the title, then from inside each scene in turn: the long press, an entry, a dump.
-		StringBuilder input = new StringBuilder("wait 400\n" + LONG_PRESS + "dump\n");
+		StringBuilder input = new StringBuilder(GameRun.Boot + LONG_PRESS + "dump\n");
 		for (int i = 0; i < ENTRIES.Length; i++) {
 			input.Append("tap " + ENTRIES[i].x + " " + ENTRIES[i].y + "\nwait 60\ndump\n");
 			if (i < ENTRIES.Length - 1) input.Append(LONG_PRESS);
@@ -81,14 +81,14 @@ public class JobsDebugTests : IClassFixture<JobsDebugTests.DebugBuild>
 			Assert.True(Regex.IsMatch(screen, ENTRIES[i].shows), "entry " + i + " did not open its scene:\n" + screen);
 			Assert.DoesNotContain("text \"Sample Menu\"", screen);
 		}
-		Assert.DoesNotContain("Exception", output);
+		GameRun.AssertNoException(output);
 	}
 
 	[Fact]
 	public void DebugBuild_ShortOrLowPressStaysOnTheTitle()
 	{
 		// 89 frames in the strip, then 120 frames just below it (y 41): neither counts to 90.
-		string output = PlayDebug("wait 400\nhold 1100 20 88\nhold 1100 41 120\nwait 40\ndump\n");
+		string output = PlayDebug(GameRun.Boot + "hold 1100 20 88\nhold 1100 41 120\nwait 40\ndump\n");
 
 		Assert.Contains("tex title", output);
 		Assert.DoesNotContain("text \"Sample Menu\"", output);
@@ -98,7 +98,7 @@ public class JobsDebugTests : IClassFixture<JobsDebugTests.DebugBuild>
 	public void ReleaseBuild_LongPressDoesNotOpenTheDebugTop()
 	{
 		using (GameRun run = new GameRun()) {
-			string output = run.Play("wait 400\nhold 1100 20 120\nwait 40\ndump\n");
+			string output = run.Play(GameRun.Boot + "hold 1100 20 120\nwait 40\ndump\n");
 
 			Assert.Contains("tex title", output);
 			Assert.DoesNotContain("text \"Sample Menu\"", output);

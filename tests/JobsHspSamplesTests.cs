@@ -21,7 +21,7 @@ public class JobsHspSamplesTests
 
 			Assert.Contains("gui TextField \"10000002\"", output);
 			Assert.Contains("[member count]\\n1\\n[Member No]\\n10000002\\n", output);
-			Assert.DoesNotContain("Exception", output);
+			GameRun.AssertNoException(output);
 		}
 	}
 

@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Text.Json.Nodes;
 using Xunit;
 
@@ -13,38 +12,6 @@ using Xunit;
 // running `main` against the server stand-in (GameRun), from a fresh data folder.
 public class JobsMenuStoryTests
 {
-	private const string MAIN_STORY = "KH_ST01001";
-
-	// First run to the menu: the title's start, the login stamp card and its reward, the name entry
-	// and the prologue notice.
-	private const string TO_MENU = @"
-wait 600
-tap 568 428
-wait 400
-tap 568 576
-wait 100
-tap 568 516
-wait 300
-tap 390 222
-type 山田
-wait 10
-tap 746 222
-type 花子
-wait 10
-tap 568 540
-wait 100
-tap 568 415
-wait 300
-";
-
-	// Menu: main story, then its first story (the prologue is the big button on the left).
-	private const string TO_MAIN_STORY = @"
-tap 326 210
-wait 150
-tap 444 206
-wait 150
-";
-
 	// A part of the story stand-in read to its end: text pages, the choice, the rest.
 	private const string READ_PART = @"
 tap 568 300
@@ -71,30 +38,6 @@ tap 568 300
 wait 200
 ";
 
-	// The screens the run dumped, in order: each is the dump's lines.
-	private static List<string> Screens(string output)
-	{
-		List<string> screens = new List<string>();
-		string cur = null;
-		foreach (string line in output.Split('\n')) {
-			if (line.StartsWith("[frame ")) {
-				if (cur != null) screens.Add(cur);
-				cur = line.TrimEnd().EndsWith("] dump") ? string.Empty : null;
-			} else if (cur != null) {
-				cur += line + "\n";
-			}
-		}
-		if (cur != null) screens.Add(cur);
-		return screens;
-	}
-
-	// The server's only player, as its state file has it.
-	private static JsonNode Account(GameRun run)
-	{
-		string file = Path.Combine(Path.GetDirectoryName(run.Data), "server.json");
-		return JsonNode.Parse(File.ReadAllText(file)).AsArray()[0];
-	}
-
 	// The requests the server served, by path, as they came.
 	private static ConcurrentQueue<string> Requests(GameRun run, Action<string> also = null)
 	{
@@ -112,7 +55,7 @@ wait 200
 	public void MenuTabsOpenTheirScreens()
 	{
 		using (GameRun run = new GameRun()) {
-			List<string> s = Screens(run.Play(TO_MENU + @"
+			List<string> s = GameRun.Dumps(run.Play(GameRun.FirstRunToMenu + @"
 dump
 tap 810 210
 wait 150
@@ -160,7 +103,7 @@ dump
 			ConcurrentQueue<string> paths = Requests(run, line => {
 				if (line.Contains("/getStoryPrice")) run.Server.Ahead = TimeSpan.FromDays(1);
 			});
-			List<string> s = Screens(run.Play("clock 3:50\n" + TO_MENU + @"
+			List<string> s = GameRun.Dumps(run.Play("clock 3:50\n" + GameRun.FirstRunToMenu + @"
 tap 326 210
 wait 150
 tap 78 44
@@ -179,7 +122,7 @@ dump
 			Assert.Equal(new[] { "/getMast.nhn", "/login.privilix", "/getInfo.nhn" },
 				after.Skip(second + 1).Where(p => !p.StartsWith("/sp/") && !p.StartsWith("/spn/")).Take(3));
 			Assert.Contains("\"毎日ログインでプレゼント！\"", s[0]);
-			Assert.Equal(2, (int)Account(run)["logindays"]);
+			Assert.Equal(2, (int)run.Account()["logindays"]);
 		}
 	}
 
@@ -189,7 +132,7 @@ dump
 	public void StorySelectOpensThePrologueAndTheEventStatus()
 	{
 		using (GameRun run = new GameRun()) {
-			string output = run.Play(TO_MENU + @"
+			string output = run.Play(GameRun.FirstRunToMenu + @"
 tap 326 210
 wait 150
 dump
@@ -211,7 +154,7 @@ tap 437 510
 wait 30
 dump
 ");
-			List<string> s = Screens(output);
+			List<string> s = GameRun.Dumps(output);
 			Assert.Contains("\"本編～恋のはじまり～\"", s[0]);
 			Assert.Contains("tex icon_ymt01", s[0]);
 			Assert.Contains("\"無料で読めるプロローグ\"", s[1]);
@@ -229,7 +172,7 @@ dump
 	public void BuyingAStoryWithGameMoney()
 	{
 		using (GameRun run = new GameRun()) {
-			List<string> s = Screens(run.Play(TO_MENU + TO_MAIN_STORY + @"
+			List<string> s = GameRun.Dumps(run.Play(GameRun.FirstRunToMenu + GameRun.MenuToMainStory + @"
 tap 628 512
 wait 60
 dump
@@ -245,9 +188,9 @@ dump
 			Assert.Contains("\"Ｇが不足しています。購入してください。\\n（未成年者の方は、購入前に保護者の許可を得てください。）\"", s[0]);
 			Assert.Contains("\"購入しますか？\"", s[1]);
 			Assert.Contains("\"ボイス追加\\nボイス有りシナリオ\\n100Ｇ\"", s[2]);
-			JsonNode a = Account(run);
+			JsonNode a = run.Account();
 			Assert.Equal(0, (int)a["silver"]);
-			Assert.Equal(2, (int)a["stories"][MAIN_STORY]);
+			Assert.Equal(2, (int)a["stories"][GameRun.MainStory]);
 		}
 	}
 
@@ -257,7 +200,7 @@ dump
 	public void BuyingAndUsingAStoryTicket()
 	{
 		using (GameRun run = new GameRun()) {
-			List<string> s = Screens(run.Play(TO_MENU + TO_MAIN_STORY + @"
+			List<string> s = GameRun.Dumps(run.Play(GameRun.FirstRunToMenu + GameRun.MenuToMainStory + @"
 tap 628 592
 wait 30
 dump
@@ -278,10 +221,10 @@ dump
 			Assert.Contains("\"物語券：1枚\\n1話　パート1\"", s[1]);
 			Assert.Contains("\"物語券を1枚消費しました。\\n\\n自動セーブして終了します。\"", s[2]);
 			Assert.Contains("\"物語券：0枚", s[3]);
-			JsonNode a = Account(run);
+			JsonNode a = run.Account();
 			Assert.Equal(100, (int)a["silver"]);
 			Assert.Equal(0, (int)a["tryalcnt"]);
-			Assert.Equal(1, (int)a["stories"][MAIN_STORY]);
+			Assert.Equal(1, (int)a["stories"][GameRun.MainStory]);
 		}
 	}
 
@@ -294,10 +237,9 @@ dump
 		using (GameRun run = new GameRun()) {
 			Requests(run, line => {
 				if (!line.Contains("/getStoryPrice")) return;
-				using (HttpClient http = new HttpClient())
-					http.GetStringAsync("http://127.0.0.1:" + run.Server.Port + "/buyItem.nhn?uid=100000001&itemtype=8&selltype=1").Wait();
+				run.Ask("buyItem.nhn?uid=100000001&itemtype=8&selltype=1");
 			});
-			List<string> s = Screens(run.Play(TO_MENU + TO_MAIN_STORY + @"
+			List<string> s = GameRun.Dumps(run.Play(GameRun.FirstRunToMenu + GameRun.MenuToMainStory + @"
 tap 844 512
 wait 30
 tap 437 415
@@ -306,9 +248,9 @@ dump
 "));
 			Assert.Contains("\"200\"", s[0]);
 			Assert.Contains("\"Gが足りません。\\nエラーコード:[2]\"", s[0]);
-			JsonNode a = Account(run);
+			JsonNode a = run.Account();
 			Assert.Equal(100, (int)a["silver"]);
-			Assert.Null(a["stories"][MAIN_STORY]);
+			Assert.Null(a["stories"][GameRun.MainStory]);
 		}
 	}
 
@@ -318,7 +260,7 @@ dump
 	public void ReplayingAReadEpisodeFromTheMemories()
 	{
 		using (GameRun run = new GameRun()) {
-			List<string> s = Screens(run.Play(TO_MENU + @"
+			List<string> s = GameRun.Dumps(run.Play(GameRun.FirstRunToMenu + @"
 tap 326 210
 wait 150
 tap 206 320

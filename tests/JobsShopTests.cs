@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Text.Json.Nodes;
 using Xunit;
 
@@ -9,29 +8,19 @@ using Xunit;
 // fresh install's first run.
 public class JobsShopTests
 {
-	// Fresh install to the menu: the title's start, the login stamp card and its reward, the name
-	// entry, the invite notice.
-	private const string TO_MENU =
-		"wait 300\ntap 568 428\nwait 300\ntap 568 576\nwait 100\ntap 568 516\nwait 200\n" + NAMES;
-
-	// The first run's name entry (its two fields, OK), then the invite notice.
-	private const string NAMES =
-		"tap 390 222\nwait 5\ntype 山田\nwait 10\ntap 746 222\nwait 5\ntype 花子\nwait 10\n" +
-		"tap 568 540\nwait 150\ntap 568 415\nwait 200\n";
-
 	// Job 9: the voice gacha's list, a draw (the day's free one) and its result, then back on the
 	// gacha its content list.
 	[Fact]
 	public void AGachaDrawShowsItsResultAndTheContentList()
 	{
 		using (GameRun run = new GameRun()) {
-			string output = Play(run, TO_MENU + "tap 246 375\nwait 200\ndump\n" + VOICE_GACHA_FREE_DRAW + "dump\n" +
+			string output = run.PlayNoException(GameRun.FirstRunToMenu + "tap 246 375\nwait 200\ndump\n" + VOICE_GACHA_FREE_DRAW + "dump\n" +
 				"tap 78 44\nwait 150\ntap 206 550\nwait 150\ndump\n");
-			List<string> dumps = Dumps(output);
+			List<string> dumps = GameRun.Dumps(output);
 			Assert.Contains("tex gacha_list", dumps[0]);
 			Assert.Contains(Text("ボイコレ　ボイスコレクション"), dumps[0]);
 			Assert.Contains(Text("獲得品"), dumps[1]);
-			JsonNode account = Account(run);
+			JsonNode account = run.Account();
 			string voice = Assert.Single(account["voices"].AsArray()).GetValue<string>();
 			Assert.Contains("tex " + voice, dumps[1]);
 			Assert.NotNull(account["freedraw"]["G_001"]);
@@ -46,13 +35,13 @@ public class JobsShopTests
 	public void TheMiniCollectionGachaDrawsForGameMoney()
 	{
 		using (GameRun run = new GameRun()) {
-			string output = Play(run, TO_MENU + "tap 562 375\nwait 200\ndump\ntap 326 210\nwait 200\n" +
+			string output = run.PlayNoException(GameRun.FirstRunToMenu + "tap 562 375\nwait 200\ndump\ntap 326 210\nwait 200\n" +
 				"tap 815 155\nwait 30\ndump\ntap 437 415\nwait 200\ndump\ntap 78 44\nwait 200\ndump\n");
-			List<string> dumps = Dumps(output);
+			List<string> dumps = GameRun.Dumps(output);
 			Assert.Contains(Text("ミニコレ　ミニエピソードコレクション"), dumps[0]);
 			Assert.Contains(Text("200Gを消費して\nミニエピソード召喚\nを1回購入します"), dumps[1]);
 			Assert.Contains(Text("獲得品"), dumps[2]);
-			JsonNode account = Account(run);
+			JsonNode account = run.Account();
 			Assert.Equal(0, account["silver"].GetValue<int>());
 			List<string> drawn = new List<string>();
 			foreach (KeyValuePair<string, JsonNode> story in account["stories"].AsObject()) drawn.Add(story.Key);
@@ -69,12 +58,12 @@ public class JobsShopTests
 	public void TheFreeDrawIsOnceADay()
 	{
 		using (GameRun run = new GameRun()) {
-			string output = Play(run, TO_MENU + "tap 246 375\nwait 200\n" + VOICE_GACHA_FREE_DRAW +
+			string output = run.PlayNoException(GameRun.FirstRunToMenu + "tap 246 375\nwait 200\n" + VOICE_GACHA_FREE_DRAW +
 				"tap 78 44\nwait 150\ntap 700 275\nwait 30\ndump\ntap 700 395\nwait 30\ndump\n");
-			List<string> dumps = Dumps(output);
+			List<string> dumps = GameRun.Dumps(output);
 			Assert.DoesNotContain(Text("はい"), dumps[0]);
 			Assert.Contains(Text("ボイコレ無料券を1枚消費して\nボイス召喚\nを1回購入します"), dumps[1]);
-			Assert.Single(Account(run)["voices"].AsArray());
+			Assert.Single(run.Account()["voices"].AsArray());
 		}
 	}
 
@@ -83,11 +72,11 @@ public class JobsShopTests
 	public void ADrawThePlayerCannotPayForOpensTheGameMoneyPurchase()
 	{
 		using (GameRun run = new GameRun()) {
-			string output = Play(run, TO_MENU + "tap 562 375\nwait 200\ntap 326 210\nwait 200\ntap 815 275\nwait 60\ndump\n");
-			string shown = Dumps(output)[0];
+			string output = run.PlayNoException(GameRun.FirstRunToMenu + "tap 562 375\nwait 200\ntap 326 210\nwait 200\ntap 815 275\nwait 60\ndump\n");
+			string shown = GameRun.Dumps(output)[0];
 			Assert.Contains(Text("Ｇが不足しています。購入してください。\n（未成年者の方は、購入前に保護者の許可を得てください。）"), shown);
 			Assert.Contains("tex dialog_silver", shown);
-			Assert.Equal(200, Account(run)["silver"].GetValue<int>());
+			Assert.Equal(200, run.Account()["silver"].GetValue<int>());
 		}
 	}
 
@@ -99,13 +88,13 @@ public class JobsShopTests
 		using (GameRun run = new GameRun()) {
 			int refused = 0;
 			run.Server.Refuse = path => path.EndsWith("/receiveReward.privilix") && refused++ < 2;
-			string output = Play(run, "wait 300\ntap 568 428\nwait 300\ntap 568 576\nwait 100\ntap 568 516\nwait 60\ndump\n" +
-				"tap 568 489\nwait 60\n" + NAMES + "tap 184 580\nwait 60\ndump\ntap 568 516\nwait 60\n");
-			List<string> dumps = Dumps(output);
+			string output = run.PlayNoException(GameRun.Boot + GameRun.TitleStart + "tap 568 576\nwait 100\ntap 568 516\nwait 60\ndump\n" +
+				"tap 568 489\nwait 60\n" + GameRun.Names + GameRun.NameOk + GameRun.SmallOk + "tap 184 580\nwait 60\ndump\ntap 568 516\nwait 60\n");
+			List<string> dumps = GameRun.Dumps(output);
 			Assert.Contains("「報酬再受取ボタン", dumps[0]);
 			Assert.Contains(Text("ログインボーナス"), dumps[1]);
 			Assert.Contains(Text("召喚無料券1枚"), dumps[1]);
-			JsonNode account = Account(run);
+			JsonNode account = run.Account();
 			Assert.Empty(account["bonus"].AsArray());
 			Assert.Equal(2, account["ticket"].GetValue<int>());
 		}
@@ -116,8 +105,8 @@ public class JobsShopTests
 	public void ThePresentBoxWithNothingPendingSaysSo()
 	{
 		using (GameRun run = new GameRun()) {
-			string output = Play(run, TO_MENU + "tap 184 580\nwait 60\ndump\n");
-			Assert.Contains(Text("受け取り可能な報酬が\nありません。"), Dumps(output)[0]);
+			string output = run.PlayNoException(GameRun.FirstRunToMenu + "tap 184 580\nwait 60\ndump\n");
+			Assert.Contains(Text("受け取り可能な報酬が\nありません。"), GameRun.Dumps(output)[0]);
 		}
 	}
 
@@ -127,45 +116,20 @@ public class JobsShopTests
 	public void AGameMoneyPurchaseEndsUnpaid()
 	{
 		using (GameRun run = new GameRun()) {
-			string output = Play(run, TO_MENU + "tap 1032 44\nwait 60\ndump\ntap 580 152\nwait 60\ndump\n" +
+			string output = run.PlayNoException(GameRun.FirstRunToMenu + "tap 1032 44\nwait 60\ndump\ntap 580 152\nwait 60\ndump\n" +
 				"tap 568 489\nwait 30\ntap 1032 44\nwait 60\ndump\n");
-			List<string> dumps = Dumps(output);
+			List<string> dumps = GameRun.Dumps(output);
 			Assert.Contains("HSP alert view: age", output);
 			foreach (string t in new[] { "100G", "¥120", "1200G", "3000G", "¥2800", "6000G", "¥5400" }) Assert.Contains(Text(t), dumps[0]);
 			Assert.Contains(Text("通信に失敗しました。"), dumps[1]);
 			Assert.Contains("tex dialog_silver", dumps[2]);
 			Assert.Contains(Text("200"), dumps[2]);
-			Assert.Equal(200, Account(run)["silver"].GetValue<int>());
+			Assert.Equal(200, run.Account()["silver"].GetValue<int>());
 		}
 	}
 
 	// On the voice gacha's list: its banner, then the day's free draw and Yes.
 	private const string VOICE_GACHA_FREE_DRAW = "tap 326 210\nwait 200\ntap 700 275\nwait 30\ntap 437 415\nwait 200\n";
-
-	// The Player on the input; the game's messages threw nothing.
-	private static string Play(GameRun run, string input)
-	{
-		string output = run.Play(input);
-		Assert.DoesNotContain("Exception", output);
-		return output;
-	}
-
-	// The screens the input's `dump` lines printed, in order.
-	private static List<string> Dumps(string output)
-	{
-		List<string> dumps = new List<string>();
-		foreach (string part in output.Split("] dump\n")[1..]) {
-			int end = part.IndexOf("\n[frame ");
-			dumps.Add(end < 0 ? part : part.Substring(0, end));
-		}
-		return dumps;
-	}
-
-	// The server's player, as the stand-in keeps it.
-	private static JsonNode Account(GameRun run)
-	{
-		return JsonNode.Parse(File.ReadAllText(Path.Combine(run.Data, "..", "server.json")))[0];
-	}
 
 	private static string Text(string s)
 	{

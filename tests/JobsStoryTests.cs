@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Text.Json.Nodes;
 using Xunit;
 
 // Jobs of reading a story and of the settings (issue 12, jobs 7 and 13): a bought story downloaded
@@ -10,47 +9,6 @@ using Xunit;
 // the server stand-in (GameRun).
 public class JobsStoryTests
 {
-	private const string MAIN_STORY = "KH_ST01001";
-
-	// First run to the menu: the title's start, the login stamp card and its reward, the name entry
-	// and the prologue notice.
-	private const string TO_MENU = @"
-wait 300
-tap 568 428
-wait 400
-tap 568 576
-wait 100
-tap 568 516
-wait 300
-tap 390 222
-type 山田
-wait 10
-tap 746 222
-type 花子
-wait 10
-tap 568 540
-wait 100
-tap 568 415
-wait 300
-";
-
-	// A later start to the menu: the title's start, then the notice closed.
-	private const string WARM_TO_MENU = @"
-wait 300
-tap 568 428
-wait 300
-tap 568 540
-wait 300
-";
-
-	// Menu: main story, then its first story's page.
-	private const string TO_MAIN_STORY = @"
-tap 326 210
-wait 150
-tap 444 206
-wait 150
-";
-
 	// The voiceless edition bought for 200 G, its reward closed, START: the story's data is
 	// downloaded, OK reads it.
 	private const string BUY_AND_START = @"
@@ -91,30 +49,6 @@ tap 568 415
 wait 60
 ";
 
-	// The screens the run dumped, in order.
-	private static List<string> Screens(string output)
-	{
-		List<string> screens = new List<string>();
-		string cur = null;
-		foreach (string line in output.Split('\n')) {
-			if (line.StartsWith("[frame ")) {
-				if (cur != null) screens.Add(cur);
-				cur = line.TrimEnd().EndsWith("] dump") ? string.Empty : null;
-			} else if (cur != null) {
-				cur += line + "\n";
-			}
-		}
-		if (cur != null) screens.Add(cur);
-		return screens;
-	}
-
-	// The server's only player, as its state file has it.
-	private static JsonNode Account(GameRun run)
-	{
-		string file = Path.Combine(Path.GetDirectoryName(run.Data), "server.json");
-		return JsonNode.Parse(File.ReadAllText(file)).AsArray()[0];
-	}
-
 	// Job 7: the story is downloaded and read: a page with its background and character, auto on
 	// up to the choice, the backlog, the text speed set from the story menu, a save at the choice.
 	// At the next start CONTINUE comes back to that choice; hold-to-skip reads on to the part's
@@ -125,7 +59,7 @@ wait 60
 	public void AStoryIsDownloadedReadSavedContinuedAndFinished()
 	{
 		using (GameRun run = new GameRun()) {
-			List<string> s = Screens(run.Play(TO_MENU + TO_MAIN_STORY + BUY_AND_START + @"
+			List<string> s = GameRun.Dumps(run.Play(GameRun.FirstRunToMenu + GameRun.MenuToMainStory + BUY_AND_START + @"
 dump
 tap 976 495
 wait 60
@@ -160,10 +94,10 @@ wait 30
 			Assert.Contains("\"屋上へ行く\"", s[2]);
 			Assert.Contains("\"ヤマト\\n花子、おはよう。\\n放課後はどうする？\"", s[3]);
 			Assert.Contains("\"セーブが完了しました\"", s[4]);
-			Assert.True(File.Exists(Path.Combine(run.Data, "save", "script", MAIN_STORY + ".dat")));
+			Assert.True(File.Exists(Path.Combine(run.Data, "save", "script", GameRun.MainStory + ".dat")));
 			Assert.Equal(3, File.ReadAllBytes(Path.Combine(run.Data, "save", "option.dat"))[4]);
 
-			s = Screens(run.Play(WARM_TO_MENU + TO_MAIN_STORY + @"
+			s = GameRun.Dumps(run.Play(GameRun.LaterStartToMenu + GameRun.MenuToMainStory + @"
 tap 412 512
 wait 300
 dump
@@ -203,7 +137,7 @@ dump
 			Assert.Contains("前編が終わりました。", s[5]);
 			Assert.Contains("\"思い出開放\"", s[6]);
 			Assert.Contains("tex story_choice", s[7]);
-			Assert.Contains(MAIN_STORY, Account(run)["read"].ToJsonString());
+			Assert.Contains(GameRun.MainStory, run.Account()["read"].ToJsonString());
 		}
 	}
 
@@ -213,7 +147,7 @@ dump
 	public void StartingOverASavedStoryWarnsBeforeOverwriting()
 	{
 		using (GameRun run = new GameRun()) {
-			run.Play(TO_MENU + TO_MAIN_STORY + BUY_AND_START + @"
+			run.Play(GameRun.FirstRunToMenu + GameRun.MenuToMainStory + BUY_AND_START + @"
 tap 976 587
 wait 20
 tap 976 403
@@ -223,7 +157,7 @@ wait 30
 tap 568 415
 wait 30
 ");
-			List<string> s = Screens(run.Play(WARM_TO_MENU + TO_MAIN_STORY + @"
+			List<string> s = GameRun.Dumps(run.Play(GameRun.LaterStartToMenu + GameRun.MenuToMainStory + @"
 tap 196 512
 wait 30
 dump
@@ -244,7 +178,7 @@ dump
 	public void SettingsAreSavedAndReadBackAtTheNextStart()
 	{
 		using (GameRun run = new GameRun()) {
-			List<string> s = Screens(run.Play(TO_MENU + TO_SETTINGS + @"
+			List<string> s = GameRun.Dumps(run.Play(GameRun.FirstRunToMenu + TO_SETTINGS + @"
 dump
 drag 526 210 1000 210
 wait 5
@@ -260,7 +194,7 @@ wait 30
 			Assert.Contains("pos (526, 210, 7)  size 48x48  tex setting_dialog", s[0]);
 			Assert.Equal(new byte[] { 10, 0, 5, 1, 3 }, File.ReadAllBytes(Path.Combine(run.Data, "save", "option.dat")));
 
-			s = Screens(run.Play(WARM_TO_MENU + TO_SETTINGS + "dump\n"));
+			s = GameRun.Dumps(run.Play(GameRun.LaterStartToMenu + TO_SETTINGS + "dump\n"));
 			Assert.Contains("pos (910, 210, 7)  size 48x48  tex setting_dialog", s[0]);
 			Assert.Contains("pos (430, 290, 7)  size 48x48  tex setting_dialog", s[0]);
 			Assert.Contains("pos (670, 372, 7)  size 48x48  tex setting_dialog", s[0]);
@@ -273,10 +207,10 @@ wait 30
 	public void SettingsLeftOpenAreNotSaved()
 	{
 		using (GameRun run = new GameRun()) {
-			run.Play(TO_MENU + TO_SETTINGS + "drag 526 210 1000 210\nwait 5\ntap 845 448\nwait 5\n");
+			run.Play(GameRun.FirstRunToMenu + TO_SETTINGS + "drag 526 210 1000 210\nwait 5\ntap 845 448\nwait 5\n");
 			Assert.False(File.Exists(Path.Combine(run.Data, "save", "option.dat")));
 
-			List<string> s = Screens(run.Play(WARM_TO_MENU + TO_SETTINGS + "dump\n"));
+			List<string> s = GameRun.Dumps(run.Play(GameRun.LaterStartToMenu + TO_SETTINGS + "dump\n"));
 			Assert.Contains("pos (526, 210, 7)  size 48x48  tex setting_dialog", s[0]);
 		}
 	}
