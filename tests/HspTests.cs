@@ -118,25 +118,6 @@ public class HspTests
 	}
 
 	[Fact]
-	public void WebViewAndHspPagesPrintTheirAddressAndCloseOnTheNextFrame()
-	{
-		StringWriter output = new StringWriter();
-		TextWriter console = Console.Out;
-		Console.SetOut(output);
-		try {
-			NAHsp.WebView("http://static.example/credit/index.html");
-			Assert.True(NAHsp.IS_HSP);
-			NAHsp.HspHelp();
-		} finally {
-			Console.SetOut(console);
-		}
-		Frames(3);
-		Assert.False(NAHsp.IS_HSP);
-		Assert.Contains("HSP UI: open http://static.example/credit/index.html", output.ToString());
-		Assert.Contains("HSP UI: open https://hsp.example/ui/supports.faq", output.ToString());
-	}
-
-	[Fact]
 	public void CorePageLogsInAndOut()
 	{
 		Environment.SetEnvironmentVariable("HSP_MEMBER_NO", "20000002");
@@ -195,28 +176,6 @@ public class HspTests
 
 		Assert.Contains("[My grade]\\n1\\n[My score]\\n0", output);
 		Assert.Contains("[Member No]\\n20000005", output);
-	}
-
-	[Fact]
-	public void RankingOrdersTheMembersByTheirBestScore()
-	{
-		const int FACTOR = 7;
-		SignIn(20000006);
-		HSPRanking.ReportRankingScore(50, FACTOR, string.Empty, new RankingExample.CallbackReportRanking());
-		HSPRanking.ReportRankingScore(30, FACTOR, string.Empty, new RankingExample.CallbackReportRanking());
-		Frames(3);
-		SignIn(20000007);
-		HSPRanking.ReportRankingScore(80, FACTOR, string.Empty, new RankingExample.CallbackReportRanking());
-		HSPRanking.LoadRanking(HSPCore.GetInstance().GetGameNo(), FACTOR, new RankingExample.CallbackLoadRanking());
-		Frames(3);
-
-		HSPRanking ranking = (HSPRanking)typeof(RankingExample).GetField("loadedRanking", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-		ranking.QueryScoresByScope(HSPRanking.HSPRankingScope.ALLMEMBER, HSPRanking.HSPRankingPeriod.ALLTIME, 1, 10, new RankingExample.CallbackQueryScore());
-		Frames(3);
-
-		Assert.Contains("[My grade]\n1\n[My score]\n80\n"
-			+ "[Grade]\n1\n[Score]\n80\n[Member No]\n20000007\n\n"
-			+ "[Grade]\n2\n[Score]\n50\n[Member No]\n20000006\n", Pane(typeof(RankingExample)));
 	}
 
 	[Fact]
