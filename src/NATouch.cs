@@ -4,8 +4,9 @@ using UnityEngine;
 /// Touch input of the whole game: one finger, read once a frame by Update (SceneMng calls it before
 /// the scene's Proc) through Unity's mouse, which on a touch screen follows the first finger.
 /// GetAction gives 0 idle, 1 pressed this frame, 2 held (every frame while down, even still), 3
-/// released this frame. Positions are in the game's design pixels (1136x640, origin top left), the
-/// space of the camera and of every hit rect; the last one stays valid on the release frame and after.
+/// released this frame. Positions are in the game's design pixels (NAUtil.ScreenWidth x ScreenHeight,
+/// origin top left), the space of the camera and of every hit rect; the release frame still has the
+/// position, and while up it is zero.
 /// </summary>
 public static class NATouch
 {
@@ -77,7 +78,7 @@ public static class NATouch
 	// Unity screen pixels (origin bottom left) to design pixels (origin top left).
 	private static Vector2 Design( Vector2 screen )
 	{
-		return new Vector2( screen.x * 1136.0f / Screen.width, ( Screen.height - screen.y ) * 640.0f / Screen.height );
+		return new Vector2( screen.x * PrileLin.NAUtil.ScreenWidth() / Screen.width, ( Screen.height - screen.y ) * PrileLin.NAUtil.ScreenHeight() / Screen.height );
 	}
 }
 

@@ -22,10 +22,8 @@ namespace DD
 
 		private const float	PRIORITY = 12.0f;	// above the message window, under the scene fade
 
-		private Texture2D	m_tex;
 		private NAMesh		m_mesh;			// cover (left half of the curtain)
 		private NAMesh		m_mesh2;		// right half of the curtain
-		private Color		m_col;
 		private WipeType	m_type;
 		private bool		m_cover;		// true: the screen ends covered
 		private int			m_frame;
@@ -35,19 +33,19 @@ namespace DD
 		public NAWipe()
 		{
 			// One white texel; the colour comes from the vertex colour.
-			m_tex = new Texture2D( 1, 1, TextureFormat.RGBA32, false );
-			m_tex.SetPixel( 0, 0, Color.white );
-			m_tex.Apply();
-			m_mesh = Cover();
-			m_mesh2 = Cover();
+			Texture2D tex = new Texture2D( 1, 1, TextureFormat.RGBA32, false );
+			tex.SetPixel( 0, 0, Color.white );
+			tex.Apply();
+			m_mesh = Cover( tex );
+			m_mesh2 = Cover( tex );
 			ColorNo( 0 );
 			Clear();
 		}
 
-		private NAMesh Cover()
+		private NAMesh Cover( Texture2D tex )
 		{
 			NAMesh mesh = new NAMesh();
-			mesh.SetMesh( m_tex, 1.0f, 1.0f, true );
+			mesh.SetMesh( tex, 1.0f, 1.0f, true );
 			mesh.PosZ( PRIORITY );
 			return mesh;
 		}
@@ -64,15 +62,14 @@ namespace DD
 				m_mesh2.Release();
 				m_mesh2 = null;
 			}
-			m_tex = null;
 		}
 
 		// 0 black, 1 white (NAFade's colour numbers).
 		public void ColorNo( byte no )
 		{
-			m_col = ( no == (int)NAFade.ColorType.WHITE ) ? Color.white : Color.black;
-			m_mesh.ColorChange( m_col );
-			m_mesh2.ColorChange( m_col );
+			Color col = ( no == (int)NAFade.ColorType.WHITE ) ? Color.white : Color.black;
+			m_mesh.ColorChange( col );
+			m_mesh2.ColorChange( col );
 		}
 
 		// Stops the wipe and takes the cover away.

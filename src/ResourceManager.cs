@@ -51,14 +51,13 @@ public static class ResourceManager
 		m_text.Clear();
 	}
 
-	public static void AddResource( string file, Material mat )
+	// マテリアルかサウンド
+	public static void AddResource( string file, Object obj )
 	{
-		Add( file, mat );
-	}
-
-	public static void AddResource( string file, AudioClip clip )
-	{
-		Add( file, clip );
+		Entry entry = new Entry();
+		entry.obj = obj;
+		entry.count = 1;
+		m_list[file] = entry;
 	}
 
 	public static Material SearchMaterial( string file )
@@ -129,14 +128,6 @@ public static class ResourceManager
 		if( m_text[color].count <= 0 ){
 			m_text.Remove( color );
 		}
-	}
-
-	private static void Add( string file, Object obj )
-	{
-		Entry entry = new Entry();
-		entry.obj = obj;
-		entry.count = 1;
-		m_list[file] = entry;
 	}
 
 	private static Object Search( string file )

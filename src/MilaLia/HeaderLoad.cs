@@ -23,22 +23,17 @@ namespace MilaLia
 			Version,
 		}
 
-		public class StillHeader
+		// スチルとCDのヘッダ (CDにimg0は無い)
+		public class Header
 		{
 			public string	file;
 			public string	img0;
 		}
 
-		public class CDHeader
-		{
-			public string	file;
-		}
-
 		private NAFile			m_file;
 		private Type			m_type;
 		private bool			m_flg;
-		private StillHeader		m_still;
-		private CDHeader		m_cd;
+		private Header			m_head;
 		private VerList			m_ver;
 
 		public HeaderLoad()
@@ -58,8 +53,7 @@ namespace MilaLia
 		{
 			m_type	= type;
 			m_flg	= false;
-			m_still	= new StillHeader();
-			m_cd	= new CDHeader();
+			m_head	= new Header();
 			m_ver	= new VerList();
 			m_ver.master = new List<string>();
 
@@ -89,23 +83,17 @@ namespace MilaLia
 				return;
 			}
 
-			switch( m_type ){
-			case Type.Still:
-				m_still.file = table["file"] as string;
-				m_still.img0 = table["img0"] as string;
-				break;
-			case Type.CD:
-				m_cd.file = table["file"] as string;
-				break;
-			case Type.Version:
-				m_ver.ver = table["ver"] as string;
-				ArrayList master = table["master"] as ArrayList;
-				if( master != null ){
-					foreach( Hashtable item in master ){
-						m_ver.master.Add( item["fn"] as string );
-					}
+			if( m_type != Type.Version ){
+				m_head.file = table["file"] as string;
+				m_head.img0 = table["img0"] as string;
+				return;
+			}
+			m_ver.ver = table["ver"] as string;
+			ArrayList master = table["master"] as ArrayList;
+			if( master != null ){
+				foreach( Hashtable item in master ){
+					m_ver.master.Add( item["fn"] as string );
 				}
-				break;
 			}
 		}
 
@@ -114,14 +102,14 @@ namespace MilaLia
 			return m_flg;
 		}
 
-		public StillHeader Still()
+		public Header Still()
 		{
-			return m_still;
+			return m_head;
 		}
 
-		public CDHeader CD()
+		public Header CD()
 		{
-			return m_cd;
+			return m_head;
 		}
 
 		public VerList Version()

@@ -13,7 +13,6 @@ namespace MilaLia
         private string m_filmID;                            //!< フィルムＩＤ
         private GachaInfo m_gachaInfo;                      //!< ガチャから来た時のみ
         private int m_currentPage;
-        private string m_dirPath;
 
         public SceneAnimeFilm(SceneMng scene, int characterID, string filmID, GachaInfo gachaInfo, int page)
         {
@@ -24,24 +23,19 @@ namespace MilaLia
             m_currentPage = page;
         }
 
-        public override bool IsDone(byte count)
-        {
-            // The film was checked (or downloaded) before this scene was made.
-            return true;
-        }
-
         public override void Init()
         {
             CommonBGM.Inst().Stop();
-            // Same file the callers check with CheckFile("Texture/animefilm/" + id).
-            m_dirPath = Application.persistentDataPath + "/Texture/animefilm/" + m_filmID;
+            // Same file the callers check with CheckFile("Texture/animefilm/" + id); the caller
+            // has checked (or downloaded) it before making this scene.
+            string path = Application.persistentDataPath + "/Texture/animefilm/" + m_filmID;
             if (NAUtil.iosVer() >= 8)
             {
-                Handheld.PlayFullScreenMovie("file://" + m_dirPath, Color.black, FullScreenMovieControlMode.CancelOnInput, FullScreenMovieScalingMode.AspectFit);
+                Handheld.PlayFullScreenMovie("file://" + path, Color.black, FullScreenMovieControlMode.CancelOnInput, FullScreenMovieScalingMode.AspectFit);
             }
             else
             {
-                Handheld.PlayFullScreenMovie(m_dirPath + ".mp4", Color.black, FullScreenMovieControlMode.CancelOnInput, FullScreenMovieScalingMode.AspectFit);
+                Handheld.PlayFullScreenMovie(path + ".mp4", Color.black, FullScreenMovieControlMode.CancelOnInput, FullScreenMovieScalingMode.AspectFit);
             }
             m_mainFunc = Change;
         }

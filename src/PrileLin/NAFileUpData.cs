@@ -28,7 +28,6 @@ namespace PrileLin
 		private float						m_progress;
 		private bool						m_flg;
 		private bool						m_errorFlg;
-		private bool						m_zipFlg;
 		private string						m_dirPath;
 
 		public NAFileUpData()
@@ -39,8 +38,7 @@ namespace PrileLin
 
 		public void Release()
 		{
-			Stop();
-			m_mainFunc = null;
+			DLCancel();
 		}
 
 		//zipのダウンロードと解凍の起動
@@ -82,14 +80,14 @@ namespace PrileLin
 		//解凍中
 		public bool ZipFlg()
 		{
-			return m_zipFlg;
+			return m_comp != null;
 		}
 
 		public int Progress()
 		{
 			float now = m_progress;
 			if( m_zip ){
-				now = m_zipFlg ? 0.5f + (float)m_comp.Progress() / 200.0f : m_progress * 0.5f;
+				now = ZipFlg() ? 0.5f + (float)m_comp.Progress() / 200.0f : m_progress * 0.5f;
 			}
 			return (int)( ( now + (float)m_select ) / (float)m_list.Count * 100.0f );
 		}
@@ -129,7 +127,6 @@ namespace PrileLin
 				m_comp.Release();
 				m_comp = null;
 			}
-			m_zipFlg = false;
 			m_progress = 0.0f;
 		}
 
@@ -168,7 +165,6 @@ namespace PrileLin
 			if( m_zip ){
 				m_comp = new NAUnComp();
 				m_comp.Add( LocalName() );
-				m_zipFlg = true;
 				m_mainFunc = UnZipWait;
 			}else{
 				Next();
@@ -184,7 +180,6 @@ namespace PrileLin
 			bool error = m_comp.ErrorFlg();
 			m_comp.Release();
 			m_comp = null;
-			m_zipFlg = false;
 			if( error ){
 				Error( "uncomp error:" + LocalName() );
 				return;

@@ -1,6 +1,5 @@
 // Stand-in for GoKit (prime31's Unity tween library): a tween of one target (a Transform, or
 // any object for floatProp) over a duration, set up from a GoTweenConfig.
-using System;
 using System.Collections.Generic;
 
 public class GoTween : AbstractGoTween
@@ -8,7 +7,7 @@ public class GoTween : AbstractGoTween
 	object	m_target;
 	List<GoTweenProperty>	m_props;
 
-	public GoTween( object target, float duration, GoTweenConfig config, Action<AbstractGoTween> onComplete = null )
+	public GoTween( object target, float duration, GoTweenConfig config )
 	{
 		m_target = target;
 		m_duration = duration;
@@ -18,7 +17,7 @@ public class GoTween : AbstractGoTween
 		m_loopType = config.m_loopType;
 		id = config.m_id;
 		m_onStart = config.m_onStart;
-		m_onComplete = onComplete ?? config.m_onComplete;
+		m_onComplete = config.m_onComplete;
 	}
 
 	protected override void begin()

@@ -34,9 +34,9 @@ public class GoTweenConfig
 		return this;
 	}
 
-	public GoTweenConfig floatProp( string propertyName, float endValue, bool isRelative = false )
+	public GoTweenConfig floatProp( string propertyName, float endValue )
 	{
-		m_props.Add( new GoFloatProperty( propertyName, endValue, isRelative ) );
+		m_props.Add( new GoFloatProperty( propertyName, endValue ) );
 		return this;
 	}
 

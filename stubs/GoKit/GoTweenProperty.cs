@@ -79,24 +79,20 @@ internal class GoPositionPathProperty : GoTweenProperty
 internal class GoFloatProperty : GoTweenProperty
 {
 	string	m_name;
-	float	m_value;
-	bool	m_relative;
 	float	m_start;
 	float	m_end;
 	PropertyInfo	m_info;
 
-	public GoFloatProperty( string name, float value, bool relative )
+	public GoFloatProperty( string name, float value )
 	{
 		m_name = name;
-		m_value = value;
-		m_relative = relative;
+		m_end = value;
 	}
 
 	public override void begin( object target )
 	{
 		m_info = target.GetType().GetProperty( m_name );
 		m_start = (float)m_info.GetValue( target );
-		m_end = m_relative ? m_start + m_value : m_value;
 	}
 
 	public override void apply( object target, float t )

@@ -23,7 +23,6 @@ public class HSPPayment
 
 	public interface HSPStoreProductInfoCB
 	{
-		void onProductInfos(List<StoreProductInfo> storeProductInfoList);
 	}
 
 	public delegate void HSPRedeemCB(HSPResult result);

@@ -66,7 +66,6 @@ internal class HSPMemberData
 	public DateTime	m_lastLogin;
 	public List<string> m_idpIds = new List<string>();
 	public List<HSPCore.HSPMappingType> m_mappings = new List<HSPCore.HSPMappingType>();
-	public bool		m_pushNotification = true;
 }
 
 // The members the service knows and the one signed in now.

@@ -140,7 +140,6 @@ public class HSPMessage
 				cb.OnPushNotificationSet(HSPMember.NotLoggedIn());
 				return;
 			}
-			HSPMember.Current.m_pushNotification = enable;
 			cb.OnPushNotificationSet(HSPResult.Success());
 		});
 	}

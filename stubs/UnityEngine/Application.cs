@@ -147,13 +147,14 @@ namespace UnityEngine
 			return new Touch();
 		}
 
-		public static Vector3 acceleration { get { return Host.Acceleration; } }
+		// No accelerometer: the device lies still.
+		public static Vector3 acceleration { get { return Vector3.zero; } }
 	}
 
 	public struct Touch
 	{
-		public TouchPhase phase { get; set; }
-		public Vector2 deltaPosition { get; set; }
+		public TouchPhase phase { get; }
+		public Vector2 deltaPosition { get; }
 	}
 
 	public enum TouchPhase

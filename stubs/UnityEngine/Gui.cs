@@ -9,7 +9,7 @@ namespace UnityEngine
 {
 	public static class GUI
 	{
-		public static GUISkin skin { get; set; } = new GUISkin();
+		public static GUISkin skin { get; } = new GUISkin();
 
 		public static bool Button(Rect position, string text)
 		{
@@ -121,15 +121,15 @@ namespace UnityEngine
 
 	public sealed class GUISkin
 	{
-		public GUIStyle box { get; set; } = new GUIStyle();
-		public GUIStyle button { get; set; } = new GUIStyle();
-		public GUIStyle label { get; set; } = new GUIStyle();
-		public GUIStyle textArea { get; set; } = new GUIStyle();
+		public GUIStyle box { get; } = new GUIStyle();
+		public GUIStyle button { get; } = new GUIStyle();
+		public GUIStyle label { get; } = new GUIStyle();
+		public GUIStyle textArea { get; } = new GUIStyle();
 	}
 
 	public sealed class GUIStyle
 	{
-		public GUIStyleState normal { get; set; } = new GUIStyleState();
+		public GUIStyleState normal { get; } = new GUIStyleState();
 		public RectOffset padding { get; set; }
 		public TextAnchor alignment { get; set; }
 		public bool stretchHeight { get; set; }
@@ -161,7 +161,7 @@ namespace UnityEngine
 
 		public static bool visible { get { return s_open != null && s_open.active && !s_open.m_done; } }
 
-		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType = TouchScreenKeyboardType.Default, bool autocorrection = true, bool multiline = false, bool secure = false, bool alert = false, string textPlaceholder = "")
+		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType = TouchScreenKeyboardType.Default, bool autocorrection = true, bool multiline = false, bool secure = false, bool alert = false)
 		{
 			Console.WriteLine("TouchScreenKeyboard.Open: \"" + text + "\"");
 			s_open = new TouchScreenKeyboard(text);
@@ -170,7 +170,7 @@ namespace UnityEngine
 
 		public bool active { get; set; }
 		public bool done { get { return m_done; } }
-		public string text { get { return m_text; } set { m_text = value; } }
+		public string text { get { return m_text; } }
 
 		// The typed text goes to the open keyboard, which is then done.
 		internal static void Fill()

@@ -261,13 +261,11 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		private static int m_seed = Environment.TickCount;
-		private static System.Random m_rand = new System.Random(m_seed);
+		private static System.Random m_rand = new System.Random();
 
 		public static int seed
 		{
-			get { return m_seed; }
-			set { m_seed = value; m_rand = new System.Random(value); }
+			set { m_rand = new System.Random(value); }
 		}
 
 		// 0..1, both ends included as in Unity.

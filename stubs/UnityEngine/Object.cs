@@ -306,7 +306,6 @@ namespace UnityEngine
 
 		public bool enabled
 		{
-			get { return m_enabled; }
 			set {
 				if (m_enabled == value) return;
 				m_enabled = value;

@@ -141,7 +141,6 @@ namespace UnityEngine
 
 	public enum ThreadPriority
 	{
-		Normal = 2,
 	}
 
 	public sealed class AssetBundle : Object
