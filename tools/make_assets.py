@@ -469,7 +469,6 @@ def write(path, data):
 def main():
 	src = "".join(open(os.path.join(ROOT, "src", "PrileLin", f), encoding="utf-8-sig").read()
 		for f in ("LayOutDefine.cs", "ButtonDefine.cs", "tmp.cs"))
-	downloads = []
 	for path, text in sorted(SPEC.items()):
 		base = os.path.basename(path)
 		kind = base.rstrip("0123456789") if base.startswith("play_dialog") else base
@@ -485,7 +484,6 @@ def main():
 		records = enum(src, "button_" + kind)
 		records += [b[0] for b in buttons if b[0] not in records]
 		tex = "layout/" + kind
-		w, h = max(16, max(r[4] for r in rects)), max(16, max(r[5] for r in rects))
 		out = struct.pack("<iii", 1, len(rects), len(records))
 		out += struct.pack("<Bi", 0, len(tex.encode())) + tex.encode()
 		for n, k, x, y, pw, ph in rects:
@@ -498,9 +496,7 @@ def main():
 			out += struct.pack("<Bhhhh", 1, 0, 0, 0, 0)
 		write(os.path.join(SA, "ui", path + ".lda"), out)
 		if path in LOCAL:
-			png(os.path.join(SA, "Texture", tex + ".png"), w, h)
-		elif (tex, w, h) not in downloads:
-			downloads.append((tex, w, h))
+			png(os.path.join(SA, "Texture", tex + ".png"), max(16, max(r[4] for r in rects)), max(16, max(r[5] for r in rects)))
 	for name in ("001", "003", "004", "005", "007", "008", "011"):
 		# Eight silent MPEG-1 layer III frames (64 kbit/s, 44.1 kHz, mono): about 0.2 s.
 		write(os.path.join(SA, "sound", "se", "kamisama_se" + name + ".mp3"), (b"\xff\xfb\x50\xc0" + b"\0" * 204) * 8)
@@ -509,9 +505,6 @@ def main():
 	png(os.path.join(RES, "Texture", "Common", "common.png"), 1024, 1024)
 	png(os.path.join(RES, "Texture", "Common", "emotion.png"), 512, 512)
 	write(os.path.join(RES, "Font", "FOT-SeuratPro-M.otf"), b"")
-	print("downloaded by the game (serve as PNG bytes):")
-	for tex, w, h in downloads:
-		print(f"  Texture/{tex}.unity3d  {w}x{h}")
 
 
 main()

@@ -55,7 +55,6 @@ namespace GameServer
 		Store			m_store;
 		Random			m_random = new Random();
 		object			m_lock = new object();
-		string			m_host;
 
 		public Api( Catalogue cat, Store store )
 		{
@@ -69,15 +68,12 @@ namespace GameServer
 		{
 			JsonObject r;
 			lock( m_lock ){
-				m_host = host;
 				try {
-					r = Call( name, q );
+					r = Call( name, q, host );
 					m_store.Save();
 				} catch( Fail f ) {
 					r = Envelope( f.code, f.Message, f.sub );
-				} catch( FormatException ) {
-					r = Envelope( E_PARAM, "不正なパラメータです。", SUB_DISPLAY );
-				} catch( OverflowException ) {
+				} catch( Exception e ) when( e is FormatException || e is OverflowException ) {
 					r = Envelope( E_PARAM, "不正なパラメータです。", SUB_DISPLAY );
 				}
 			}
@@ -89,7 +85,7 @@ namespace GameServer
 			return new JsonObject { ["retcode"] = code, ["retmsg"] = msg, ["retsubcode"] = sub };
 		}
 
-		JsonObject Call( string name, Dictionary<string, string> q )
+		JsonObject Call( string name, Dictionary<string, string> q, string host )
 		{
 			JsonObject r = Envelope( 0, string.Empty, 0 );
 			Account a;
@@ -120,7 +116,7 @@ namespace GameServer
 					User( q );
 					r["prodlist"] = new JsonArray( m_cat.List( "products" ).Select( p => p.DeepClone() ).ToArray() );
 					break;
-				case "getDLDest":		DLDest( User( q ), Num( q, "itemtype" ), Arg( q, "itemid" ), r ); break;
+				case "getDLDest":		DLDest( User( q ), Num( q, "itemtype" ), Arg( q, "itemid" ), host, r ); break;
 				case "completeDL":
 					// Nothing to keep; SceneVoiceDownLoad reports a cd as a voice (kind 4) too.
 					User( q );
@@ -181,12 +177,7 @@ namespace GameServer
 		// with 103, and the game goes to the update (whose dialog shows the tips of this master).
 		void GetMast( Dictionary<string, string> q, JsonObject r )
 		{
-			JsonObject m = m_cat.MasterReply();
-			foreach( string key in m.Select( p => p.Key ).ToList() ){
-				JsonNode v = m[key];
-				m.Remove( key );
-				r[key] = v;
-			}
+			m_cat.MasterReply( r );
 			string ver;
 			q.TryGetValue( "dataver", out ver );
 			if( string.CompareOrdinal( ver ?? string.Empty, m_cat.DataVer ) < 0 ){
@@ -558,7 +549,7 @@ namespace GameServer
 		// getDLDest.privilix: the full URL of the zip of an item the player has, which
 		// NAFileUpData fetches as it is (itemtype as GetDlDestInterface.ItemType: 0 story, 1 still,
 		// 3 film, 4 voice, 5 cd).
-		void DLDest( Account a, int itemtype, string id, JsonObject r )
+		void DLDest( Account a, int itemtype, string id, string host, JsonObject r )
 		{
 			string dir, ver;
 			if( itemtype == 0 ){
@@ -572,7 +563,7 @@ namespace GameServer
 				dir = Catalogue.COLLECTION[itemtype][0];
 				ver = Str( c["ver"] );
 			}
-			r["downloadpass"] = "http://" + m_host + "/dl/" + dir + "/" + id + ".zip";
+			r["downloadpass"] = "http://" + host + "/dl/" + dir + "/" + id + ".zip";
 			r["ver"] = ver;
 		}
 

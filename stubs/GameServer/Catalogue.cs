@@ -91,11 +91,10 @@ namespace GameServer
 			return List( "loginbonus" ).SelectMany( r => r["stamps"].AsArray() ).FirstOrDefault( s => Int( s["stampcnt"] ) == stampcnt );
 		}
 
-		// getMast: every section the title and the scenes read, built from the catalogue. Nested lists
-		// are always present, as MasterInterface.Release clears them without a null check.
-		public JsonObject MasterReply()
+		// getMast: every section the title and the scenes read, built from the catalogue, added to r.
+		// Nested lists are always present, as MasterInterface.Release clears them without a null check.
+		public void MasterReply( JsonObject r )
 		{
-			JsonObject r = new JsonObject();
 			foreach( string key in new[] { "urgentinfo", "normalinfo", "bannerinfo", "campaigninfo", "charactermst", "tipsmst", "invcodectrlmst", "prodsellctrlmst" } ){
 				if( m_root[key] != null ) r[key] = m_root[key].DeepClone();
 			}
@@ -143,7 +142,6 @@ namespace GameServer
 			}
 			r["miterumst"] = new JsonArray();
 			r["moviemst"] = new JsonArray();
-			return r;
 		}
 	}
 }

@@ -39,19 +39,17 @@ namespace GameServer
 				Dictionary<string, byte[]> entries = ZipEntries( dir, file.Substring( 0, file.Length - 4 ) );
 				return entries == null ? null : new Reply( 200, "application/zip", Zip( entries ) );
 			}
-			byte[] blank = Placeholder( file );
-			if( blank == null ) return null;
-			string type = file.EndsWith( ".png" ) ? "image/png" : file.EndsWith( ".mp3" ) ? "audio/mpeg" : file.EndsWith( ".mp4" ) ? "video/mp4" : "application/octet-stream";
-			return new Reply( 200, type, blank );
+			return Placeholder( file );
 		}
 
-		static byte[] Placeholder( string file )
+		// The blank file of a picture, bundle, sound or movie; null for any other.
+		static Reply Placeholder( string file )
 		{
 			switch( Path.GetExtension( file ) ){
-				case ".png":
-				case ".unity3d":	return PNG;
-				case ".mp3":		return MP3;
-				case ".mp4":		return new byte[0];
+				case ".png":		return new Reply( 200, "image/png", PNG );
+				case ".unity3d":	return new Reply( 200, "application/octet-stream", PNG );
+				case ".mp3":		return new Reply( 200, "audio/mpeg", MP3 );
+				case ".mp4":		return new Reply( 200, "video/mp4", new byte[0] );
 			}
 			return null;
 		}
@@ -66,7 +64,7 @@ namespace GameServer
 					["fn"] = Catalogue.Str( m["name"] ) + "_" + m_cat.DataVer + ".zip",
 				} ).ToArray() ),
 			};
-			return Encoding.UTF8.GetBytes( ver.ToJsonString() );
+			return Json( ver );
 		}
 
 		// The files of a zip, by the folder getDLDest names (dl/<list>/<id>.zip) or master/.
@@ -78,7 +76,7 @@ namespace GameServer
 				case "master":
 					n = m_cat.Master( name.Substring( 0, Math.Max( 0, name.LastIndexOf( '_' ) ) ) );
 					if( n == null ) return null;
-					foreach( JsonNode f in n["files"].AsArray() ) e[ Catalogue.Str( f ) ] = Placeholder( Catalogue.Str( f ) ) ?? new byte[0];
+					foreach( JsonNode f in n["files"].AsArray() ) e[ Catalogue.Str( f ) ] = Placeholder( Catalogue.Str( f ) )?.body ?? new byte[0];
 					return e;
 
 				// The story's scripts, one file per chapter and part, at the path SceneScript reads
@@ -109,7 +107,7 @@ namespace GameServer
 				case "stills":
 					n = m_cat.Collection( 1, name );
 					if( n == null ) return null;
-					e[ "still/header/" + name + ".dat" ] = Header( new JsonObject { ["file"] = "still/script/" + name, ["img0"] = "Texture/still/" + name } );
+					e[ "still/header/" + name + ".dat" ] = Json( new JsonObject { ["file"] = "still/script/" + name, ["img0"] = "Texture/still/" + name } );
 					e[ "still/script/" + name + ".nasb" ] = Nasb.Build( new[] {
 						"data_add=\"Texture/still/" + name + "\"",
 						"data_start",
@@ -126,7 +124,7 @@ namespace GameServer
 					n = m_cat.Collection( dir == "voices" ? 4 : 5, name );
 					if( n == null ) return null;
 					string sound = dir == "voices" ? "sound/voice/" + name.Split( '_' )[1] + "/" + name : "sound/cd/" + name;
-					e[ "cd/header/" + name + ".dat" ] = Header( new JsonObject { ["file"] = sound } );
+					e[ "cd/header/" + name + ".dat" ] = Json( new JsonObject { ["file"] = sound } );
 					e[ sound + ".mp3" ] = MP3;
 					return e;
 
@@ -135,7 +133,7 @@ namespace GameServer
 				case "films":
 					if( m_cat.Collection( 3, name ) == null ) return null;
 					e[ "Texture/animefilm/" + name + ".unity3d" ] = PNG;
-					e[ "Texture/animefilm/" + name + ".mp4" ] = Placeholder( ".mp4" );
+					e[ "Texture/animefilm/" + name + ".mp4" ] = new byte[0];
 					return e;
 			}
 			return null;
@@ -147,8 +145,8 @@ namespace GameServer
 			return c == null ? string.Empty : Catalogue.Str( c["name"] );
 		}
 
-		// Header files are JSON text, like ver.txt.
-		static byte[] Header( JsonObject h )
+		// ver.txt and header files are JSON text.
+		static byte[] Json( JsonObject h )
 		{
 			return Encoding.UTF8.GetBytes( h.ToJsonString() );
 		}

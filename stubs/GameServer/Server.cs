@@ -121,7 +121,7 @@ namespace GameServer
 			string path = string.Empty;
 			if( line.Length != 3 || !line[2].StartsWith( "HTTP/" ) ){
 				reply = Text( 400, "bad request" );
-			} else if( line[0] != "GET" && line[0] != "HEAD" ){
+			} else if( line[0] != "GET" ){
 				reply = Text( 405, "GET only" );
 			} else {
 				path = PathOf( line[1] );
@@ -130,7 +130,7 @@ namespace GameServer
 				reply = refuse != null && refuse( path ) ? Text( 503, "unavailable" ) : Answer( path, query, HostOf( line[1], head ) );
 			}
 			if( path.StartsWith( "/dl/" ) ) Thread.Sleep( DownloadTime );
-			Write( stream, reply, line[0] == "HEAD" );
+			Write( stream, reply );
 			Action<string> log = Log;
 			if( log != null ) log( line[0] + " " + path + " -> " + reply.status + " " + reply.body.Length + "b" );
 		}
@@ -207,7 +207,7 @@ namespace GameServer
 						i += 2;
 					}
 				} else {
-					bytes.AddRange( Encoding.UTF8.GetBytes( s[i].ToString() ) );
+					bytes.Add( (byte)s[i] );		// the head was read as ASCII
 				}
 			}
 			return Encoding.UTF8.GetString( bytes.ToArray() );
@@ -229,7 +229,7 @@ namespace GameServer
 			return null;
 		}
 
-		static void Write( NetworkStream stream, Reply reply, bool headOnly )
+		static void Write( NetworkStream stream, Reply reply )
 		{
 			string head = "HTTP/1.1 " + reply.status + " " + (reply.status == 200 ? "OK" : "Error") + "\r\n"
 				+ "Content-Type: " + reply.type + "\r\n"
@@ -237,7 +237,7 @@ namespace GameServer
 				+ "Connection: close\r\n\r\n";
 			byte[] bytes = Encoding.ASCII.GetBytes( head );
 			stream.Write( bytes, 0, bytes.Length );
-			if( !headOnly ) stream.Write( reply.body, 0, reply.body.Length );
+			stream.Write( reply.body, 0, reply.body.Length );
 			stream.Flush();
 		}
 	}
