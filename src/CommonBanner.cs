@@ -113,7 +113,7 @@ public class CommonBanner
                 if (m_cnt < max)
                 {
                     m_end = false;
-                    m_mainFunc = Load;
+                    m_mainFunc = Wait;
                 }
             }
         }

@@ -25,15 +25,13 @@ public static class NAKPController
 		duplicated,	// 承認申請済み
 	}
 
-	static string	m_licenseKey;
 	static emValidationState	m_validationState	= emValidationState.None;
 	static emPurchaseState		m_purchaseState		= emPurchaseState.None;
 	static List<string>	m_validProducts = new List<string>();
 
-	// 課金の初期化。キーが無ければ確認も購入も失敗になる
+	// 課金の初期化
 	public static void Initialize(string licenseKey)
 	{
-		m_licenseKey = licenseKey;
 		m_validProducts.Clear();
 		m_validationState = emValidationState.None;
 		m_purchaseState = emPurchaseState.None;
@@ -45,7 +43,7 @@ public static class NAKPController
 	public static void RequestProductValidation(string[] productIDs)
 	{
 		m_validProducts.Clear();
-		if (string.IsNullOrEmpty(m_licenseKey) || productIDs == null || productIDs.Length == 0) {
+		if (productIDs == null || productIDs.Length == 0) {
 			m_validationState = emValidationState.Failure;
 			return;
 		}

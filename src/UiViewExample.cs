@@ -17,6 +17,7 @@ public class UiViewExample : MonoBehaviour
 	
 	
 	private static string textString = string.Empty;
+	private string weburl = "http://www.naver.com";
 	
 	void Awake()
 	{
@@ -93,9 +94,6 @@ public class UiViewExample : MonoBehaviour
 		GUILayout.EndVertical();
 
 		GUILayout.BeginVertical("Box");
-		// Reassigned on every OnGUI pass, so the text field is reset each frame and an edited URL
-		// is not kept between frames.
-		string weburl = "http://www.naver.com";
 		HSPGUI.LabelAndTextField("URL", ref weburl);
 		if (HSPGUI.Button("Launch web view"))
 		{

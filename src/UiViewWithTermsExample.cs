@@ -26,6 +26,7 @@ public class UiViewWithTermsExample : MonoBehaviour
 	
 	
 	private static string textString = string.Empty;
+	private string weburl = "http://www.naver.com";
 	
 	void Awake()
 	{
@@ -103,9 +104,6 @@ public class UiViewWithTermsExample : MonoBehaviour
 		GUILayout.EndVertical();
 
 		GUILayout.BeginVertical("Box");
-		// Reset to this URL on every OnGUI pass, so edits in the text field do not persist across
-		// frames.
-		string weburl = "http://www.naver.com";
 		HSPGUI.LabelAndTextField("URL", ref weburl);
 		if (HSPGUI.Button("Launch web view"))
 		{

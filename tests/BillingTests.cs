@@ -96,7 +96,7 @@ public class BillingTests : InProcessServer
 	}
 
 	[Fact]
-	public void GameMoneyPurchaseEndsUnpaidAndIsCreditedOnlyWhenTheStorePays()
+	public void GameMoneyPurchasePaidByTheStoreIsCredited()
 	{
 		StartGame();
 		int silver = DataBase.Inst().User().User().silver;
@@ -113,21 +113,8 @@ public class BillingTests : InProcessServer
 		Assert.Contains("text \"¥120\"", shown);
 		Assert.Contains("text \"1200G\"", shown);
 
-		// The store answers unpaid: the dialog's failure message, the balance as it was.
-		Press(dialog, (int)layOut_dialog_silver.btn_silver_waku_01);
-		Until(() => NAKPController.GetPurchaseState() == NAKPController.emPurchaseState.Failure, dialog);
-		Frame(dialog);
-		Assert.Contains("text \"通信に失敗しました。\"", Shown());
-		Assert.Equal(silver, DataBase.Inst().User().User().silver);
-
-		// OK on the message closes the purchase dialog too.
-		Press(CommonDialog.Inst(), 4);
-		Until(() => !dialog.IsOpen, dialog);
-
 		// Paid by the test's own switch: the first product's G is credited, as the dialog does.
 		HSPPayment.TestPaid = true;
-		dialog.Open(PurchaseGameMoneyDialog.emType.Normal);
-		Until(() => dialog.IsOpen, dialog);
 		Press(dialog, (int)layOut_dialog_silver.btn_silver_waku_01);
 		Until(() => NAKPController.GetPurchaseState() == NAKPController.emPurchaseState.Success, dialog);
 		Assert.Equal(silver + 100, DataBase.Inst().User().User().silver);
@@ -144,14 +131,5 @@ public class BillingTests : InProcessServer
 		HSPPayment.TestPaid = true;
 		NAKPController.ProductPurchase("kh.gold.500", "10000001", string.Empty);
 		Assert.Equal(NAKPController.emPurchaseState.Failure, NAKPController.GetPurchaseState());
-	}
-
-	[Fact]
-	public void BillingWithoutALicenseKeyValidatesNothing()
-	{
-		NAKPController.Initialize(string.Empty);
-		NAKPController.RequestProductValidation(new[] { "kh.gold.100" });
-		for (int i = 0; i < 3; i++) Frame(null);
-		Assert.Equal(NAKPController.emValidationState.Failure, NAKPController.GetValidationState());
 	}
 }

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
+using System.Reflection;
 using System.Text;
 using MilaLia;
 using PrileLin;
@@ -71,6 +72,37 @@ public class FrameworkTests
 		Assert.Equal(100f, NATouch.GetOldPos(0).x);
 		Assert.Equal(20f, NATouch.GetMovePos(0).x);
 		Assert.Equal(-20f, NATouch.GetMovePos(0).y);
+	}
+
+	// The settings' effects knob held past the bar's end: the step to 10 is applied to the sounds,
+	// and 11 never is (the level stays at 10).
+	[Fact]
+	public void EffectsSliderAppliesEachLevelUpToTenAndNoMore()
+	{
+		Host.SetScreen(1136, 640);
+		NATouch.Initialize();
+		ResourceManager.Initialize();
+		NAFileSave.Inst().Option().se = 9;
+		CommonSE.Inst().Load();
+		Poll(() => { }, CommonSE.Inst().IsDone);
+		CommonSE.Inst().Init();
+		SettingDialog dialog = new SettingDialog();
+		dialog.Load(0);
+		Poll(() => { }, () => dialog.IsDone(0));
+		dialog.Open();
+		FieldInfo volume = typeof(CommonSE).GetField("m_volume", BindingFlags.NonPublic | BindingFlags.Instance);
+
+		// The knob of level 9 is at 430 + 9 * 48.
+		Frame(862, 290, true);
+		dialog.Proc();
+		for (int i = 0; i < 3; i++) {
+			Frame(1000, 290, true);
+			dialog.Proc();
+			Assert.Equal(1f, (float)volume.GetValue(CommonSE.Inst()));
+			Assert.Equal(10, NAFileSave.Inst().Option().se);
+		}
+		Frame(1000, 290, false);
+		dialog.Release();
 	}
 
 	[Fact]

@@ -88,6 +88,8 @@ public sealed class GameRun : IDisposable
 		foreach (string a in (player + " " + behaviours).Split(' ')) info.ArgumentList.Add(a);
 		foreach (string a in new[] { "--input", file, "--data", Data, "--frames", frames.ToString() }) info.ArgumentList.Add(a);
 		info.Environment["HTTP_PROXY"] = "http://127.0.0.1:" + m_port;
+		// The Player signs in as the HSP stand-in's default member, whatever this process holds.
+		foreach (string name in new[] { "HSP_MEMBER_NO", "HSP_TICKET", "HSP_MEMBER_AGE", "HSP_MAINTENANCE" }) info.Environment.Remove(name);
 		// The user's folders (Pictures, where a still is saved) are the run's own.
 		info.Environment["HOME"] = m_dir;
 		info.Environment.Remove("XDG_CONFIG_HOME");

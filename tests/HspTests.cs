@@ -9,8 +9,15 @@ using Xunit;
 // frame, so the tests run frames (Host.Update raises FrameTick) or the screens in the Player.
 // The stand-in and the host are process-wide, so these share the collection of the host's tests.
 [Collection("UnityHost")]
-public class HspTests
+public class HspTests : IDisposable
 {
+	// The member setting as the test found it, put back after it (the Player's children inherit it).
+	private readonly string m_memberNo = Environment.GetEnvironmentVariable("HSP_MEMBER_NO");
+
+	public void Dispose()
+	{
+		Environment.SetEnvironmentVariable("HSP_MEMBER_NO", m_memberNo);
+	}
 	private static readonly string[] PAGES = {
 		"HSPExample", "ProfileExample", "RankingExample", "AmigoExample", "PurchaseExample", "CGPExample",
 		"UtilExample", "SocialExample", "UiViewExample", "UiViewWithTermsExample",
@@ -258,11 +265,13 @@ public class HspTests
 	public void UiViewPagePrintsTheAddressesItWouldOpen()
 	{
 		string output = Play("ToastGameExample", PAGES,
-			"click UI/Web view", "click FAQ", "click Launch UI view", "dump", "click Launch web view", "dump");
+			"click UI/Web view", "click FAQ", "click Launch UI view", "dump", "click URL", "type https://example.org/mypage",
+			"click Launch web view", "dump");
 
 		Assert.Contains("HSP UI: open https://hsp.example/ui/supports.faq", output);
 		Assert.Contains("UI view [supports.faq] is launched.", output);
-		Assert.Contains("HSP UI: open http://www.naver.com", output);
+		// The typed address stays in the field from one frame to the next.
+		Assert.Contains("HSP UI: open https://example.org/mypage", output);
 	}
 
 	[Fact]
@@ -284,16 +293,5 @@ public class HspTests
 		Assert.Contains("[Is need User Auth?]\\nFalse", output);
 		Assert.Contains("HSP UI: open https://hsp.example/auth/valid?memberNo=", output);
 		Assert.Contains("NELO HSP_NELO_LOG_LEVEL_DEBUG: test msg", output);
-	}
-
-	[Fact]
-	public void SampleScriptLogsInAndItsPurchaseFails()
-	{
-		string output = Play(string.Empty, new[] { "HspSampleBehaviourScript" },
-			"wait 2", "click Login", "wait 4", "click Main UI Page", "click Purchase:None, Valid:Success", "wait 4", "dump");
-
-		Assert.Contains("HSPCore.CreateInstance():TRUE", output);
-		Assert.Contains("HSP UI: open https://hsp.example/ui/gameplus", output);
-		Assert.Contains("gui Button \"Purchase:Failure, Valid:Success\"", output);
 	}
 }

@@ -23,8 +23,7 @@ public class JobsCollectionTests
 	// and the items given.
 	private static string State(string stills, string voices, string films)
 	{
-		string sno = Environment.GetEnvironmentVariable("HSP_MEMBER_NO") ?? "10000001";
-		return "[{ \"uid\": \"100000001\", \"sno\": \"" + sno + "\", \"code\": \"KH5F5E101\", \"lastname\": \"山田\", \"firstname\": \"太郎\","
+		return "[{ \"uid\": \"100000001\", \"sno\": \"10000001\", \"code\": \"KH5F5E101\", \"lastname\": \"山田\", \"firstname\": \"太郎\","
 			+ " \"silver\": 200, \"logindays\": 1, \"lastday\": \"" + DateTime.Now.AddHours(-4).ToString("yyyyMMdd") + "\","
 			+ " \"stills\": [" + stills + "], \"voices\": [" + voices + "], \"films\": [" + films + "] }]";
 	}
@@ -39,7 +38,7 @@ public class JobsCollectionTests
 		string items = State("\"st_YMTHON_01\"", "\"vo_YMT_001\", \"vo_YMT_002\"", "\"af_YMT_001\"");
 		using (GameRun run = new GameRun(items)) {
 			string output = run.Play(GameRun.LaterStartToMenu + TO_CHARA + ITEM_1 + DL_OK + "dump\n"
-				+ "tap 831 44\nwait 10\ntap 1080 512\nwait 10\ndump\ndrag 600 300 700 400\nwait 10\ndump\n"
+				+ "tap 831 44\nwait 10\ntap 1080 512\nwait 10\ndump\ndrag 600 300 600 400\nwait 10\ndump\n"
 				+ "tap 600 300\nwait 10\ntap 1070 44\nwait 30\ndump\ntap 568 415\nwait 10\n"
 				+ "tap 831 44\nwait 5\ndump\n" + string.Concat(Enumerable.Repeat("tap 949 44\nwait 5\n", 3)) + "dump\n" + BACK
 				+ VOICE_TAB + ITEM_1 + DL_OK + "dump\ntap 488 596\nwait 5\ndump\ntap 600 596\nwait 5\ndump\n"
@@ -48,12 +47,12 @@ public class JobsCollectionTests
 			List<string> dumps = GameRun.Dumps(output);
 			GameRun.AssertNoException(output);
 
-			// The still fills the screen, 1.5 times its size after IN, moved by twice the drag.
+			// The still fills the screen, 1.5 times its size after IN, moved by twice the (vertical) drag.
 			Assert.Contains("size 1136x640  tex st_YMTHON_01", dumps[0]);
 			Assert.Contains("また明日も、ここで。", dumps[0]);
 			Assert.Contains("pos (-568, -1064, 0)  size 1704x960  tex st_YMTHON_01", dumps[1]);
 			Assert.DoesNotContain("また明日も、ここで。", dumps[1]);
-			Assert.Contains("pos (-368, -864, 0)  size 1704x960  tex st_YMTHON_01", dumps[2]);
+			Assert.Contains("pos (-568, -864, 0)  size 1704x960  tex st_YMTHON_01", dumps[2]);
 			Assert.Contains("スチルを\\n端末に保存しました", dumps[3]);
 			string saved = Path.Combine(Path.GetDirectoryName(run.Data), "Pictures", "防衛部", "still", "st_YMTHON_01.png");
 			Assert.Equal(File.ReadAllBytes(Path.Combine(run.Data, "still", "st_YMTHON_01.png")), File.ReadAllBytes(saved));

@@ -1,8 +1,12 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
+using PrileLin;
+using UnityEngine;
 using Xunit;
 
 // Jobs of the app's start (issue 12, jobs 1-3 and 15-17): boot to the title, the first run's name
@@ -31,8 +35,12 @@ public class JobsStartTests
 	public void BootFromFreshDataReachesTheTitle()
 	{
 		using (GameRun run = new GameRun()) {
+			ConcurrentQueue<string> requests = new ConcurrentQueue<string>();
+			run.Server.Log = requests.Enqueue;
 			string output = run.PlayNoException(GameRun.Boot + "dump\n");
 			Assert.Contains("tex title", output);
+			// The catalogue's 8 banners, each fetched once.
+			Assert.Equal(8, requests.Count(r => r.Contains("/banner/game/")));
 			Assert.Contains("\"ID:100000001\"", output);
 			Assert.Contains("PlayFullScreenMovie", output);
 			// The update unpacked the master zips and wrote the version file.
@@ -95,11 +103,12 @@ public class JobsStartTests
 			int tickets = (int)User(run, "100000001", "1")["user"]["ticket"];
 
 			string output = run.PlayNoException(GameRun.Boot + GameRun.TitleStart + "dump\n" + GameRun.DialogOk + "dump\n" + GameRun.DialogOk
-				+ "dump\n" + GameRun.NoticeClose + "dump\n");
+				+ "tap 600 240\nwait 60\ndump\n" + GameRun.NoticeClose + "dump\n");
 			List<string> dumps = GameRun.Dumps(output);
 			Assert.Contains("はじめてのストーリー購入", dumps[0]);
 			Assert.Contains("1人招待してくれたので", dumps[1]);
-			Assert.Contains("お知らせ", dumps[2]);
+			// A tap on an empty row of the notice list leaves the list open.
+			Assert.Contains("過去の\\nお知らせ", dumps[2]);
 			Assert.Contains("tex banner_info01", dumps[2]);
 			Assert.Contains("tex menu", dumps[3]);
 
@@ -117,7 +126,7 @@ public class JobsStartTests
 	{
 		using (GameRun run = new GameRun()) {
 			run.PlayNoException(GameRun.Boot);
-			run.Ask("setStorySave.nhn?uid=100000001&sid=KH_ST00001&epno=1&ptno=2&brno=0&stch=0001&isrd=1&clrd=1");
+			run.Ask("setStorySave.nhn?uid=100000001&sid=KH_ST00001&epno=1&ptno=2&brno=0&stch=1111&isrd=1&clrd=1");
 			string stale = Path.Combine(run.Data, "bg", "stale.unity3d");
 			File.WriteAllText(stale, "old");
 
@@ -131,7 +140,14 @@ public class JobsStartTests
 
 			Assert.False(File.Exists(stale));
 			Assert.True(File.Exists(Path.Combine(run.Data, "bg", "bg_001.unity3d")));
-			Assert.True(File.Exists(Path.Combine(run.Data, "save", "script", "KH_ST00001.dat")));
+			// The restored save holds the episode, part and choice the server kept.
+			Host.PersistentDataPath = run.Data;
+			NAFileSave save = new NAFileSave();
+			save.ScriptLoad("KH_ST00001");
+			Assert.Equal((1, 2), (save.ScriptSave().scriptData.No, save.ScriptSave().scriptData.Part));
+			Assert.Equal(1, save.ScriptSave().param.sel["grpprl_1_1_1_c001"]);
+			// The memories seen through the button are restored with the memories, so none shows as new.
+			Assert.True(File.Exists(Path.Combine(run.Data, "save", "script", "KH_ST00001_memorybtn.dat")));
 		}
 	}
 
@@ -179,6 +195,7 @@ public class JobsStartTests
 			string output = run.PlayNoException("wait 100\ndump\ntap 568 489\ndump\nwait 100\ndump\n");
 			List<string> dumps = GameRun.Dumps(output);
 			Assert.Contains("通信エラーが発生しました。\\nタイトルに戻ります。", dumps[0]);
+			Assert.Contains("text \"エラー\"", dumps[0]);
 			Assert.DoesNotContain("通信エラー", dumps[1]);
 			Assert.Contains("通信エラーが発生しました。\\nタイトルに戻ります。", dumps[2]);
 			Assert.DoesNotContain("tex title", output);

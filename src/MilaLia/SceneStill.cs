@@ -364,9 +364,8 @@ namespace MilaLia {
 				
 				Vector2 move =  NATouch.GetMovePos(0);
 				
-				// Both axes must move more than 1.5 for the drag to count. Purely horizontal or
-				// purely vertical swipes do nothing.
-				if(Math.Abs(move.x) > 1.5f && Math.Abs(move.y) > 1.5f){
+				// A move of more than 1.5 on either axis counts as a drag.
+				if(Math.Abs(move.x) > 1.5f || Math.Abs(move.y) > 1.5f){
 					m_moveFlg = true;
 										
 					Vector3 pos = m_stillParent.transform.position;

@@ -314,9 +314,8 @@ namespace MilaLia
 				
 				if(pos.x >= max){
 					PrileLin.NAFileSave.Inst().Option().se++;
-					// The preview sound plays before the clamp, using the new value. Reaching
-					// level 10 therefore plays nothing, and it also skips SetVolume on that step.
-					if(PrileLin.NAFileSave.Inst().Option().se  != VolueMax){
+					// The preview sound plays before the clamp, for levels up to 10.
+					if(PrileLin.NAFileSave.Inst().Option().se  <= VolueMax){
 						PrileLin.CommonSE.Inst().SetVolume(PrileLin.NAFileSave.Inst().Option().se);
 						PrileLin.CommonSE.Inst().Play(PrileLin.CommonSE.SE_TYPE.SE001);
 					}
@@ -355,8 +354,8 @@ namespace MilaLia
 				
 				if(pos.x >= max){
 					PrileLin.NAFileSave.Inst().Option().voice++;
-					// As with effects, no voice sample plays for the step that reaches 10.
-					if(PrileLin.NAFileSave.Inst().Option().voice != VolueMax){
+					// As with effects, the voice sample plays for levels up to 10.
+					if(PrileLin.NAFileSave.Inst().Option().voice <= VolueMax){
 						
 						PrileLin.CommonSE.Inst().OptionVoicePlay(PrileLin.CommonSE.SE_TYPE.SE007, PrileLin.NAFileSave.Inst().Option().voice);
 					}

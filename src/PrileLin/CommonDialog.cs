@@ -234,14 +234,14 @@ namespace PrileLin {
 				}
 			}
 			
-			// A null title leaves the title text as is; SetText below clears it anyway.
+			// SetText clears the title, so the body goes first; a null title then stays cleared.
+			SetText (addText);
 			if (m_textBoxTitle != null && addTitle != null) {
 				setText (m_textBoxTitle, ref m_textTitle, addTitle);
 				if (m_textTitle != null) {
 					m_textTitle.FontSize (16.0f);
 				}
 			}
-			SetText (addText);
 		}
 		
 		/// <summary>
@@ -263,14 +263,14 @@ namespace PrileLin {
 				addText = DataBase.Inst().ErrorMsg() +"\nエラーコード:[" + DataBase.Inst().ErrorCode() + "]";
 			}
 			
+			SetText( addText );
+			
 			if( m_textBoxTitle != null && addTitle != null ) {
 				setText( m_textBoxTitle , ref m_textTitle , addTitle );
 				if(m_textTitle != null){
 					m_textTitle.FontSize( 16.0f );
 				}
 			}
-			
-			SetText( addText );
 		}
 		
 		/// <summary>

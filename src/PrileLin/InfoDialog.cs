@@ -306,7 +306,7 @@ public class InfoDialog:DialogBase
 			for (int i = 0; i < 4; i++)
         	{
             	m_layout.GetButton(6 + mesh_no).Visible(false);
-            	m_layout.GetButton(6 + mesh_no).SetValid(false);
+            	m_layout.GetButton(6 + mesh_no).SetValid(true);
             	m_layout.GetMesh(5 + mesh_no).Visible(false);
             	mesh_no += 2;
 			}
@@ -328,8 +328,8 @@ public class InfoDialog:DialogBase
             int button_day_index = 6;
             for (int i = 0; i < 4; i++)
             {
-                // With fewer than four items the loop stops at the first empty slot, and that
-                // slot's button is re-enabled without being made visible.
+                // With fewer than four items the loop stops at the first empty slot, whose button
+                // stays hidden and ignores input.
                 if (i >= infolist.Count)
                 {//数合わなければとめて
                     m_layout.GetButton(button_day_index).SetValid(true);

@@ -2310,11 +2310,12 @@ namespace PrileLin {
 		/// <param name="nMemories">メモリー</param>
 		public void getSaveMemoryFromDB( string id, int nMemories )
 		{
-			// Both the memory value and the button value take the server value. Only the memory
-			// file is written, not the _memorybtn file.
+			// Both the memory value and the button value take the server value, and both files
+			// are written.
 			m_nMemories = nMemories;
             m_nMemoriesBtn = nMemories;
 			ScriptMemorySave( id );
+			ScriptMemoryBtnSave( id );
 		}
 
 		/// <summary>
