@@ -5,8 +5,8 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-// Job 12 of issue 12, the collection: a player who owns stills, voices and films (the server's state
-// file says so) opens each from the menu's collection; what is not on the device yet is downloaded
+// Job 12 of issue 12, the collection: a player who owns stills, voices, films and audio extras (the
+// server's state file says so, or the login bonus gives one) opens each from the menu's collection; what is not on the device yet is downloaded
 // on demand first, and such a download can be cancelled. Through the Player running `main`
 // against the server stand-in (GameRun).
 public class JobsCollectionTests
@@ -14,17 +14,18 @@ public class JobsCollectionTests
 	// Taps (design pixels) of the layouts in tools/make_assets.py.
 	private const string TO_CHARA = "tap 560 580\nwait 300\ntap 246 210\nwait 300\n";			// menu button 9, the first character
 	private const string FILM_TAB = "tap 480 124\nwait 200\n", VOICE_TAB = "tap 670 124\nwait 200\n";	// collection_base buttons 4, 5
+	private const string OTHER_TAB = "tap 860 124\nwait 200\n";												// collection_base button 6
 	private const string ITEM_1 = "tap 268 268\n";											// collection_chara button 3
 	private const string DL_OK = "wait 200\ntap 568 560\nwait 300\n";						// download: OK once complete
 	private const string DL_CANCEL = "wait 40\ndump\ntap 568 560\nwait 300\n";			// download: cancel while it runs
 	private const string BACK = "tap 78 44\nwait 300\n";
 
-	// A player of the signed-in member (the Player's HSP stand-in) with names, today's login counted
-	// and the items given.
-	private static string State(string stills, string voices, string films)
+	// A player of the signed-in member (the Player's HSP stand-in) with names, the items given and
+	// the days of login counted up to today (or up to that many days ago).
+	private static string State(string stills, string voices, string films, int logindays = 1, int lastday = 0)
 	{
 		return "[{ \"uid\": \"100000001\", \"sno\": \"10000001\", \"code\": \"KH5F5E101\", \"lastname\": \"山田\", \"firstname\": \"太郎\","
-			+ " \"silver\": 200, \"logindays\": 1, \"lastday\": \"" + DateTime.Now.AddHours(-4).ToString("yyyyMMdd") + "\","
+			+ " \"silver\": 200, \"logindays\": " + logindays + ", \"lastday\": \"" + DateTime.Now.AddHours(-4).AddDays(-lastday).ToString("yyyyMMdd") + "\","
 			+ " \"stills\": [" + stills + "], \"voices\": [" + voices + "], \"films\": [" + films + "] }]";
 	}
 
@@ -81,6 +82,30 @@ public class JobsCollectionTests
 			// Each download is in the version list the next start checks.
 			string list = File.ReadAllText(Path.Combine(run.Data, "save", "ver.txt"));
 			foreach (string id in new[] { "st_YMTHON_01", "vo_YMT_001", "vo_YMT_002", "af_YMT_001" }) Assert.Contains(id, list);
+		}
+	}
+
+	// Job 12, the other tab: the login's 4th day gives the character's first audio extra, which the
+	// tab lists as new beside the locked second one (its condition shown); it is downloaded on
+	// demand, then plays.
+	[Fact]
+	public void AnAudioExtraFromTheLoginBonusIsListedDownloadedAndPlayed()
+	{
+		using (GameRun run = new GameRun(State("", "", "", 3, 1))) {
+			string output = run.Play(GameRun.Boot + GameRun.TitleStart + GameRun.FirstBonus + GameRun.NoticeClose + TO_CHARA + OTHER_TAB
+				+ "dump\n" + ITEM_1 + DL_OK + "dump\ntap 488 596\nwait 5\ndump\n");
+			List<string> dumps = GameRun.Dumps(output);
+			GameRun.AssertNoException(output);
+
+			Assert.Contains("tex cd_YMT_001", dumps[0]);
+			Assert.Contains("\"放課後のおしゃべり\"", dumps[0]);
+			Assert.Contains("pos (368, 168, 3)  size 40x40  tex collection_chara", dumps[0]);
+			Assert.Contains("\"ログイン5日目\"", dumps[0]);
+			Assert.Contains("\"屋上ラジオ\"", dumps[1]);
+			Assert.True(File.Exists(Path.Combine(run.Data, "cd", "header", "cd_YMT_001.dat")));
+			// PLAY turns into STOP.
+			Assert.DoesNotContain("pos (440, 560, 2)", dumps[2]);
+			Assert.Contains("pos (552, 560, 2)", dumps[2]);
 		}
 	}
 

@@ -38,6 +38,9 @@ tap 568 300
 wait 200
 ";
 
+	// A part of the prologue skipped to its end (held, the choice, held) and its result closed.
+	private const string SKIP_PART = "hold 568 400 40\nwait 5\ntap 568 141\nwait 5\nhold 568 400 40\nwait 100\ntap 568 300\nwait 240\n";
+
 	// The requests the server served, by path, as they came.
 	private static ConcurrentQueue<string> Requests(GameRun run, Action<string> also = null)
 	{
@@ -254,8 +257,9 @@ dump
 		}
 	}
 
-	// Job 8: the prologue read to its end unlocks its memories; the memories list opens from its
-	// page and one part is replayed, which returns to the list.
+	// Job 8: the prologue read to its end (3 episodes of 10 parts) unlocks its memories; the
+	// memories list opens from its page and a part (episode 1, part 2) is replayed, which returns
+	// to the list.
 	[Fact]
 	public void ReplayingAReadEpisodeFromTheMemories()
 	{
@@ -269,8 +273,8 @@ dump
 tap 196 512
 wait 200
 tap 568 560
-wait 150
-" + READ_PART + @"
+wait 200
+" + string.Concat(Enumerable.Repeat(SKIP_PART, 30)) + @"
 tap 568 516
 wait 100
 dump
@@ -281,7 +285,7 @@ wait 150
 tap 1040 512
 wait 150
 dump
-tap 186 206
+tap 374 206
 wait 300
 dump
 " + string.Concat(Enumerable.Repeat("tap 568 300\nwait 20\n", 7)) + @"

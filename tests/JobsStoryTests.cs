@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 // Jobs of reading a story and of the settings (issue 12, jobs 7 and 13): a bought story downloaded
@@ -33,28 +34,31 @@ tap 562 170
 wait 60
 ";
 
-	// One chapter of the story stand-in read from its start: held to skip to the choice, the first
-	// answer, held to its end; the result's save prompt answered Yes and its message closed.
-	private const string READ_CHAPTER = @"
+	// One part of the story stand-in read from its start: held to skip to the choice, the first
+	// answer, held to its end; then the result's save prompt answered Yes and its message closed.
+	private const string TO_PART_END = @"
 hold 568 400 40
 wait 5
 tap 568 141
 wait 5
 hold 568 400 40
 wait 100
-dump
-tap 437 415
-wait 30
-tap 568 415
-wait 60
 ";
+	private const string READ_PART = TO_PART_END + "tap 437 415\nwait 30\ntap 568 415\nwait 60\n";
+
+	// The next part's card shown, then the part read.
+	private static string Parts(int n)
+	{
+		return string.Concat(Enumerable.Repeat("wait 240\n" + READ_PART, n));
+	}
 
 	// Job 7: the story is downloaded and read: a page with its background and character, auto on
 	// up to the choice, the backlog, the text speed set from the story menu, a save at the choice.
 	// At the next start CONTINUE comes back to that choice; hold-to-skip reads on to the part's
-	// end, whose result saves and goes on to the next chapter's card; the last chapter is the file
-	// of the ending reached, its ending screen is held (3 s of the clock) before the save prompt,
-	// the server hears the story was read, and the story select follows.
+	// end, whose result saves and goes on to the next part's card, and after the chapter's 10th part
+	// to the next chapter's; the last part of the last (5th) chapter is the file of the ending
+	// reached, its ending screen is held (3 s of the clock) before the save prompt, the server hears
+	// the story was read, and the story select follows.
 	[Fact]
 	public void AStoryIsDownloadedReadSavedContinuedAndFinished()
 	{
@@ -111,10 +115,8 @@ wait 30
 tap 568 415
 wait 60
 dump
-wait 240
-" + READ_CHAPTER + @"
-wait 240
-" + READ_CHAPTER + @"
+" + Parts(9) + "dump\n" + Parts(39) + "wait 240\n" + TO_PART_END + @"
+dump
 sleep 3.2
 wait 30
 dump
@@ -126,12 +128,12 @@ dump
 tap 568 516
 wait 200
 dump
-"));
+", frames: 40000));
 			Assert.Contains("\"屋上へ行く\"", s[0]);
 			Assert.Contains("\"セーブしますか？\"", s[1]);
 			Assert.Contains("tex txt_str_next", s[1]);
-			Assert.Contains("tex txt_str_02", s[2]);
-			Assert.Contains("\"セーブしますか？\"", s[3]);
+			Assert.Contains("\"パート2\"", s[2]);
+			Assert.Contains("tex txt_str_02", s[3]);
 			Assert.Contains("tex bg_end_00", s[4]);
 			Assert.DoesNotContain("セーブしますか？", s[4]);
 			Assert.Contains("前編が終わりました。", s[5]);

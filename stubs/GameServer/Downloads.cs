@@ -82,12 +82,14 @@ namespace GameServer
 				// The story's scripts, one file per chapter and part, at the path SceneScript reads
 				// (script/<chara>/<kind>/<scriptfile>_NN_PPA.nasb), and its voice folder. The last
 				// chapter has one file per ending, A to C: ScriptResult picks it by the state the
-				// chapter before ended on (branch 2 - (state - 100)).
+				// chapter before ended on (branch 2 - (state - 100)). A part before its chapter's last
+				// ends by naming the next part's file (the link tag).
 				case "stories":
 					n = m_cat.Story( name );
 					if( n == null ) return null;
 					string sf = Catalogue.Str( n["scriptfile"] );
-					byte[] nasb = Nasb.Build( Catalogue.Read( Path.Combine( m_dataDir, Catalogue.Str( n["script"] ) ) ) );
+					JsonNode src = Catalogue.Read( Path.Combine( m_dataDir, Catalogue.Str( n["script"] ) ) );
+					byte[] nasb = Nasb.Build( src );
 					// An extra story's kind is the five characters after the chara (BAN01), the others' the last three.
 					string kind = Catalogue.Int( n["storytype"] ) == 4 ? sf.Substring( 3, 5 ) : sf.Substring( sf.Length - 3 );
 					// A mini episode (type 5) is one file, its scriptfile (SceneGacha_minicolle).
@@ -95,7 +97,8 @@ namespace GameServer
 					else for( int ch = 1; ch <= Catalogue.Int( n["chaptercnt"] ); ch++ ){
 						for( int pt = 1; pt <= Catalogue.Int( n["partcnt"] ); pt++ ){
 							foreach( char b in ch == Catalogue.Int( n["chaptercnt"] ) ? "ABC" : "A" )
-								e[ "script/" + sf.Substring( 0, 3 ) + "/" + kind + "/" + sf + "_" + ch.ToString( "D2" ) + "_" + pt.ToString( "D2" ) + b + ".nasb" ] = nasb;
+								e[ "script/" + sf.Substring( 0, 3 ) + "/" + kind + "/" + sf + "_" + ch.ToString( "D2" ) + "_" + pt.ToString( "D2" ) + b + ".nasb" ] =
+									pt < Catalogue.Int( n["partcnt"] ) ? Nasb.Build( Link( src, ch, pt + 1, b - 'A' ) ) : nasb;
 						}
 					}
 					e[ Catalogue.Str( n["voicedir"] ) + "/" + sf + "_01.mp3" ] = MP3;
@@ -137,6 +140,17 @@ namespace GameServer
 					return e;
 			}
 			return null;
+		}
+
+		// The story's source with its last line (the story's end, state 100) ending the part with
+		// state -1 (the story goes on), then naming the file to go on to.
+		static JsonNode Link( JsonNode src, int ch, int pt, int branch )
+		{
+			JsonNode s = src.DeepClone();
+			JsonArray lines = s["scripts"][0]["lines"].AsArray();
+			lines[lines.Count - 1] = "storyEnd=\"-1\"";
+			lines.Add( "link=\"" + ch + "," + pt + "," + branch + "\"" );
+			return s;
 		}
 
 		string CharaName( JsonNode item )
