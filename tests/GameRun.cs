@@ -35,6 +35,8 @@ public sealed class GameRun : IDisposable
 	public const string LaterStartToMenu = Boot + TitleStart + NoticeClose;
 	// Menu: main story, then its first story's page.
 	public const string MenuToMainStory = "tap 326 210\nwait 150\ntap 444 206\nwait 150\n";
+	// A part of the story stand-in skipped to its end: held up to the choice, the first answer, held on.
+	public const string ToPartEnd = "hold 568 400 40\nwait 5\ntap 568 141\nwait 5\nhold 568 400 40\nwait 100\n";
 
 	public const string MainStory = "KH_ST01001";
 

@@ -38,8 +38,8 @@ tap 568 300
 wait 200
 ";
 
-	// A part of the prologue skipped to its end (held, the choice, held) and its result closed.
-	private const string SKIP_PART = "hold 568 400 40\nwait 5\ntap 568 141\nwait 5\nhold 568 400 40\nwait 100\ntap 568 300\nwait 240\n";
+	// A part of the prologue skipped to its end and its result closed.
+	private const string SKIP_PART = GameRun.ToPartEnd + "tap 568 300\nwait 240\n";
 
 	// The requests the server served, by path, as they came.
 	private static ConcurrentQueue<string> Requests(GameRun run, Action<string> also = null)

@@ -34,17 +34,9 @@ tap 562 170
 wait 60
 ";
 
-	// One part of the story stand-in read from its start: held to skip to the choice, the first
-	// answer, held to its end; then the result's save prompt answered Yes and its message closed.
-	private const string TO_PART_END = @"
-hold 568 400 40
-wait 5
-tap 568 141
-wait 5
-hold 568 400 40
-wait 100
-";
-	private const string READ_PART = TO_PART_END + "tap 437 415\nwait 30\ntap 568 415\nwait 60\n";
+	// One part of the story stand-in read to its end, then the result's save prompt answered Yes and
+	// its message closed.
+	private const string READ_PART = GameRun.ToPartEnd + "tap 437 415\nwait 30\ntap 568 415\nwait 60\n";
 
 	// The next part's card shown, then the part read.
 	private static string Parts(int n)
@@ -115,8 +107,7 @@ wait 30
 tap 568 415
 wait 60
 dump
-" + Parts(9) + "dump\n" + Parts(39) + "wait 240\n" + TO_PART_END + @"
-dump
+" + Parts(9) + "dump\n" + Parts(39) + "wait 240\n" + GameRun.ToPartEnd + @"dump
 sleep 3.2
 wait 30
 dump
