@@ -38,7 +38,7 @@ public sealed class GameRun : IDisposable
 	// A part of the story stand-in skipped to its end: held up to the choice, the first answer, held on.
 	public const string ToPartEnd = "hold 568 400 40\nwait 5\ntap 568 141\nwait 5\nhold 568 400 40\nwait 100\n";
 
-	public const string MainStory = "KH_ST01001";
+	public const string MainStory = "BL_ST01000";
 
 	public readonly GameServer.Server Server;
 	public readonly string Data;

@@ -1,9 +1,16 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Net.Http;
 using System.Runtime.CompilerServices;
 using System.Text;
+using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
+using PrileLin;
+using UnityEngine;
 using Xunit;
 
 // Job 18: the debug build (-p:DebugTop=true, DBGDefine.RELEASE_FLAG false), where SceneMng.DBGTouch
@@ -84,6 +91,52 @@ public class JobsDebugTests : IClassFixture<JobsDebugTests.DebugBuild>
 		GameRun.AssertNoException(output);
 	}
 
+	// TestScript (debug top entry 1) from its start (GRP, PRL, 01, 01, A): each field's right arrow
+	// (x 574, a row of 66 each) pressed so many times, 決定, and the part skipped to its end.
+	private static string TestScript(params int[] presses)
+	{
+		StringBuilder s = new StringBuilder(LONG_PRESS + "tap 352 33\nwait 60\n");
+		for (int row = 0; row < presses.Length; row++) {
+			for (int i = 0; i < presses[row]; i++) s.Append("tap 574 " + (53 + row * 66) + "\nwait 3\n");
+		}
+		return s.Append("tap 393 443\nwait 300\n" + GameRun.ToPartEnd).ToString();
+	}
+
+	// Issue 20: SceneSetParam (entry 0, then its Setting) sets the first ymthon choice to 2 and saves it;
+	// TestScript plays a part of ヤマト編 (YMTHON_01_02A: its save holds that value and the part's own
+	// choice, and the next part follows), the prologue's last part (GRPPRL_03_10C: read, its mission
+	// cleared), a mini story (YMTMIN_01_01A) and the event story (GRPBAN01_01_01A), each read to its
+	// end and followed by its story select, with the stories' downloads on the device.
+	[Fact]
+	public void DebugBuild_TestScriptPlaysEachStoryToItsEndAndGoesOn()
+	{
+		string dir = Path.Combine(m_build.Dir, Guid.NewGuid().ToString("N"));
+		string output = PlayDebug(GameRun.Boot + LONG_PRESS + "tap 172 33\nwait 60\ntap 172 33\nwait 60\n"
+			+ "tap 559 54\nwait 3\ntap 559 54\nwait 3\ntap 159 514\nwait 10\ndump\n"
+			+ TestScript(1, 1, 0, 1) + "tap 437 415\nwait 30\ntap 568 415\nwait 60\ndump\nwait 240\n"
+			+ TestScript(0, 0, 2, 9, 2) + "dump\ntap 568 516\nwait 240\ntap 568 516\nwait 240\ndump\n"
+			+ TestScript(1, 5) + "wait 200\ndump\n"
+			+ TestScript(0, 8) + "wait 200\ndump\n",
+			dir, "BL_ST00000", "BL_ST01000", "BL_ST05000", "BL_ST04011");
+
+		GameRun.AssertNoException(output);
+		List<string> dumps = GameRun.Dumps(output);
+		Assert.Matches("text \"ymthon_1_2_0_c001\"(.|\n)*text \"2\"", dumps[0]);
+		Assert.Contains("text \"パート3\"", dumps[1]);
+		Assert.Contains("text \"プロローグ読了\"", dumps[2]);
+		Assert.Contains("text \"本編～恋のはじまり～\"", dumps[3]);
+		Assert.Contains("tex icon_ymt_min01", dumps[4]);
+		Assert.Contains("text \"番外編\"", dumps[5]);
+		JsonNode account = JsonNode.Parse(File.ReadAllText(Path.Combine(dir, "server.json")))[0];
+		Assert.Equal(new[] { "BL_ST00000", "BL_ST05000", "BL_ST04011" }, account["read"].AsArray().Select(n => (string)n));
+		Assert.Equal(1001, (int)account["cleared"][0]);
+		Host.PersistentDataPath = Path.Combine(dir, "data");
+		NAFileSave save = new NAFileSave();
+		save.ScriptLoad("BL_ST01000");
+		Assert.Equal(2, save.ScriptSave().param.sel["ymthon_1_2_0_c001"]);
+		Assert.True(save.ScriptSave().param.sel.ContainsKey("ymthon_1_1_1_c001"));
+	}
+
 	[Fact]
 	public void DebugBuild_ShortOrLowPressStaysOnTheTitle()
 	{
@@ -105,16 +158,22 @@ public class JobsDebugTests : IClassFixture<JobsDebugTests.DebugBuild>
 		}
 	}
 
-	// Runs the debug build's Player on `main` against a server stand-in of its own, from a fresh data folder.
-	private string PlayDebug(string input)
+	// Runs the debug build's Player on `main` against a server stand-in of its own, from a fresh data
+	// folder in dir (else a new one) that holds the downloads of the stories named (their zips unpacked).
+	private string PlayDebug(string input, string dir = null, params string[] stories)
 	{
-		string dir = Path.Combine(m_build.Dir, Guid.NewGuid().ToString("N"));
+		dir = dir ?? Path.Combine(m_build.Dir, Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);
 		File.WriteAllText(Path.Combine(dir, "input.txt"), input);
 		GameServer.Server server = new GameServer.Server(Path.Combine(dir, "server.json"));
 		server.Log = null;
 		int port = server.Start(0);
 		try {
+			using (HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false })) {
+				foreach (string id in stories) {
+					ZipFile.ExtractToDirectory(client.GetStreamAsync("http://127.0.0.1:" + port + "/dl/stories/" + id + ".zip").Result, Path.Combine(dir, "data"));
+				}
+			}
 			return Run("dotnet", "http://127.0.0.1:" + port, m_build.Player, "main",
 				"--input", Path.Combine(dir, "input.txt"), "--data", Path.Combine(dir, "data"));
 		} finally {

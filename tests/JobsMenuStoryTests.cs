@@ -295,7 +295,7 @@ dump
 			// The memories button (960, 480) shows only once there are memories.
 			Assert.DoesNotContain("pos (960, 480, 2)", s[0]);
 			Assert.Contains("\"思い出開放\"", s[1]);
-			Assert.True(File.Exists(Path.Combine(run.Data, "save", "script", "KH_ST00001_memory.dat")));
+			Assert.True(File.Exists(Path.Combine(run.Data, "save", "script", "BL_ST00000_memory.dat")));
 			Assert.Contains("\"思い出　プロローグ\"", s[2]);
 			Assert.Contains("tex bg_001", s[3]);
 			Assert.Contains("\"思い出　プロローグ\"", s[4]);

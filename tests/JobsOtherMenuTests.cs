@@ -39,7 +39,7 @@ public class JobsOtherMenuTests
 			// The other member, on the other device: named, with a save of the story it was reading.
 			string uid = run.SignIn(OTHER_MEMBER);
 			run.Ask("setName.nhn?uid=" + uid + "&lastname=佐藤&firstname=花子");
-			run.Ask("setStorySave.nhn?uid=" + uid + "&sid=KH_ST01001&epno=1&ptno=2&brno=0&stch=1111&isrd=1&clrd=0");
+			run.Ask("setStorySave.nhn?uid=" + uid + "&sid=BL_ST01000&epno=1&ptno=2&brno=0&stch=1111&isrd=1&clrd=0");
 			// Something this device downloaded.
 			string downloaded = Path.Combine(run.Data, "still", "header", "st_YMTHON_01.dat");
 			Directory.CreateDirectory(Path.GetDirectoryName(downloaded));
@@ -65,7 +65,7 @@ public class JobsOtherMenuTests
 			Assert.Contains("アカウントが初期化\\nされました。", dumps[0]);
 			Assert.Contains("\"ID:" + uid + "\"", dumps[1]);
 			Assert.False(File.Exists(downloaded));
-			Assert.True(File.Exists(Path.Combine(run.Data, "save", "script", "KH_ST01001.dat")));
+			Assert.True(File.Exists(Path.Combine(run.Data, "save", "script", "BL_ST01000.dat")));
 
 			Assert.Contains("苗字、名前を保存しました。", dumps[2]);
 			JsonNode player = run.Account(uid);
@@ -73,7 +73,7 @@ public class JobsOtherMenuTests
 			Assert.Equal("花子", (string)player["firstname"]);
 			// The one story with a save on the device went up before the code page opened.
 			Assert.Single(requests, r => r.Contains("/setStorySave."));
-			Assert.Equal(new[] { "KH_ST01001" }, player["saves"].AsObject().Select(p => p.Key));
+			Assert.Equal(new[] { "BL_ST01000" }, player["saves"].AsObject().Select(p => p.Key));
 			Assert.Contains("HSP UI: open https://hsp.example/ui/transfercode.issue\nHSP UI: transfer code TC" + OTHER_MEMBER, output);
 		}
 	}

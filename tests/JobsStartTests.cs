@@ -98,7 +98,7 @@ public class JobsStartTests
 		using (GameRun run = new GameRun()) {
 			run.PlayNoException(GameRun.FirstRunToMenu);
 			// The first purchase clears mission 2001; another player enters this player's code.
-			run.Ask("buyStory.nhn?uid=100000001&storyid=KH_ST01001&selltype=2");
+			run.Ask("buyStory.nhn?uid=100000001&storyid=BL_ST01000&selltype=2");
 			run.Ask("setName.nhn?uid=" + run.SignIn("20000002") + "&lastname=a&firstname=b&invcode=" + Code(run, "100000001"));
 			int tickets = (int)User(run, "100000001", "1")["user"]["ticket"];
 
@@ -126,7 +126,7 @@ public class JobsStartTests
 	{
 		using (GameRun run = new GameRun()) {
 			run.PlayNoException(GameRun.Boot);
-			run.Ask("setStorySave.nhn?uid=100000001&sid=KH_ST00001&epno=1&ptno=2&brno=0&stch=1111&isrd=1&clrd=1");
+			run.Ask("setStorySave.nhn?uid=100000001&sid=BL_ST00000&epno=1&ptno=2&brno=0&stch=1111&isrd=1&clrd=1");
 			string stale = Path.Combine(run.Data, "bg", "stale.unity3d");
 			File.WriteAllText(stale, "old");
 
@@ -143,11 +143,11 @@ public class JobsStartTests
 			// The restored save holds the episode, part and choice the server kept.
 			Host.PersistentDataPath = run.Data;
 			NAFileSave save = new NAFileSave();
-			save.ScriptLoad("KH_ST00001");
+			save.ScriptLoad("BL_ST00000");
 			Assert.Equal((1, 2), (save.ScriptSave().scriptData.No, save.ScriptSave().scriptData.Part));
 			Assert.Equal(1, save.ScriptSave().param.sel["grpprl_1_1_1_c001"]);
 			// The memories seen through the button are restored with the memories, so none shows as new.
-			Assert.True(File.Exists(Path.Combine(run.Data, "save", "script", "KH_ST00001_memorybtn.dat")));
+			Assert.True(File.Exists(Path.Combine(run.Data, "save", "script", "BL_ST00000_memorybtn.dat")));
 		}
 	}
 
