@@ -48,19 +48,21 @@ public class JobsCollectionTests
 			List<string> dumps = GameRun.Dumps(output);
 			GameRun.AssertNoException(output);
 
-			// The still fills the screen, 1.5 times its size after IN, moved by twice the (vertical) drag.
-			Assert.Contains("size 1136x640  tex st_YMTHON_01", dumps[0]);
+			// The square still covers the screen from its top; after IN it is 1.5 times its size, its lower
+			// right corner on the screen's, and a (vertical) drag moves it by twice as much.
+			Assert.Contains("pos (0, 0, 0)  size 1136x1136  tex st_YMTHON_01", dumps[0]);
 			Assert.Contains("また明日も、ここで。", dumps[0]);
-			Assert.Contains("pos (-568, -1064, 0)  size 1704x960  tex st_YMTHON_01", dumps[1]);
+			Assert.Contains("pos (-568, -1064, 0)  size 1704x1704  tex st_YMTHON_01", dumps[1]);
 			Assert.DoesNotContain("また明日も、ここで。", dumps[1]);
-			Assert.Contains("pos (-568, -864, 0)  size 1704x960  tex st_YMTHON_01", dumps[2]);
+			Assert.Contains("pos (-568, -864, 0)  size 1704x1704  tex st_YMTHON_01", dumps[2]);
 			Assert.Contains("スチルを\\n端末に保存しました", dumps[3]);
 			string saved = Path.Combine(Path.GetDirectoryName(run.Data), "Pictures", "防衛部", "still", "st_YMTHON_01.png");
 			Assert.Equal(File.ReadAllBytes(Path.Combine(run.Data, "still", "st_YMTHON_01.png")), File.ReadAllBytes(saved));
 
-			// Zoom goes up to twice the size, and down to the screen's height (0.563, not 0.5).
-			Assert.Contains("size 2272x1280  tex st_YMTHON_01", dumps[4]);
-			Assert.Contains("pos (224, 0.35, 0)  size 639.57x360.32  tex st_YMTHON_01", dumps[5]);
+			// Zoom goes up to twice the size, and down to the screen's height (0.563, not 0.5): about 640
+			// square at x 224.
+			Assert.Contains("size 2272x2272  tex st_YMTHON_01", dumps[4]);
+			Assert.Contains("pos (224, 0.35, 0)  size 639.57x639.57  tex st_YMTHON_01", dumps[5]);
 
 			// The voice player: PLAY turns into STOP while the voice plays, STOP turns it back; NEXT
 			// fetches the second voice and shows its name.

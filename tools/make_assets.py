@@ -138,7 +138,7 @@ txtarea_title M 158 56 820 48
 	(("icon_silver", 170, 64), ("icon_voi", 240, 64), ("txtarea_g", 320, 200), ("txtarea_price", 540, 200)) for i in range(5)) + "\n"
 	+ "\n".join(f"btn_silver_waku_{i + 1:02d} B 160 {120 + i * 72} 840 64" for i in range(5)) + """
 txtarea_txt M 158 476 820 40""",
-"collection/still": f"""still_01 M {BG}
+"collection/still": f"""still_01 M 0 0 1136 1136
 title_bg M {BAR}
 btn_back B {BACK}
 btn_big B 776 8 110 72
