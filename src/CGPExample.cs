@@ -85,19 +85,21 @@ public class CGPExample : MonoBehaviour
     {
       // Relies on the grid index equalling the enum value; reordering shapeTypes breaks this cast.
       HSPCGP.HSPShapeType shapeType = (HSPCGP.HSPShapeType) this.selectedShapeType;
-      // Throws if "Check promotion" has not succeeded yet, since the dictionary is still null, or
-      // if the map has no entry for this shape.
-      HSPCGP.HSPPromotionState hspPromotionState = (HSPCGP.HSPPromotionState) CGPExample.currentPromotionStateDic[(int) shapeType];
-      CGPExample.textString = string.Empty;
+      // Shows a message instead if "Check promotion" has not succeeded yet, since the dictionary is
+      // still null, or if the map has no entry for this shape.
+      int stateValue = 0;
+      bool hasState = CGPExample.currentPromotionStateDic != null && CGPExample.currentPromotionStateDic.TryGetValue((int) shapeType, out stateValue);
+      HSPCGP.HSPPromotionState hspPromotionState = (HSPCGP.HSPPromotionState) stateValue;
+      CGPExample.textString = hasState ? string.Empty : "Not exist promotion info";
+      if (hasState)
       switch (hspPromotionState)
       {
         case HSPCGP.HSPPromotionState.NONE:
           CGPExample.textString = "Normal promotion is none.";
           break;
         case HSPCGP.HSPPromotionState.POPUP:
-          // Always reads the MAIN shape and its first item, whatever shape was selected; an empty
-          // list throws here.
-          this.testPromotionItem = HSPCGP.GetPromotionInfo(HSPCGP.HSPShapeType.MAIN)[0];
+          // Reads the first item of the selected shape; an empty list throws here.
+          this.testPromotionItem = HSPCGP.GetPromotionInfo(shapeType)[0];
           CGPExample.textString = HSPExampleUtil.GetDisplayCallbackResult("Promotion type", (object) this.testPromotionItem.GetPromotionType());
           CGPExample.textString += HSPExampleUtil.GetDisplayCallbackResult("Promotion ID", (object) this.testPromotionItem.GetPromotionId());
           CGPExample.textString += HSPExampleUtil.GetDisplayCallbackResult("Promotion banner URL(Land)", this.testPromotionItem.GetPromotionBannerLandUrl());
@@ -109,7 +111,7 @@ public class CGPExample : MonoBehaviour
           break;
         case HSPCGP.HSPPromotionState.GIFT:
           // Appends to the empty string set above, so an empty list leaves the pane blank.
-          foreach (HSPCGP.HSPPromotionItem hspPromotionItem in HSPCGP.GetPromotionInfo(HSPCGP.HSPShapeType.MAIN))
+          foreach (HSPCGP.HSPPromotionItem hspPromotionItem in HSPCGP.GetPromotionInfo(shapeType))
           {
             CGPExample.textString += HSPExampleUtil.GetDisplayCallbackResult("Promotion type", (object) hspPromotionItem.GetPromotionType());
             CGPExample.textString += HSPExampleUtil.GetDisplayCallbackResult("Reward code", hspPromotionItem.GetRewardCode());
@@ -118,7 +120,7 @@ public class CGPExample : MonoBehaviour
           }
           break;
         case HSPCGP.HSPPromotionState.EXIST:
-          foreach (HSPCGP.HSPPromotionItem hspPromotionItem in HSPCGP.GetPromotionInfo(HSPCGP.HSPShapeType.MAIN))
+          foreach (HSPCGP.HSPPromotionItem hspPromotionItem in HSPCGP.GetPromotionInfo(shapeType))
           {
             // Type 1 items get the banner and URL fields; every other type is shown as a reward
             // entry.
