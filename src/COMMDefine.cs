@@ -217,7 +217,7 @@ public static class COMMDefine
 		"yufknghon_{0}_{1}_{2}_c001",
 		"stkhon_{0}_{1}_{2}_c001",
 		"harhon_{0}_{1}_{2}_c001",
-		"sgkhon_{0}_{1}_{2}_c001"
+		"skghon_{0}_{1}_{2}_c001"
 	};
 
 	/// <summary>
