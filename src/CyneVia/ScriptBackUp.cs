@@ -241,6 +241,10 @@ namespace CyneVia
 			case 43://キャラ感情指定なし
 				m_chara[m_charaID].emoFlg = false;
 				break;
+			case 46://ポップアップ表示
+				m_popUpID = sbyte.Parse(str[1]);
+				m_popUpFlg = 1;
+				break;
 			case 47://ポップアップ非表示
 				m_popUpFlg = 0;
 				break;
