@@ -169,8 +169,8 @@ namespace CyneVia
 				m_face2.Parent(m_parent.Obj());
 				// The face starts empty: face2 is hidden and m_FaceId is -1.
 				FaceChannel (-1, 0);
-				m_parent.Obj().transform.localPosition = m_pos;
 			}
+			m_parent.Obj().transform.localPosition = m_pos;
 		}
 		public void CheekLoad(Material mat)
 		{
@@ -187,8 +187,8 @@ namespace CyneVia
 				m_cheek.Pos (IMG_POS [getCharaID ()]+IMG_CHEEK_POS);
 				m_cheek.PosZ (0.02f);
 				m_cheek.Parent(m_parent.Obj());
-				m_parent.Obj().transform.localPosition = m_pos;
 			}
+			m_parent.Obj().transform.localPosition = m_pos;
 		}
 		public void EmoLoad(Material mat)
 		{
@@ -468,9 +468,12 @@ namespace CyneVia
 				m_emoAnim.Proc ();
 			}
 			if (m_cos != null) {
+				bool cosFade = m_cos.Visible () && m_cos.Alpha () != m_cos.NewAlpha ();
 				m_cos.Proc ();
 				if (m_cos.Visible () && m_cos.Alpha () != m_cos.NewAlpha ()) {
 					m_flg = false;
+				}
+				if (!m_flg || cosFade) {
 					// The cheek follows the costume's alpha each frame rather than running its own
 					// fade.
 					if (m_cheek != null) {
@@ -487,7 +490,7 @@ namespace CyneVia
 			if (m_face1 != null) {
 				// Both faces stay hidden until the costume is fully opaque. This keeps them from
 				// showing through a costume that is still fading in.
-				if (m_cos.Alpha () < 1.0f) {
+				if (m_cos == null || m_cos.Alpha () < 1.0f) {
 					m_face1.Alpha (0.0f);
 					m_face1.Visible (false);
 				} else {
@@ -498,7 +501,7 @@ namespace CyneVia
 				}
 			}
 			if (m_face2 != null) {
-				if (m_cos.Alpha () < 1.0f) {
+				if (m_cos == null || m_cos.Alpha () < 1.0f) {
 					m_face2.Alpha (0.0f);
 					m_face2.Visible (false);
 				} else {
