@@ -451,10 +451,11 @@ public class ScriptEngin
 	public void ScriptDataTag()
 	{
 		bool exitFlg = false;
-		// Fewer than two entries left, which includes an empty list, means nothing to replay. The
-		// list is cleared and normal processing resumes.
-		if(m_scriptLine >= GameState.GetScriptPlayData().tagData.Count - 1)
+		// No entries left, which includes an empty list, means nothing to replay. The pending
+		// state is cleared and normal processing resumes.
+		if(m_scriptLine >= GameState.GetScriptPlayData().tagData.Count)
 		{
+			GameState.GetScriptPlayData().flg = 0;
 			GameState.GetScriptPlayData().tagData.Clear();
 			m_scriptFlg = true;
 			return;
