@@ -163,9 +163,9 @@ namespace CyneVia
 					m_select[(int)Type.BGM] = int.Parse(text[1]);
 					break;
 				case (int)ScriptTag.Type.SOUND_BGM_FI:
-					// Indexing the dictionary directly throws if nothing was loaded into the
+					// Nothing happens if nothing was loaded into the
 					// selected slot.
-					if (m_bgm[m_select[(int)Type.BGM]] != null)
+					if (m_bgm.ContainsKey(m_select[(int)Type.BGM]) == true)
 					{
 						m_bgm[m_select[(int)Type.BGM]].Loop(true);
 						// The fade target is a tenth of the saved BGM setting, e.g. a setting of
@@ -179,7 +179,7 @@ namespace CyneVia
 					}
 					break;
 				case (int)ScriptTag.Type.SOUND_BGM_FO:
-					if (m_bgm[m_select[(int)Type.BGM]] != null)
+					if (m_bgm.ContainsKey(m_select[(int)Type.BGM]) == true)
 					{
 						m_bgm[m_select[(int)Type.BGM]].VolumeMax(0.1f * NAFileSave.Inst().Option().bgm);
 						m_bgm[m_select[(int)Type.BGM]].FadeSpeed(float.Parse(text[1]));
@@ -187,7 +187,7 @@ namespace CyneVia
 					}
 					break;
 				case (int)ScriptTag.Type.SOUND_BGM_CF:
-					if (m_bgm[m_select[(int)Type.BGM]] != null)
+					if (m_bgm.ContainsKey(m_select[(int)Type.BGM]) == true)
 					{
 						// Cross-fade takes the outgoing slot, the incoming slot and a shared fade
 						// time; both slots must be loaded.
@@ -206,7 +206,7 @@ namespace CyneVia
 					}
 					break;
 				case (int)ScriptTag.Type.SOUND_BGM_STOP:
-					if (m_bgm[m_select[(int)Type.BGM]] != null)
+					if (m_bgm.ContainsKey(m_select[(int)Type.BGM]) == true)
 					{
 						m_bgm[m_select[(int)Type.BGM]].Stop();
 					}
@@ -215,7 +215,7 @@ namespace CyneVia
 					m_select[(int)Type.SE] = 0;
 					break;
 				case (int)ScriptTag.Type.SOUND_SE_STOP:
-					if (m_se[m_select[(int)Type.SE]] != null)
+					if (m_se.ContainsKey(m_select[(int)Type.SE]) == true)
 					{
 						m_se[m_select[(int)Type.SE]].Stop();
 					}
@@ -270,7 +270,7 @@ namespace CyneVia
 		/// </summary>
 		public void sePlay(byte cnt)
 		{
-			if (m_se[m_select[(int)Type.SE]] != null)
+			if (m_se.ContainsKey(m_select[(int)Type.SE]) == true)
 			{
 				m_se[m_select[(int)Type.SE]].PlayCnt(cnt);
 				m_se[m_select[(int)Type.SE]].Volume(0.1f * NAFileSave.Inst().Option().se);
@@ -282,7 +282,7 @@ namespace CyneVia
 		{
 			if (GameState.GetScriptPlayData().voiceType == true)
 			{
-				if (m_voice[m_select[(int)Type.VOICE]] != null)
+				if (m_voice.ContainsKey(m_select[(int)Type.VOICE]) == true)
 				{
 					m_voice[m_select[(int)Type.VOICE]].Volume(0.1f * NAFileSave.Inst().Option().voice);
 					m_voice[m_select[(int)Type.VOICE]].Play();
