@@ -28,12 +28,14 @@ public class GetGachaInterface : NADB
     {
 		if (m_gacha != null)
     	{
-    		// Same cleanup as GachaBuyInterface; every stored entry has a list, because
-    		// ConvertData sets one before adding.
+    		// Same cleanup as GachaBuyInterface; an entry may have no list when the reply
+    		// omitted its sale type list.
     		foreach (GachaInfo info in m_gacha.Values)
 			{
-				info.list.Clear();
-				info.list = null;
+				if (info.list != null){
+					info.list.Clear();
+					info.list = null;
+				}
 				if (info.collectlist != null){
 					info.collectlist.Clear();
 					info.collectlist = null;
@@ -111,7 +113,7 @@ public class GetGachaInterface : NADB
 				//ガシャリスト
                 ArrayList gacharest = gachatable [ "selltypelist" ] as ArrayList; 
                 // Unlike GachaBuyInterface, a gacha without "selltypelist" is still stored with a
-                // null list, which Release then dereferences.
+                // null list, which Release then skips.
                 if (gacharest != null) {
 					gachaInfo.list      = new List<GachaList>();
 					foreach (Hashtable gachalist in gacharest) 
