@@ -35,9 +35,11 @@ public class GetStoryInterface : NADB
     	{
     		foreach (StoryInfo info in m_story.Values)
 			{
-				// Assumes every story has a sale list; ConvertData can store a story with a null
+				// A story may have no sale list; ConvertData can store a story with a null
 				// list when "selltypelist" is absent.
-				info.list.Clear();
+				if (info.list != null) {
+					info.list.Clear();
+				}
 				info.list = null;
 			}
 			m_story.Clear();
