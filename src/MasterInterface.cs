@@ -937,7 +937,7 @@ public class MasterInterface : NADB
 			// storyList.
 			foreach (StoryMst v in m_story)
 			{
-				v.storyList.Clear();
+				if (v.storyList != null) v.storyList.Clear();
 				v.storyList = null;
 			}
 
@@ -950,7 +950,7 @@ public class MasterInterface : NADB
 		{
 			foreach (GachaMst v in m_gacha.Values)
 			{
-				v.itemlist.Clear();
+				if (v.itemlist != null) v.itemlist.Clear();
 				v.itemlist = null;
 			}
 			m_gacha.Clear();
@@ -987,7 +987,7 @@ public class MasterInterface : NADB
 		{
 			foreach (StillMst v in m_still.Values)
 			{
-				v.list.Clear();
+				if (v.list != null) v.list.Clear();
 				v.list = null;
 			}
 			m_still.Clear();
@@ -1006,7 +1006,7 @@ public class MasterInterface : NADB
 		{
 			foreach (FilmMst v in m_film.Values)
 			{
-				v.list.Clear();
+				if (v.list != null) v.list.Clear();
 				v.list = null;
 			}
 			m_film.Clear();
@@ -1018,7 +1018,7 @@ public class MasterInterface : NADB
 		{
 			foreach (VoiceMst v in m_voice.Values)
 			{
-				v.list.Clear();
+				if (v.list != null) v.list.Clear();
 				v.list = null;
 			}
 			m_voice.Clear();
@@ -1030,7 +1030,7 @@ public class MasterInterface : NADB
 		{
 			foreach (CDMst v in m_cd.Values)
 			{
-				v.list.Clear();
+				if (v.list != null) v.list.Clear();
 				v.list = null;
 			}
 			m_cd.Clear();
