@@ -197,6 +197,9 @@ namespace MilaLia
 		/// </summary>
 		private void setText()
 		{
+			m_layout.GetButton( 2 ).Visible( true );
+			m_layout.GetButton( 3 ).Visible( false );
+			m_layout.GetButton( 4 ).Visible( false );
 			switch( m_type ){
 				case Type.ShopInfo0:
 				case Type.ShopInfo1:
@@ -273,8 +276,7 @@ namespace MilaLia
 					m_textMeshs[1].Draw( "レビューを勧める内容" );
 					m_textMeshs[1].Parent( m_parent );
 
-					// The review type hides OK, but setText never turns button 2 back on or hides
-					// 3 and 4 for other types.
+					// The review type hides OK and shows 3 and 4; other types reset them above.
 					m_layout.GetButton( 2 ).Visible( false );
 					m_layout.GetButton( 3 ).TextDraw( "かく" );
 					m_layout.GetButton( 3 ).Visible( true );
