@@ -551,6 +551,13 @@ namespace MilaLia
 					string[] files = m_listData.Split('\n');
 					for (int i = 0; i < files.Length; i++)
 					{
+						// An entry added here is "master/<type>_<ver>.zip", one read from ver.txt has no
+						// folder, so the type is taken from the file name.
+						string type = System.IO.Path.GetFileName(files[i]).Split('_')[0];
+						NAFileSave.Inst().VersionList().master.RemoveAll(m => System.IO.Path.GetFileName(m).Split('_')[0] == type);
+					}
+					for (int i = 0; i < files.Length; i++)
+					{
 						NAFileSave.Inst().VersionList().master.Add(files[i]);
 					}
                     NAFileSave.Inst().VersionListSave();
