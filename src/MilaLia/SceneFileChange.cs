@@ -321,6 +321,7 @@ namespace MilaLia {
 			m_head.Proc();
 			if( m_head.EndFlg() == true )
 			{
+				m_listData = string.Empty;
 				if( m_head.Version().master != null )
 				{
 					m_listData = string.Empty;
@@ -332,9 +333,11 @@ namespace MilaLia {
 						m_listData = string.Concat( m_listData, "test2/", m_head.Version().master[ii],"\n");
 					}
 				}
-				// Drops the trailing newline. This expects at least one master entry; with none,
-				// Length-1 is -1 and Remove throws.
-				m_listData = m_listData.Remove( m_listData.Length-1 );
+				// Drops the trailing newline. With no master entries the list stays empty.
+				if( m_listData.Length > 0 )
+				{
+					m_listData = m_listData.Remove( m_listData.Length-1 );
+				}
 
 				UnityEngine.Debug.Log("file:"+m_listData );
 				m_mainFunc = FileUp;
