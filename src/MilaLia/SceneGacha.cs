@@ -420,7 +420,7 @@ public class SceneGacha : Scene
 		// コレクションを見る
 		case BUTTON_SHOP:
 			m_scene.ChangeScene(new SceneCollectionTop(m_scene, 0));
-			return;
+			break;
 		case 18:
 			// If the banner is still waiting on the network, the frame loop polls it in waitBanner
 			// instead of jumping at once.
@@ -621,6 +621,8 @@ public class SceneGacha : Scene
 				Dictionary<string, GachaMst> gachai = DataBase.Inst().Master().Gacha();
 				string gID = m_bannerButton.BannerData.extraprm;
 				m_currentPage = gachai[gID].seq;
+				Dictionary<string, GachaInfo> pickups = DataBase.Inst().GachaInfo().GachaInfo();
+				m_gachaInfo = pickups[m_buttonDatas[m_currentPage]];
 				
 				// 親を非表示
 				m_parent.SetActiveRecursively(false);
