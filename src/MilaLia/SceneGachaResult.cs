@@ -851,12 +851,13 @@ public class SceneGachaResult : Scene {
         List<GachaItem> gachaItem = DataBase.Inst().GachaBuy().Item();
         Dictionary<int, string> voice = new Dictionary<int, string>();
 
-        // Only items of type 4 or 5 go into the voice map, renumbered from 0. The later lookup
-        // voice[itemIndex] uses the global item index, so it finds an entry only when the two
-        // numberings agree.
+        // Only items of type 4 or 5 go into the voice map, renumbered from 0 as the voice player
+        // steps through it. voiceIndex is the tapped item's place among them, -1 for other items.
         int j = 0;
+        int voiceIndex = -1;
         for (int i = 0; i < gachaItem.Count; i++) {
             if (gachaItem[i].itemtype == 4 || gachaItem[i].itemtype == 5) {
+                if (i == itemIndex) voiceIndex = j;
                 voice.Add(j, gachaItem[i].itemid);
                 j++;
             }
@@ -870,9 +871,9 @@ public class SceneGachaResult : Scene {
         // The page is stored so that a return to this scene with isReturn reopens the same page.
         GameState.GACHA_RESULT_PAGE = m_currentPage;
 
-        // For gachatype 2, type 3 items open the anime film and all other items open the mini
-        // story.
-        if(m_gachatype == 2)
+        // For gachatype 2, or any item that is not in the voice map, type 3 items open the anime
+        // film and all other items open the mini story.
+        if(m_gachatype == 2 || voiceIndex < 0)
         {
             // コレクション
             if(gachaItem[itemIndex].itemtype == 3)
@@ -896,21 +897,21 @@ public class SceneGachaResult : Scene {
 
         // If the file is not in cache type 4, the voice download scene runs first, with a return
         // to the draw result.
-        if(!(file.CheckFile("cd/header/" + voice[itemIndex], 4)))
+        if(!(file.CheckFile("cd/header/" + voice[voiceIndex], 4)))
         {
             is_download = true;
         }
 
         if(is_download == true)
         {	// 未ダウンロードのため、ダウンロードす
-            m_scene.ChangeScene (new SceneVoiceDownLoad (m_scene, -1, itemIndex, voice, m_gachaID, SceneVoice.emReturnType.GachaResult, 0, null, false));
+            m_scene.ChangeScene (new SceneVoiceDownLoad (m_scene, -1, voiceIndex, voice, m_gachaID, SceneVoice.emReturnType.GachaResult, 0, null, false));
 
             file.Release();
             return;
         }
 
         int chara_id = 0;
-        string new_voice = voice[itemIndex];
+        string new_voice = voice[voiceIndex];
 
         // The voice ID is matched against fixed codes in order, and the first match wins. No match
         // gives chara_id 0.
@@ -938,7 +939,7 @@ public class SceneGachaResult : Scene {
             chara_id = 0;
         }
 
-        m_scene.ChangeScene (new SceneVoice (m_scene, chara_id, itemIndex, voice, m_gachaID, SceneVoice.emReturnType.GachaResult, null, 0));
+        m_scene.ChangeScene (new SceneVoice (m_scene, chara_id, voiceIndex, voice, m_gachaID, SceneVoice.emReturnType.GachaResult, null, 0));
 
         file.Release();
     }
