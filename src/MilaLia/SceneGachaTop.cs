@@ -136,6 +136,9 @@ public class SceneGachaTop : Scene
 				m_leftNewIcon.Visible(false);
 				m_rightNewIcon.Visible(false);
 				m_fileManager = new PrileLin.NAFileMng();
+				// The arrows are taken here too, so a tap after a failed request finds them.
+				m_leftCursor = m_layout.GetButton(3);
+				m_rightCursor = m_layout.GetButton(4);
         m_currentPage = 0;
 				// When coming back from a draw screen, the server request and BGM start are
 				// skipped. The already loaded gacha info is reused and the saved page is restored.
@@ -438,7 +441,7 @@ public class SceneGachaTop : Scene
 				}
 				if (m_id != m_leftCursor.GetVarInt() && m_id != m_rightCursor.GetVarInt())
 				{
-						int key = 0;
+						int key = int.MaxValue;
 						switch (m_id)
 						{
 						case 8:
