@@ -667,6 +667,7 @@ namespace MilaLia
 					// the seq of the gacha named in extraprm as the page index. Other banners go
 					// through change().
 					m_currentPage = gachaMst[g].seq;
+					m_gachaInfo = DataBase.Inst().GachaInfo().GachaInfo()[m_buttonDatas[m_currentPage]];
 					
 					m_parent.SetActiveRecursively(false);
 					setButtonData(m_currentPage);
@@ -858,7 +859,8 @@ namespace MilaLia
 				m_layout.GetMesh( 20 ).Visible(false);
 				// If the first entry is enabled and the second is disabled but on sale, only the
 				// fourth button is shown, along with a fixed cell of mesh 20 at column 1, row 2.
-				if (gachaInfo[currentCode].list[0].enabled != 0 && gachaInfo[currentCode].list[0].onsale != 0 
+				if (gachaInfo[currentCode].list.Count > 1
+						&& gachaInfo[currentCode].list[0].enabled != 0 && gachaInfo[currentCode].list[0].onsale != 0 
 						&& gachaInfo[currentCode].list[1].enabled == 0 && gachaInfo[currentCode].list[1].onsale != 0
 				) {
 					// エラー系(終了や表示が選択できない)
@@ -963,7 +965,7 @@ namespace MilaLia
 					PrileLin.NAButton n = m_layout.GetButton(idcnt);
 					n.ButtonType(0);
 					n.SetValid(false);
-					n.TextDraw(string.Empty);
+					n.TextClear();
 					n.TextAlign(1);
 					n.TextFontSize(7.2f);
 					n.SetTextOffset(new Vector2(0,-12.0f));
@@ -1001,6 +1003,15 @@ namespace MilaLia
 					m_chapter[i].UV( ch );
 					m_chapter[i].Visible( true );
 				}
+				idcnt ++;
+			}
+			// The buttons past the page's stories lose their titles and take no taps.
+			for( int i = collectInfo.Count; i < 9; i ++ ) {
+				PrileLin.NAButton n = m_layout.GetButton(idcnt);
+				n.TextClear();
+				n.SetValid(true);
+				n.ButtonType(2);
+				m_chapter[i].Visible(false);
 				idcnt ++;
 			}
 		}
@@ -1088,7 +1099,7 @@ namespace MilaLia
 			//日付、コレクション更新
 			Dictionary<string, GachaMst> gachaMst = DataBase.Inst().Master().Gacha();
 			// Master data and collection state are looked up by the current page's gacha id. Note
-			// that m_gachaInfo follows the cursor but not a banner jump.
+			// that m_gachaInfo follows both the cursor and a banner jump.
 			GachaMst data = gachaMst[m_buttonDatas[m_currentPage]];
 			Dictionary<string, GachaInfo> gachaInfo = DataBase.Inst().GachaInfo().GachaInfo();
 			
