@@ -2,6 +2,7 @@ namespace MilaLia
 {
     using System;
     using System.Collections.Generic;
+    using System.Linq;
     using PrileLin;
     using UnityEngine;
 
@@ -911,7 +912,7 @@ namespace MilaLia
                     return(true);
                 }
 
-                for(int i = m_missionRewardCount; i < clearInfo.Count; i++)
+                for(int i = m_missionRewardCount; i <= clearInfo.Keys.Max(); i++)
                 {
                     if(clearInfo.ContainsKey(i) == true)
                     {
@@ -1331,7 +1332,7 @@ namespace MilaLia
                 if(res == DialogBase.emResult.Yes)
                 {
                     // The reward cursor moves forward before the lookup. If no key is found from
-                    // there up to Count, the flow moves on to the login bonus.
+                    // there up to the highest key, the flow moves on to the login bonus.
                     m_rewardCount += 1;
 
                     // 未受領のミッションクリア報酬のチェック
@@ -1362,7 +1363,7 @@ namespace MilaLia
                         }
                         else
                         {
-                            for(int i = m_rewardCount; i < ClearMdat.Count; i++)
+                            for(int i = m_rewardCount; i <= ClearMdat.Keys.Max(); i++)
                             {
                                 if(ClearMdat.ContainsKey(i) == true)
                                 {
