@@ -256,7 +256,9 @@ namespace MilaLia{
 			// Escape, which is the Android back key, opens the quit dialog. It is checked after
 			// BGM so a press during the dialog is not taken as a second request.
 			if( m_exitFlg == false ){
-				if( Input.GetKey( KeyCode.Escape ) == true )
+				if( Input.GetKey( KeyCode.Escape ) == true
+					&& m_stepFunc != new CommonFunc( SubRoutine_ErrorWindow_SetUp )
+					&& m_stepFunc != new CommonFunc( SubRoutine_ErrorWindow_Loop ) )
 				{
 					m_exitFlg = true;
 					m_exitStep = 0;
