@@ -467,9 +467,9 @@ namespace MilaLia
 			// ボタンテクスチャ設定
 			for (int i = 0; i < m_buttons.Count; i++)
 			{
-				// The guard is against the total number of stories loaded (pairs / 2), not the
-				// number of stories on the current page.
-				if (m_charaIconCount / 2 > i)
+				// The guard compares the story index on this page against the total number of
+				// stories loaded (pairs / 2).
+				if (m_charaIconCount / 2 > i + (startIndex * BUTTON_COUNT))
 				{
 					// Icons are stored in pairs per story, normal then gallery, so each page spans
 					// 12 entries (2 * BUTTON_COUNT). For example, page 1, slot 2 selects entries
@@ -725,7 +725,7 @@ namespace MilaLia
 				{
 					// エラー
 					CommonDialog.Inst().Open(CommonDialog.emType.OK, CommonDialog.emSize.Large);
-					CommonDialog.Inst().SetText("エラー", "");
+					CommonDialog.Inst().SetText("エラー", "通信に失敗しました。");
 					m_mainFunc = ErrorDialogProc;
 				}
 			}
@@ -734,6 +734,12 @@ namespace MilaLia
 		private void ErrorDialogProc()
 		{
 			CommonDialog.Inst().Proc();
+			if (CommonDialog.Inst().Result != DialogBase.emResult.None)
+			{
+				CommonDialog.Inst().Close();
+				m_id = 0;
+				m_mainFunc = change;
+			}
 		}
 
 		/// <summary>
