@@ -283,7 +283,7 @@ namespace MilaLia
         m_mng.SetSelect( 0 );
 
         m_mesh[ 1 ] = new NAMesh();
-        m_mesh[ 1 ].SetMesh( m_mng.GetMaterial(), NAUtil.ScreenWidth() / 2, NAUtil.ScreenHeight() / 2 );
+        m_mesh[ 1 ].SetMesh( m_mng.GetMaterial(), 512, 288 );
         m_mesh[ 1 ].UV( new UnityEngine.Rect( 0, 0, 512, 288 ) );
         // Stretches the 512x288 image region to the full screen: on 1024x576 the scale is (2, 2).
         m_mesh[ 1 ].Scale( new UnityEngine.Vector2( NAUtil.ScreenWidth() / 512f, NAUtil.ScreenHeight() / 288f ) );
