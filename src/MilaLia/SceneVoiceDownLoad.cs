@@ -301,11 +301,12 @@ namespace MilaLia
 					bool flag = true;
 					int i = 0;
 					// The loop keeps scanning after a match. A pack already in the list is not
-					// added again and the list is not saved.
+					// added again; its entry takes the new version.
 					while (i < NAFileSave.Inst().VersionList().cd.Count)
 					{
 						if (NAFileSave.Inst().VersionList().cd[i].name.CompareTo(fileData.name) == 0)
 						{
+							NAFileSave.Inst().VersionList().cd[i] = fileData;
 							flag = false;
 						}
 						i++;
@@ -313,8 +314,8 @@ namespace MilaLia
 					if (flag)
 					{
 						NAFileSave.Inst().VersionList().cd.Add(fileData);
-						NAFileSave.Inst().VersionListSave();
 					}
+					NAFileSave.Inst().VersionListSave();
 					// Completion is always reported with kind 4, whatever kind was used for the
 					// download.
 					DataBase.Inst().Complete().Command(4, this.m_voicePlayList[this.m_startIndex]);
