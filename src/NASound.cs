@@ -263,18 +263,23 @@ public class NASound
 	#region フェード
 	public void FadeIn(float volume)
 	{
-		m_volume = volume;
+		Volume(volume);
 		FadeIn();
 	}
 
 	/// <summary>
 	/// Tweens the volume linearly from its current value to the maximum over m_speed seconds; a
-	/// previous tween is not stopped and may still be running.
+	/// previous tween is stopped first without running its completion.
 	/// </summary>
 	public void FadeIn()
 	{
 		if (m_audiosource != null)
 		{
+			if (tweens != null)
+			{
+				tweens.destroy();
+				tweens = null;
+			}
 			m_FadeIn = true;
 			m_flg = false;
 			tweens = new GoTween(m_audiosource, m_speed, new GoTweenConfig().setEaseType(GoEaseType.Linear).floatProp("volume", m_volumeMax).onComplete(FadeInCompleteEnd));
@@ -284,7 +289,7 @@ public class NASound
 
 	public void FadeOut(float volume)
 	{
-		m_volume = volume;
+		Volume(volume);
 		FadeOut();
 	}
 
