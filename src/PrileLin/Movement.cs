@@ -78,7 +78,7 @@ namespace PrileLin
 			if (sw == 0)
 			{
                 pos.x -= speed;
-                if (pos.x >= _base.x - width)
+                if (pos.x <= _base.x - width)
                 {
                     pos.x = _base.x - width;
                     sw = 1;
@@ -88,7 +88,7 @@ namespace PrileLin
 			else if (sw == 1)
 			{
                 pos.x += speed;
-                if (pos.x <= _base.x + width)
+                if (pos.x >= _base.x + width)
                 {
                     pos.x = _base.x + width;
                     sw = 2;
@@ -97,7 +97,7 @@ namespace PrileLin
 			else if (sw == 2)
 			{
                 pos.x -= speed;
-                if (pos.x >= _base.x)
+                if (pos.x <= _base.x)
                 {
                     sw = 0;
                     // cnt is a byte, so starting at 0 wraps to 255 here instead of finishing.
@@ -127,7 +127,7 @@ namespace PrileLin
             if (sw == 0)
             {
                 pos.y -= speed;
-                if (pos.y >= _base.y - width)
+                if (pos.y <= _base.y - width)
                 {
                     pos.y = _base.y - width;
                     sw = 1;
@@ -137,7 +137,7 @@ namespace PrileLin
             else if (sw == 1)
             {
                 pos.y += speed;
-                if (pos.y <= _base.y + width)
+                if (pos.y >= _base.y + width)
                 {
                     pos.y = _base.y + width;
                     sw = 2;
@@ -146,7 +146,7 @@ namespace PrileLin
 			else if (sw == 2)
             {
                 pos.y -= speed;
-                if (pos.y >= _base.y)
+                if (pos.y <= _base.y)
                 {
                     sw = 0;
                     cnt--;
@@ -263,29 +263,29 @@ namespace PrileLin
 			if(vec.x != 0)
             {
                 vec.x *= speed;
-                // The step is forced to be at least -0.1 toward smaller values, so this only
-                // converges when the target is below and left of the start.
-                if (vec.x >= -0.1f)
+                // The step keeps the sign of the remaining distance and is at least 0.1 in size,
+                // so this converges from either side of the target.
+                if (vec.x > -0.1f && vec.x < 0.1f)
                 {
-                    vec.x = -0.1f;
+                    vec.x = vec1.x > vec0.x ? 0.1f : -0.1f;
                 }
 			}
 			if(vec.y != 0)
             {
 				vec.y *= speed;
-                if (vec.y >= -0.1f)
+                if (vec.y > -0.1f && vec.y < 0.1f)
                 {
-                    vec.y = -0.1f;
+                    vec.y = vec1.y > vec0.y ? 0.1f : -0.1f;
                 }
 			}
 			vec0.x +=vec.x;
-            if (vec0.x <= vec1.x)
+            if (vec.x >= 0 ? vec0.x >= vec1.x : vec0.x <= vec1.x)
             {
                 vec0.x = vec1.x;
             }
 
             vec0.y +=vec.y;
-            if (vec0.y <= vec1.y)
+            if (vec.y >= 0 ? vec0.y >= vec1.y : vec0.y <= vec1.y)
             {
                 vec0.y = vec1.y;
             }
@@ -356,9 +356,9 @@ namespace PrileLin
 		public static Vector2 AccelSlowMove(Vector2 vec0 ,Vector2 vec1, byte frame, byte max)
 		{
 			Vector2 tmp;
-			// 9 * frame / max is integer division before Log10, so cos stays 0 until frame reaches
-			// max / 9 and moves in steps; max must not be zero.
-			double cos = 1 + 9 * frame / max;
+			// 9 * frame / max is computed in floating point before Log10, so cos rises smoothly;
+			// max must not be zero.
+			double cos = 1 + 9.0 * frame / max;
 			cos = System.Math.Log10(cos);
 			tmp.x = (float)((vec1.x - vec0.x) * cos);
 			tmp.y = (float)((vec1.y - vec0.y) * cos);
