@@ -206,15 +206,15 @@ public class NAButton
 					break;
 				case 5:
 					m_pos.x += (m_rectOff.width/2);
-					// Anchors 5 and 3 assign y instead of adding, so the previous y is discarded.
-					m_pos.y = (m_rectOff.height);
+					// Anchors 5 and 3 offset y by the height, keeping the previous y.
+					m_pos.y += (m_rectOff.height);
 					break;
 				case 2:
 					m_pos.x += m_rectOff.width;
 					break;
 				case 3:
 					m_pos.x += m_rectOff.width;
-					m_pos.y = (m_rectOff.height);
+					m_pos.y += (m_rectOff.height);
 					break;
 			}
 			// Hit rect is not recomputed here; it keeps the values from the last Button, SetPos or
