@@ -205,6 +205,10 @@ namespace PrileLin
 			// ofs counts the bytes left and bufOfs is the read position. Each step clamps its
 			// advance with Math.Min, but the read itself uses the full field width. A truncated
 			// file therefore still fails inside BitConverter or the indexer, not at the clamp.
+			if(buf == null)
+			{
+				return null;
+			}
 			int		ofs		= buf.Length;
 			int		bufOfs	= 0;
 
@@ -399,6 +403,10 @@ namespace PrileLin
 			LayoutData		ld = new LayoutData();
 			
 			byte[]	buf		= GetByteData();
+			if(buf == null)
+			{
+				return null;
+			}
 			int		size	= 0;
 			
 			int		ofs		= buf.Length;
