@@ -297,9 +297,8 @@ namespace PrileLin
 				m_audio.Remove( no );
 				break;
 			case (int)Type.Movie:	//レイアウト
-				// This keeps the key with a null value, so a later m_layouts.Add for the same key
-				// throws.
-				m_layouts[no] = null;
+				// The key is removed, so a later m_layouts.Add for the same key can store it again.
+				m_layouts.Remove( no );
 				break;
 			}
 			if( m_file.ContainsKey(no) ){
@@ -423,10 +422,11 @@ namespace PrileLin
 							ResourceManager.incrementCountObject( m_list[m_key] );
 							m_audio.Add( m_key, audio );
 							m_file.Add( m_key, localFile );
-							m_select++;
-							if( m_select > m_keyList.Count - 1 ){
+							if( m_loadFlg || m_select >= m_keyList.Count - 1 ){
 								m_flg = true;
 								m_mainFunc = null;
+							}else{
+								m_select++;
 							}
 						}
 					}else{																//画像データ
@@ -439,10 +439,11 @@ namespace PrileLin
 								ResourceManager.incrementCountObject( m_list[m_key] );
 								m_mat.Add( m_key, mat );
 								m_file.Add( m_key, localFile );
-								m_select++;
-								if( m_select > m_keyList.Count - 1 ){
+								if( m_loadFlg || m_select >= m_keyList.Count - 1 ){
 									m_flg = true;
 									m_mainFunc = null;
+								}else{
+									m_select++;
 								}
 							}
 					}
@@ -460,11 +461,11 @@ namespace PrileLin
 					m_mainFunc = FileWait;
 				}
 			}else{
-				++m_select;
-				if( m_select > m_keyList.Count - 1 ){
+				if( m_loadFlg || m_select >= m_keyList.Count - 1 ){
 					m_flg = true;
 					m_mainFunc = null;
 				}else{
+					++m_select;
 					m_mainFunc = FileLoad;
 				}
 			}
@@ -573,11 +574,11 @@ namespace PrileLin
 		//単体ファイルの削除
 		private void FileDelete()
 		{
-			// This reads m_list by index, so it assumes keys run 0..Count-1. After a DeleteData
-			// removes a key, m_list[i] can throw.
+			// This reads m_list through the keys held in m_keyList, so gaps left by DeleteData
+			// are skipped.
 			for( int i = 0; i < m_list.Count; i++ )
 			{
-				string pathFile = m_dirPath + m_list[i];
+				string pathFile = m_dirPath + m_list[m_keyList[i]];
 				try{
 					if( File.Exists( pathFile ) ){
 						File.Delete( pathFile );
@@ -605,7 +606,7 @@ namespace PrileLin
 			{
 				// Each registered entry is treated as a folder under persistentDataPath and
 				// deleted with its contents.
-				string dir = m_dirPath + m_list[i];
+				string dir = m_dirPath + m_list[m_keyList[i]];
 				try{
 					if( Directory.Exists( dir ) ){
 						DirectoryInfo info = new DirectoryInfo( dir );
