@@ -1548,6 +1548,7 @@ namespace PrileLin {
 
             // JSONデコード
             Hashtable hashlist = JSON.JsonDecode( json ) as Hashtable;
+            if( hashlist == null ) return;
 
             // 全体ハッシュ取得
             m_ver.ver = hashlist["ver"].ToString();
