@@ -15,6 +15,10 @@ namespace PrileLin
 		/// Holds an NATextMesh.ColorType value.
 		/// </summary>
 		public int color;		// 色値
+		/// <summary>
+		/// Index of the source line this run belongs to.
+		/// </summary>
+		public int line;		// 行番号
 	}
 
 	//
@@ -96,6 +100,7 @@ namespace PrileLin
 						TagMsg msg_ = new TagMsg();
 						msg_.text = data;
 						msg_.color = color;
+						msg_.line = index;
 						list.Add(msg_);
 						break;
 					}
@@ -103,11 +108,18 @@ namespace PrileLin
 					{	// <red>発見
 						if(list.Count == 0)
 						{	// 最初の時は____
-							// 5 is the length of "<red>". On the very first run, ptr marks where
-							// the red text starts, and the line is not shortened.
+							// 5 is the length of "<red>". On the very first run, the text before
+							// the tag is stored and the line is cut after the tag.
+							TagMsg first_ = new TagMsg();
+							first_.text = data.Substring(0, find);
+							first_.color = color;
+							first_.line = index;
+							list.Add(first_);
 							ptr = find + 5;
 							find = ptr;
 							color = (int)NATextMesh.ColorType.RED;
+							data = data.Substring(ptr, data.Length - ptr);
+							ptr = 0;
 						}
 						else
 						{	// テキストの取得
@@ -119,6 +131,7 @@ namespace PrileLin
 							TagMsg msg_ = new TagMsg();
 							msg_.text = text;
 							msg_.color = color;
+							msg_.line = index;
 							list.Add(msg_);
 
 							ptr = find + 5;
@@ -145,6 +158,7 @@ namespace PrileLin
 							TagMsg msg_ = new TagMsg();
 							msg_.text = text;
 							msg_.color = color;
+							msg_.line = index;
 							list.Add(msg_);
 
 							// 6 is the length of "</red>". The colour goes back to black after a
@@ -160,7 +174,7 @@ namespace PrileLin
 				index++;
 			}
 
-			// The raw lines are passed along so Create can tell where one line ends and the next
+			// Each run carries its line index so Create can tell where one line ends and the next
 			// begins.
 			Create(line, list);
 		}
@@ -287,17 +301,12 @@ namespace PrileLin
 			float x = 0;
 			for(int i=0; i<list.Count; i++)
 			{
-				// A run that cannot be found in the current line, or that is empty, starts a new
-				// line. X goes back to 0, and Y becomes line count times spacing.
-				if(line[cnt].IndexOf(list[i].text) < 0)
-				{	// 文字列無しは改行
+				// A run from a later source line starts a new line. X goes back to 0, and Y
+				// becomes line index times spacing.
+				if(list[i].line != cnt)
+				{	// 行が変われば改行
 					x = 0;
-					cnt++;
-				}
-				else if(list[i].text.Length == 0)
-				{
-					x = 0;
-					cnt++;
+					cnt = list[i].line;
 				}
 
 				// テキスト作成
@@ -318,7 +327,7 @@ namespace PrileLin
 			}
 
 			// 最大高さ決定
-			m_rect.height = cnt * m_height;
+			m_rect.height = (cnt + 1) * m_height;
 		}
 	} // NAMsgTag
 } // namespace
