@@ -125,9 +125,9 @@ namespace PrileLin
 			m_scale = scale;
 			if( m_mesh != null )
 			{
-				// After scaling, the hit rect is moved to m_pos and its size is multiplied by the
+				// After scaling, the hit rect keeps its position and its size is multiplied by the
 				// scale.
-				m_rectHit = new Rect( m_pos.x , m_pos.y , m_rectBar.width * m_scale.x , m_rectBar.height * m_scale.y );
+				m_rectHit = new Rect( m_rectHit.x , m_rectHit.y , m_rectBar.width * m_scale.x , m_rectBar.height * m_scale.y );
 				m_mesh.Scale( scale );
 			}		
 			for( int i = 0 ; i < m_button.Length ; i++ )
