@@ -45,9 +45,9 @@ namespace PrileLin
 			// Each step is length / max in integer division. For example, 200 / 8 gives 25. max
 			// must not be 0.
 			length = m_length / m_max;
-			// The knob centre is no * step plus half the knob width. It is not offset by m_pos.x,
-			// even though the drag limits use m_pos.x.
-			pos.x = m_no * length + m_rectOff.width / 2.0f;
+			// The knob centre is m_pos.x plus no * step plus half the knob width, matching the
+			// drag limits.
+			pos.x = m_pos.x + m_no * length + m_rectOff.width / 2.0f;
 			pos.y = m_pos.y;
 			
 			m_mesh[ 1 ] = new NAMesh();
@@ -109,12 +109,12 @@ namespace PrileLin
 		public void Scale( Vector2 scale )
 		{
 			m_scale = scale;
-			m_rectHit = new Rect( m_pos.x - m_rectOff.width / 2.0f , m_pos.y - m_rectOff.height / 2.0f , m_rectOff.width * m_scale.x , m_rectOff.height * m_scale.y );
+			m_rectHit = new Rect( m_pos.x + m_no * ( m_length / m_max ) , m_pos.y - m_rectOff.height / 2.0f , m_rectOff.width * m_scale.x , m_rectOff.height * m_scale.y );
 			for( int i = 0 ; i < m_mesh.Length ; i++ )
 			{
 				if( m_mesh[ i ] != null )
 				{
-					m_mesh[ i ].Scale( scale );
+					m_mesh[ i ].Scale( i == 0 ? new Vector2( scale.x * m_length , scale.y ) : scale );
 				}	
 			}
 		}
@@ -143,7 +143,7 @@ namespace PrileLin
 					m_touchFlg = false;
 					// On release the knob snaps back to the centre of its current step, and the
 					// hit rect moves with it.
-					pos.x = m_no*rx+m_rectOff.width/2.0f;
+					pos.x = m_pos.x+m_no*rx+m_rectOff.width/2.0f;
 					m_rectHit = new Rect( pos.x - m_rectOff.width / 2.0f , m_buttonPos.y - m_rectOff.height / 2.0f , m_rectOff.width , m_rectOff.height );
 					m_mesh[ 1 ].Pos( new Vector2( pos.x , m_buttonPos.y ) );
 				}
