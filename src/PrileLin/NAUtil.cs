@@ -444,11 +444,10 @@ namespace PrileLin {
 			// Resets Unity's generator together with the xorshift state, so both sequences restart
 			// together.
 			UnityEngine.Random.seed = 0;
-			int value = 0;
-			m_randomValue4 = value;
-			m_randomValue1 = (value << (16 + value)) >> 16;
-			m_randomValue2 = m_randomValue4 + m_randomValue1;
-			m_randomValue3 = m_randomValue1 ^ m_randomValue2;
+			m_randomValue1 = 32767;
+			m_randomValue2 = 16384;
+			m_randomValue3 = 24501;
+			m_randomValue4 = 12251;
 		}
 
 #endregion
