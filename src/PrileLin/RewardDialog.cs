@@ -124,6 +124,7 @@ namespace PrileLin
 			m_missionID = missionID;
 			m_isReadEnd = readEnd;
 			m_entry_after = false;
+			m_memory_get = false;
 			
 			// IDs below 9000 are treated as mission bonuses and all others as campaign bonuses;
 			// the same split is repeated in updateCache(int).
@@ -205,6 +206,7 @@ namespace PrileLin
 			m_pahseType = Phase.Wait;
 			m_bonusType = BonusType.LoginBonus;
 			m_bonusIndex = bonusuIndex;
+			m_memory_get = false;
 
 			setText(bonusinfo);
 			changeCharaTexture(bonusinfo.charaimg);
@@ -817,12 +819,12 @@ namespace PrileLin
 
 					}
 
-					//キャンペーンじゃなかったら
-					if (m_bonusType != BonusType.CampaignBonus)
+					//ミッションだったら
+					if (m_bonusType == BonusType.MissionBonus)
 					{
 						// Here isFind means "not found": a ClearInfo is added only when no entry
-						// has this ID. The new key is the current Count, which could collide with
-						// an existing key if earlier removals left gaps.
+						// has this ID. The new key starts at the current Count and moves past any
+						// key already in use.
 						bool isFind = true;
 						//Clear情報に追加していなかったら
 						foreach(ClearInfo clear in DataBase.Inst().User().Clear().Values)
@@ -838,7 +840,12 @@ namespace PrileLin
 						{
 							ClearInfo input = new ClearInfo();
 							input.id = m_missionID;
-							DataBase.Inst().User().Clear().Add(DataBase.Inst().User().Clear().Count, input);
+							int newKey = DataBase.Inst().User().Clear().Count;
+							while (DataBase.Inst().User().Clear().ContainsKey(newKey))
+							{
+								newKey++;
+							}
+							DataBase.Inst().User().Clear().Add(newKey, input);
 						}
 					}
 				}
@@ -1032,11 +1039,13 @@ namespace PrileLin
 			if ( flip )
 			{
 				m_layout.GetMesh(6).Visible ( false );
+				m_layout.GetMesh(7).Visible ( true );
 				m_layout.GetMesh(7).UV ( rect );
 			}
 			else
 			{
 				m_layout.GetMesh(7).Visible ( false );
+				m_layout.GetMesh(6).Visible ( true );
 				m_layout.GetMesh(6).UV ( rect );
 			}
 		}
