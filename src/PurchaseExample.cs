@@ -135,6 +135,9 @@ public class PurchaseExample : MonoBehaviour
 
 		// ## Finish item deliver
 		GUILayout.BeginVertical("Box");
+		HSPGUI.LabelAndTextField("Transaction ID", ref deliveryTxId);
+		HSPGUI.LabelAndTextField("Item Seq 1", ref itemSeq1);
+		HSPGUI.LabelAndTextField("Item Seq 2", ref itemSeq2);
 		if (HSPGUI.Button("Finish\n item delivery") && ! string.IsNullOrEmpty(deliveryTxId))
 		{
 			List<long> itemSeqsForLong = new List<long>();
