@@ -186,6 +186,7 @@ namespace MilaLia
 					{
 						if( NAFileSave.Inst().VersionList().film[i].name.CompareTo(save.name) == 0 )
 						{
+							NAFileSave.Inst().VersionList().film[i] = save;
 							bWrite = false;
 						}
 					}
@@ -193,8 +194,8 @@ namespace MilaLia
 					if (bWrite == true)
 					{
                    		NAFileSave.Inst().VersionList().film.Add(save);
-						NAFileSave.Inst().VersionListSave();
 					}
+					NAFileSave.Inst().VersionListSave();
 
                     DataBase.Inst().Complete().Command(3, m_filmID);
                     DataBase.Inst().Access(DataBase.Type.CompleteDL, true);
@@ -972,6 +973,7 @@ namespace MilaLia
 					{
 						if( NAFileSave.Inst().VersionList().still[i].name.CompareTo(save.name) == 0 )
 						{
+							NAFileSave.Inst().VersionList().still[i] = save;
 							bWrite = false;
 						}
 					}
@@ -979,8 +981,8 @@ namespace MilaLia
 					if (bWrite == true)
 					{
                     	NAFileSave.Inst().VersionList().still.Add(save);
-						NAFileSave.Inst().VersionListSave();
 					}
+					NAFileSave.Inst().VersionListSave();
 
                     DataBase.Inst().Complete().Command(1, m_stillList.id);
                     DataBase.Inst().Access(DataBase.Type.CompleteDL, true);
