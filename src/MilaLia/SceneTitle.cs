@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace MilaLia
@@ -785,7 +786,7 @@ namespace MilaLia
                         else {
                             //改修：報酬がなくなったら機能しないので
                             //      一つずつ描画するようにしました
-                            for (int i=m_rewardCount;i<listClearInfo.Count; i++)
+                            for (int i=m_rewardCount;i<=listClearInfo.Keys.Max(); i++)
                             {
                                 if (listClearInfo.ContainsKey(i))
                                 {
