@@ -494,11 +494,13 @@ namespace PrileLin
 			if( alternative == true )
 			{
 				m_layout.GetMesh(4).Visible( false );
+				m_layout.GetMesh(5).Visible( true );
 				m_layout.GetMesh(5).UV( rect );
 			}
 			else
 			{
 				m_layout.GetMesh(5).Visible( false );
+				m_layout.GetMesh(4).Visible( true );
 				m_layout.GetMesh(4).UV( rect );
 			}
 		}
