@@ -347,8 +347,8 @@ namespace MilaLia
 				}
 				else
 				{
-					// On a failed request the scene stays on the error dialog. This step only
-					// drives the dialog and never changes m_mainFunc.
+					// On a failed request the error dialog is shown; once answered, the scene
+					// changes by m_changeType.
 					CommonDialog.Inst().Open(CommonDialog.emType.OK, CommonDialog.emSize.Large);
 					CommonDialog.Inst().SetText("エラー", "通信に失敗しました。");
 					this.m_mainFunc = new CommonFunc(this.ErrorDialogProc);
@@ -359,6 +359,11 @@ namespace MilaLia
 		private void ErrorDialogProc()
 		{
 			CommonDialog.Inst().Proc();
+			if (CommonDialog.Inst().Result != DialogBase.emResult.None)
+			{
+				CommonDialog.Inst().Close();
+				this.m_mainFunc = new CommonFunc(this.change);
+			}
 		}
 
 		private void waitCommunicateDownLoadCompleted()
