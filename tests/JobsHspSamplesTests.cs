@@ -25,6 +25,21 @@ public class JobsHspSamplesTests
 		}
 	}
 
+	// On the CGP page, Get promotion before any Check promotion tells that there is no promotion
+	// info.
+	[Fact]
+	public void CgpPageGetsNoPromotionBeforeACheck()
+	{
+		using (GameRun run = new GameRun()) {
+			string output = run.Play(string.Join("\n",
+				"click Core", "click Login", "wait 3", "click Back to main", "click CGP(Promotion)",
+				"click Get promotion", "wait 1", "dump"), SAMPLES + " --level ToastGameExample");
+
+			Assert.Contains("gui TextArea \"Not exist promotion info\"", output);
+			GameRun.AssertNoException(output);
+		}
+	}
+
 	// The reference script's three buttons: a purchase before the login has no member and fails at
 	// once; after Login it is sent (Wait) and the store answers unpaid; Main UI Page opens the page.
 	[Fact]

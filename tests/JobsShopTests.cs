@@ -52,6 +52,17 @@ public class JobsShopTests
 		}
 	}
 
+	// On the mini-collection gacha the episode buttons past its three stories take no tap.
+	[Fact]
+	public void TheMiniCollectionsEmptyEpisodeButtonsTakeNoTap()
+	{
+		using (GameRun run = new GameRun()) {
+			string output = run.PlayNoException(GameRun.FirstRunToMenu + "tap 562 375\nwait 200\ntap 326 210\nwait 200\n" +
+				"tap 160 364\nwait 60\ndump\n");
+			Assert.Contains(Text("屋上の昼休み"), GameRun.Dumps(output)[0]);
+		}
+	}
+
 	// The day's free draw, once drawn, is off: back on the gacha a tap on it asks nothing, while the
 	// ticket draw beside it asks as ever.
 	[Fact]
@@ -97,6 +108,23 @@ public class JobsShopTests
 			JsonNode account = run.Account();
 			Assert.Empty(account["bonus"].AsArray());
 			Assert.Equal(2, account["ticket"].GetValue<int>());
+		}
+	}
+
+	// A login reward the server refuses again from the present box stays pending there, and the
+	// menu goes on.
+	[Fact]
+	public void ARewardRefusedFromThePresentBoxStaysPending()
+	{
+		using (GameRun run = new GameRun()) {
+			run.Server.Refuse = path => path.EndsWith("/receiveReward.privilix");
+			string output = run.PlayNoException(GameRun.Boot + GameRun.TitleStart + "tap 568 576\nwait 100\ntap 568 516\nwait 60\n" +
+				"tap 568 489\nwait 60\n" + GameRun.Names + GameRun.NameOk + GameRun.SmallOk +
+				"tap 184 580\nwait 60\ntap 568 516\nwait 100\ntap 568 489\nwait 300\ndump\ntap 184 580\nwait 60\ndump\n");
+			List<string> dumps = GameRun.Dumps(output);
+			Assert.DoesNotContain("タイトルに戻ります。", dumps[0]);
+			Assert.Contains(Text("召喚無料券1枚"), dumps[1]);
+			Assert.Single(run.Account()["bonus"].AsArray());
 		}
 	}
 

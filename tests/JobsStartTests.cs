@@ -151,6 +151,18 @@ public class JobsStartTests
 		}
 	}
 
+	// A version list left empty (the app stopped while writing it) is read as no versions: the next
+	// start checks the data again and reaches the title.
+	[Fact]
+	public void AnEmptyVersionListStartsAsNone()
+	{
+		using (GameRun run = new GameRun()) {
+			run.PlayNoException(GameRun.Boot);
+			File.WriteAllText(Path.Combine(run.Data, "save", "ver.txt"), string.Empty);
+			Assert.Contains("tex title", run.PlayNoException(GameRun.Boot + "dump\n"));
+		}
+	}
+
 	// Job 16: the back key asks whether to quit; No goes back to the scene, Yes quits.
 	[Fact]
 	public void BackKeyAsksAndQuitsOnYes()
