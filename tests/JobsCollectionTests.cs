@@ -5,7 +5,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-// Job 12 of issue 12, the collection: a player who owns stills, voices, films and audio extras (the
+// The collection: a player who owns stills, voices, films and audio extras (the
 // server's state file says so, or the login bonus gives one) opens each from the menu's collection; what is not on the device yet is downloaded
 // on demand first, and such a download can be cancelled. Through the Player running `main`
 // against the server stand-in (GameRun).
@@ -29,7 +29,7 @@ public class JobsCollectionTests
 			+ " \"stills\": [" + stills + "], \"voices\": [" + voices + "], \"films\": [" + films + "] }]";
 	}
 
-	// Job 12: a still is downloaded, zoomed (in to twice its size, out to the screen's height), panned
+	// A still is downloaded, zoomed (in to twice its size, out to the screen's height), panned
 	// with its caption window closed and saved to the pictures folder; a voice is downloaded, played
 	// and stopped, and the next one is downloaded when the player goes on to it; a film is downloaded,
 	// then played.
@@ -87,7 +87,7 @@ public class JobsCollectionTests
 		}
 	}
 
-	// Job 12, the other tab: the login's 4th day gives the character's first audio extra, which the
+	// The other tab: the login's 4th day gives the character's first audio extra, which the
 	// tab lists as new beside the locked second one (its condition shown); it is downloaded on
 	// demand, then plays.
 	[Fact]

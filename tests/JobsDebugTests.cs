@@ -13,7 +13,7 @@ using PrileLin;
 using UnityEngine;
 using Xunit;
 
-// Job 18: the debug build (-p:DebugTop=true, DBGDefine.RELEASE_FLAG false), where SceneMng.DBGTouch
+// The debug build (-p:DebugTop=true, DBGDefine.RELEASE_FLAG false), where SceneMng.DBGTouch
 // opens DebugScene after 90 frames held in the top 40 px, and each scene DebugScene lists opens.
 public class JobsDebugTests : IClassFixture<JobsDebugTests.DebugBuild>
 {
@@ -102,7 +102,7 @@ public class JobsDebugTests : IClassFixture<JobsDebugTests.DebugBuild>
 		return s.Append("tap 393 443\nwait 300\n" + GameRun.ToPartEnd).ToString();
 	}
 
-	// Issue 20: SceneSetParam (entry 0, then its Setting) sets the first ymthon choice to 2 and saves it;
+	// SceneSetParam (entry 0, then its Setting) sets the first ymthon choice to 2 and saves it;
 	// TestScript plays a part of ヤマト編 (YMTHON_01_02A: its save holds that value and the part's own
 	// choice, and the next part follows), the prologue's last part (GRPPRL_03_10C: read, its mission
 	// cleared), a mini story (YMTMIN_01_01A) and the event story (GRPBAN01_01_01A), each read to its

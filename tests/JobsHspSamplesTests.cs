@@ -1,6 +1,6 @@
 using Xunit;
 
-// Job 19 (issue 12) and issue 8 part 3: the HSP SDK sample screens, each run by the Player in a child
+// The HSP SDK sample screens, each run by the Player in a child
 // process from the README's command (GameRun; the samples reach no server, only the HSP stand-in).
 public class JobsHspSamplesTests
 {

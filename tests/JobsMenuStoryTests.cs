@@ -6,7 +6,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using Xunit;
 
-// Jobs of the menu and the stories (issue 12, jobs 4-6 and 8): the menu hub and its tabs with the
+// Jobs of the menu and the stories: the menu hub and its tabs with the
 // 4 a.m. refresh, story select with the prologue and the event status, buying a story with G and
 // with story tickets, and replaying a read episode from the memories; each through the Player
 // running `main` against the server stand-in (GameRun), from a fresh data folder.
@@ -52,7 +52,7 @@ wait 200
 		return paths;
 	}
 
-	// Job 4: each tab of the menu opens its screen and its back button returns to the menu; the
+	// Each tab of the menu opens its screen and its back button returns to the menu; the
 	// banner jumps where the master says (the extra stories); the menu's flags are saved.
 	[Fact]
 	public void MenuTabsOpenTheirScreens()
@@ -96,7 +96,7 @@ dump
 		}
 	}
 
-	// Job 4: the day's data is fetched again when the menu comes back after 4:00 (the device clock
+	// The day's data is fetched again when the menu comes back after 4:00 (the device clock
 	// passes it while the story select is open; the server's day turns then too), and not before;
 	// the new day's login stamp card opens.
 	[Fact]
@@ -129,7 +129,7 @@ dump
 		}
 	}
 
-	// Job 5: the main story select with its story, the prologue's page, the extra stories' event
+	// The main story select with its story, the prologue's page, the extra stories' event
 	// button with the event's status from the server, and its detail page.
 	[Fact]
 	public void StorySelectOpensThePrologueAndTheEventStatus()
@@ -169,7 +169,7 @@ dump
 		}
 	}
 
-	// Job 6: the voiced edition (300 G) with 200 G opens the G shop with its shortage text; the
+	// The voiced edition (300 G) with 200 G opens the G shop with its shortage text; the
 	// voiceless one (200 G) is bought after the confirmation, and the voice is offered as an upgrade.
 	[Fact]
 	public void BuyingAStoryWithGameMoney()
@@ -197,7 +197,7 @@ dump
 		}
 	}
 
-	// Job 6: a story ticket bought for 100 G, then used: the story opens for a ticket read, is
+	// A story ticket bought for 100 G, then used: the story opens for a ticket read, is
 	// downloaded and read, and the end of the part uses the ticket up.
 	[Fact]
 	public void BuyingAndUsingAStoryTicket()
@@ -231,7 +231,7 @@ dump
 		}
 	}
 
-	// Job 6: G spent elsewhere after the price list came (another device, here a direct request)
+	// G spent elsewhere after the price list came (another device, here a direct request)
 	// leaves the game's balance enough but not the server's: the server's refusal is shown with
 	// its code and the story stays unbought.
 	[Fact]
@@ -257,7 +257,7 @@ dump
 		}
 	}
 
-	// Job 8: the prologue read to its end (3 episodes of 10 parts) unlocks its memories; the
+	// The prologue read to its end (3 episodes of 10 parts) unlocks its memories; the
 	// memories list opens from its page and a part (episode 1, part 2) is replayed, which returns
 	// to the list.
 	[Fact]

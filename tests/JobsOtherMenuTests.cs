@@ -5,7 +5,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using Xunit;
 
-// Job 14 of issue 12, the menu's "other" screen: the pages it opens on the web stand-in (the HSP
+// The menu's "other" screen: the pages it opens on the web stand-in (the HSP
 // stand-in prints the address), the transfer-code entry that moves the device to another member
 // (the data is wiped, the app starts again and the story saves come back from the server), and
 // "your info": rename, and a transfer code whose issue uploads the story saves first. Through the
@@ -28,7 +28,7 @@ public class JobsOtherMenuTests
 		run.Ask("setName.nhn?uid=100000001&lastname=山田&firstname=太郎");
 	}
 
-	// Job 14: the other menu opens its pages; the code of another member, typed on the transfer page,
+	// The other menu opens its pages; the code of another member, typed on the transfer page,
 	// wipes the data and starts again as that member, whose story save comes back from the server;
 	// then "your info" renames the player, and issuing a transfer code uploads the saves first.
 	[Fact]

@@ -2,13 +2,13 @@ using System.Collections.Generic;
 using System.Text.Json.Nodes;
 using Xunit;
 
-// Jobs of the shop (issue 12, jobs 9-11): the gacha (list, draw, result, content list, the
+// Jobs of the shop: the gacha (list, draw, result, content list, the
 // mini-collection gacha), the pending rewards of the menu's present box, and the purchase of game
 // money; each through the Player running `main` against the server stand-in (GameRun), from a
 // fresh install's first run.
 public class JobsShopTests
 {
-	// Job 9: the voice gacha's list, a draw (the day's free one) and its result, then back on the
+	// The voice gacha's list, a draw (the day's free one) and its result, then back on the
 	// gacha its content list.
 	[Fact]
 	public void AGachaDrawShowsItsResultAndTheContentList()
@@ -29,7 +29,7 @@ public class JobsShopTests
 		}
 	}
 
-	// Job 9: the mini-collection gacha's list, a draw paid in G with its result, and back on the
+	// The mini-collection gacha's list, a draw paid in G with its result, and back on the
 	// gacha its episodes with the count drawn.
 	[Fact]
 	public void TheMiniCollectionGachaDrawsForGameMoney()
@@ -91,7 +91,7 @@ public class JobsShopTests
 		}
 	}
 
-	// Job 10: a reward the server could not be reached for (the request and the game's one retry)
+	// A reward the server could not be reached for (the request and the game's one retry)
 	// waits in the menu's present box, and is received from there.
 	[Fact]
 	public void APendingRewardIsReceivedFromThePresentBox()
@@ -138,7 +138,7 @@ public class JobsShopTests
 		}
 	}
 
-	// Job 11: the purchase of game money asks the age, shows the server's products, and a purchase
+	// The purchase of game money asks the age, shows the server's products, and a purchase
 	// the store answers unpaid ends with the dialog's failure message, the balance as it was.
 	[Fact]
 	public void AGameMoneyPurchaseEndsUnpaid()

@@ -9,7 +9,7 @@ using PrileLin;
 using UnityEngine;
 using Xunit;
 
-// Jobs of the app's start (issue 12, jobs 1-3 and 15-17): boot to the title, the first run's name
+// Jobs of the app's start: boot to the title, the first run's name
 // entry, the start from the title into the menu, the re-download, quit and the error dialogs; each
 // through the Player running `main` against the server stand-in (GameRun).
 public class JobsStartTests
@@ -29,7 +29,7 @@ public class JobsStartTests
 		return Regex.Match(run.Ask("util/showCodeInput.nhn?uid=" + uid), "<p>([A-Z0-9]+)</p>").Groups[1].Value;
 	}
 
-	// Job 1: from a fresh data folder, splash, app init (getMast answers 103, the data update, then
+	// From a fresh data folder, splash, app init (getMast answers 103, the data update, then
 	// getMast, login, getInfo), the opening movie and the title with the version and the user id.
 	[Fact]
 	public void BootFromFreshDataReachesTheTitle()
@@ -49,7 +49,7 @@ public class JobsStartTests
 		}
 	}
 
-	// Job 1, the title's urgent notice: when the master data has one, it opens as the title fades in,
+	// The title's urgent notice: when the master data has one, it opens as the title fades in,
 	// and its OK leaves the title to its buttons.
 	[Fact]
 	public void TitleShowsTheUrgentNotice()
@@ -67,7 +67,7 @@ public class JobsStartTests
 		}
 	}
 
-	// Job 2: a player with no name goes from the title to the name entry; OK with the names empty is
+	// A player with no name goes from the title to the name entry; OK with the names empty is
 	// refused on the spot; the names and another player's invite code typed on the keyboard are
 	// stored on the server, which owes that player an invite, and the menu opens.
 	[Fact]
@@ -90,7 +90,7 @@ public class JobsStartTests
 		}
 	}
 
-	// Job 3: at the next start, a cleared mission's reward, an invite bonus and the notices are
+	// At the next start, a cleared mission's reward, an invite bonus and the notices are
 	// shown in turn from the title's start button, each received on the server, then the menu.
 	[Fact]
 	public void StartFromTheTitleGivesRewardsAndNoticesThenTheMenu()
@@ -119,7 +119,7 @@ public class JobsStartTests
 		}
 	}
 
-	// Job 15: the title's re-download asks first (No leaves everything as it was); Yes wipes the
+	// The title's re-download asks first (No leaves everything as it was); Yes wipes the
 	// data folder, app init downloads the data again and restores the story saves from the server.
 	[Fact]
 	public void ReDownloadWipesTheDataAndRestoresTheSaves()
@@ -163,7 +163,7 @@ public class JobsStartTests
 		}
 	}
 
-	// Job 16: the back key asks whether to quit; No goes back to the scene, Yes quits.
+	// The back key asks whether to quit; No goes back to the scene, Yes quits.
 	[Fact]
 	public void BackKeyAsksAndQuitsOnYes()
 	{
@@ -179,7 +179,7 @@ public class JobsStartTests
 		}
 	}
 
-	// Job 17, a reply with an error: the server refuses an invite code that is nobody's; the common
+	// A reply with an error: the server refuses an invite code that is nobody's; the common
 	// dialog shows its message and code, and OK goes back to the entry (display-only error).
 	[Fact]
 	public void ServerErrorReplyIsShownAndTheEntryGoesOn()
@@ -195,7 +195,7 @@ public class JobsStartTests
 		}
 	}
 
-	// Job 17, a server that doesn't answer during app init: the common dialog tells so, and OK goes
+	// A server that doesn't answer during app init: the common dialog tells so, and OK goes
 	// back to app init, which asks again; with the server back, the next start reaches the title.
 	[Fact]
 	public void ServerNotAnsweringSendsBackToAppInit()
@@ -217,7 +217,7 @@ public class JobsStartTests
 		}
 	}
 
-	// Job 17, a server that stops answering in the story select (a retry-type request): Yes sends the
+	// A server that stops answering in the story select (a retry-type request): Yes sends the
 	// request again (and fails again), No goes back to app init.
 	[Fact]
 	public void ServerNotAnsweringOffersRetry()

@@ -3,7 +3,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-// Jobs of reading a story and of the settings (issue 12, jobs 7 and 13): a bought story downloaded
+// Jobs of reading a story and of the settings: a bought story downloaded
 // and read with its pages, choice, auto, hold-to-skip, backlog and settings, saved in the middle,
 // continued at the next start, read to its ending and the result's next step; the volumes and the
 // text speed saved and read back at the next start. Each through the Player running `main` against
@@ -44,7 +44,7 @@ wait 60
 		return string.Concat(Enumerable.Repeat("wait 240\n" + READ_PART, n));
 	}
 
-	// Job 7: the story is downloaded and read: a page with its background and character, auto on
+	// The story is downloaded and read: a page with its background and character, auto on
 	// up to the choice, the backlog, the text speed set from the story menu, a save at the choice.
 	// At the next start CONTINUE comes back to that choice; hold-to-skip reads on to the part's
 	// end, whose result saves and goes on to the next part's card, and after the chapter's 10th part
@@ -134,7 +134,7 @@ dump
 		}
 	}
 
-	// Job 7: a story with a save started over from START warns that a save in the story will
+	// A story with a save started over from START warns that a save in the story will
 	// overwrite it; No stays on the story's page.
 	[Fact]
 	public void StartingOverASavedStoryWarnsBeforeOverwriting()
@@ -164,7 +164,7 @@ dump
 		}
 	}
 
-	// Job 13: from the other menu, the music slider dragged past its top, the effects slider past
+	// From the other menu, the music slider dragged past its top, the effects slider past
 	// its bottom, the voice slider to the middle and the fastest text speed; closing saves them,
 	// and at the next start the dialog opens with the knobs where they were left.
 	[Fact]
@@ -194,7 +194,7 @@ wait 30
 		}
 	}
 
-	// Job 13: settings changed but the dialog never closed (the app ended with it open) are not
+	// Settings changed but the dialog never closed (the app ended with it open) are not
 	// saved: the next start shows the defaults.
 	[Fact]
 	public void SettingsLeftOpenAreNotSaved()
