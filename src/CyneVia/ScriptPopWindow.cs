@@ -157,8 +157,8 @@ namespace CyneVia
 			}
 			
 			m_flg = true;
-			// The visibility check runs on the scale value seen at completion; a scale of 1 hides
-			// the window.
+			// Scale() is the value set before the tween, which moves only the transform: 1 means a
+			// fade-out has ended, which hides the window.
 			if( m_win.Scale().x == 1 && 
 			    m_win.Scale().y == 1 ) {
 				m_win.Visible( false );

@@ -634,9 +634,9 @@ namespace MilaLia
                     // This assumes the login list has at least one entry. Index 0 is read without
                     // checking.
                     NADebug.Log("LoginCount:" + listLoginInfo[0].addcnt);
-                    // A non-zero addcnt means a new login was counted. It is reset to 0 before the
-                    // bonus dialog opens, so the next pass through checkFlow takes the reward
-                    // branch instead.
+                    // A non-zero addcnt means a new login was counted. It is reset to 0 and the
+                    // bonus dialog opens, which shows the login rewards itself; the flow then goes
+                    // on to the invite bonus. Without a new login, pending rewards open here.
                     if (listLoginInfo[0].addcnt == 0) {
                         LoginBonusInfo loginBonus = null;
                         //未取得ボーナスがある時
