@@ -38,14 +38,14 @@ public static class NATouch
 		m_oldPos = m_pos;
 		if( Input.GetMouseButtonDown(0) ){
 			// 押した時は移動なし
-			m_action = 1;
+			m_action = TOUCH_PRESS;
 			m_pos = Design( Input.mousePosition );
 			m_oldPos = m_pos;
 		}else if( Input.GetMouseButtonUp(0) ){
-			m_action = 3;
+			m_action = TOUCH_RELEASE;
 			m_pos = Design( Input.mousePosition );
 		}else if( Input.GetMouseButton(0) ){
-			m_action = 2;
+			m_action = TOUCH_MOVE;
 			m_pos = Design( Input.mousePosition );
 		}else{
 			// 離している間は位置なし (SceneMng.DBGTouch は 0 を触れていないと読む)

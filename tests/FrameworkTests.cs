@@ -44,7 +44,7 @@ public class FrameworkTests
 		Frame(300, 200, true);
 		Assert.Equal(NATouch.TOUCH_MOVE, NATouch.GetAction(0));
 		Frame(300, 200, true);
-		Assert.Equal(2, NATouch.GetAction(0));
+		Assert.Equal(NATouch.TOUCH_MOVE, NATouch.GetAction(0));
 
 		Frame(300, 200, false);
 		Assert.Equal(NATouch.NAACTION_END, NATouch.GetAction(0));
