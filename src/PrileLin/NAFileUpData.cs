@@ -87,9 +87,9 @@ namespace PrileLin
 		{
 			float now = m_progress;
 			if( m_zip ){
-				now = ZipFlg() ? 0.5f + (float)m_comp.Progress() / 200.0f : m_progress * 0.5f;
+				now = ZipFlg() ? 0.5f + m_comp.Progress() / 200.0f : m_progress * 0.5f;
 			}
-			return (int)( ( now + (float)m_select ) / (float)m_list.Count * 100.0f );
+			return (int)( ( now + m_select ) / m_list.Count * 100.0f );
 		}
 
 		//ダウンロードのキャンセル

@@ -92,9 +92,9 @@ namespace PrileLin
 			}
 			float now = 0.0f;
 			if( m_zip != null && m_zip.Count > 0 ){
-				now = (float)m_entry / (float)m_zip.Count;
+				now = (float)m_entry / m_zip.Count;
 			}
-			return (int)( ( now + (float)m_select ) / (float)m_list.Count * 100.0f );
+			return (int)( ( now + m_select ) / m_list.Count * 100.0f );
 		}
 
 		private void Extract( ZipEntry entry )
