@@ -65,7 +65,8 @@ namespace GameServer
 		public JsonNode Mission( int id ) { return Find( "missions", "missionid", id.ToString() ); }
 		public JsonNode Master( string name ) { return Find( "masters", "name", name ); }
 
-		// The collection lists by item type (1 still, 3 film, 4 voice, 5 cd) and their id key.
+		// The collection lists by item type (1 still, 3 film, 4 voice, 5 cd): the catalogue's list, its id
+		// key, the master's section and its list field.
 		public static readonly Dictionary<int, string[]> COLLECTION = new Dictionary<int, string[]> {
 			{ 1, new[] { "stills", "stillid", "stillmst", "stilllist" } },
 			{ 3, new[] { "films", "filmid", "filmmst", "filmlist" } },

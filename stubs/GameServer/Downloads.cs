@@ -70,14 +70,14 @@ namespace GameServer
 		// The files of a zip, by the folder getDLDest names (dl/<list>/<id>.zip) or master/.
 		Dictionary<string, byte[]> ZipEntries( string dir, string name )
 		{
-			Dictionary<string, byte[]> e = new Dictionary<string, byte[]>();
+			Dictionary<string, byte[]> entries = new Dictionary<string, byte[]>();
 			JsonNode n;
 			switch( dir ){
 				case "master":
 					n = m_cat.Master( name.Substring( 0, Math.Max( 0, name.LastIndexOf( '_' ) ) ) );
 					if( n == null ) return null;
-					foreach( JsonNode f in n["files"].AsArray() ) e[ Catalogue.Str( f ) ] = Placeholder( Catalogue.Str( f ) )?.body ?? new byte[0];
-					return e;
+					foreach( JsonNode f in n["files"].AsArray() ) entries[ Catalogue.Str( f ) ] = Placeholder( Catalogue.Str( f ) )?.body ?? new byte[0];
+					return entries;
 
 				// The story's scripts, one file per chapter and part, at the path SceneScript reads
 				// (script/<chara>/<kind>/<scriptfile>_NN_PPA.nasb), and its voice folder. The last
@@ -93,16 +93,16 @@ namespace GameServer
 					// An extra story's kind is the five characters after the chara (BAN01), the others' the last three.
 					string kind = Catalogue.Int( n["storytype"] ) == 4 ? sf.Substring( 3, 5 ) : sf.Substring( sf.Length - 3 );
 					// A mini episode (type 5) is one file, its scriptfile (SceneGacha_minicolle).
-					if( Catalogue.Int( n["storytype"] ) == 5 ) e[ "script/" + sf.Substring( 0, 3 ) + "/MIN/" + sf + ".nasb" ] = nasb;
+					if( Catalogue.Int( n["storytype"] ) == 5 ) entries[ "script/" + sf.Substring( 0, 3 ) + "/MIN/" + sf + ".nasb" ] = nasb;
 					else for( int ch = 1; ch <= Catalogue.Int( n["chaptercnt"] ); ch++ ){
 						for( int pt = 1; pt <= Catalogue.Int( n["partcnt"] ); pt++ ){
 							foreach( char b in ch == Catalogue.Int( n["chaptercnt"] ) ? "ABC" : "A" )
-								e[ "script/" + sf.Substring( 0, 3 ) + "/" + kind + "/" + sf + "_" + ch.ToString( "D2" ) + "_" + pt.ToString( "D2" ) + b + ".nasb" ] =
+								entries[ "script/" + sf.Substring( 0, 3 ) + "/" + kind + "/" + sf + "_" + ch.ToString( "D2" ) + "_" + pt.ToString( "D2" ) + b + ".nasb" ] =
 									pt < Catalogue.Int( n["partcnt"] ) ? Nasb.Build( Link( src, ch, pt + 1, b - 'A' ) ) : nasb;
 						}
 					}
-					e[ Catalogue.Str( n["voicedir"] ) + "/" + sf + "_01.mp3" ] = MP3;
-					return e;
+					entries[ Catalogue.Str( n["voicedir"] ) + "/" + sf + "_01.mp3" ] = MP3;
+					return entries;
 
 				// A still: its header (SceneStill, HeaderLoad.Type.Still), its caption script, picture
 				// and the PNG the SAVE button copies (still/<id>.png). The script loads the picture
@@ -110,16 +110,16 @@ namespace GameServer
 				case "stills":
 					n = m_cat.Collection( 1, name );
 					if( n == null ) return null;
-					e[ "still/header/" + name + ".dat" ] = Json( new JsonObject { ["file"] = "still/script/" + name, ["img0"] = "Texture/still/" + name } );
-					e[ "still/script/" + name + ".nasb" ] = Nasb.Build( new[] {
+					entries[ "still/header/" + name + ".dat" ] = Json( new JsonObject { ["file"] = "still/script/" + name, ["img0"] = "Texture/still/" + name } );
+					entries[ "still/script/" + name + ".nasb" ] = Nasb.Build( new[] {
 						"data_add=\"Texture/still/" + name + "\"",
 						"data_start",
 						"text_name=\"" + CharaName( n ) + "\"",
 						"text_print=\"" + Catalogue.Str( n["text"] ) + "▼\"",
 					} );
-					e[ "Texture/still/" + name + ".unity3d" ] = PNG;
-					e[ "still/" + name + ".png" ] = PNG;
-					return e;
+					entries[ "Texture/still/" + name + ".unity3d" ] = PNG;
+					entries[ "still/" + name + ".png" ] = PNG;
+					return entries;
 
 				// A voice or cd: its header (SceneVoice, HeaderLoad.Type.CD) and its sound.
 				case "voices":
@@ -127,17 +127,17 @@ namespace GameServer
 					n = m_cat.Collection( dir == "voices" ? 4 : 5, name );
 					if( n == null ) return null;
 					string sound = dir == "voices" ? "sound/voice/" + name.Split( '_' )[1] + "/" + name : "sound/cd/" + name;
-					e[ "cd/header/" + name + ".dat" ] = Json( new JsonObject { ["file"] = sound } );
-					e[ sound + ".mp3" ] = MP3;
-					return e;
+					entries[ "cd/header/" + name + ".dat" ] = Json( new JsonObject { ["file"] = sound } );
+					entries[ sound + ".mp3" ] = MP3;
+					return entries;
 
 				// A film: the picture the collection checks for (CollectionAnimeFilm) and the movie
 				// SceneAnimeFilm plays.
 				case "films":
 					if( m_cat.Collection( 3, name ) == null ) return null;
-					e[ "Texture/animefilm/" + name + ".unity3d" ] = PNG;
-					e[ "Texture/animefilm/" + name + ".mp4" ] = new byte[0];
-					return e;
+					entries[ "Texture/animefilm/" + name + ".unity3d" ] = PNG;
+					entries[ "Texture/animefilm/" + name + ".mp4" ] = new byte[0];
+					return entries;
 			}
 			return null;
 		}

@@ -17,7 +17,7 @@ public static class Go
 		m_tweens.Add( tween );
 	}
 
-	// Tweens still running (the host's idle check reads it).
+	// Tweens still running.
 	public static int tweenCount
 	{
 		get { return m_tweens.Count; }

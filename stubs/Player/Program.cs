@@ -215,18 +215,18 @@ public static class Player
 		if (delta >= 720) delta -= 1440;
 		int off = (int)Math.Round((now - DateTime.UtcNow).TotalMinutes) + delta;
 		string file = Path.GetTempFileName();
-		using (BinaryWriter z = new BinaryWriter(File.Create(file))) {
+		using (BinaryWriter writer = new BinaryWriter(File.Create(file))) {
 			// TZif version 2 (RFC 8536): the version 1 and 2 blocks, each with one local time type
 			// and no transitions, then an empty footer.
 			for (int block = 0; block < 2; block++) {
-				z.Write("TZif2"u8.ToArray());
-				z.Write(new byte[15]);
-				foreach (int n in new[] { 0, 0, 0, 0, 1, 4 }) z.Write(System.Buffers.Binary.BinaryPrimitives.ReverseEndianness(n));
-				z.Write(System.Buffers.Binary.BinaryPrimitives.ReverseEndianness(off * 60));
-				z.Write((ushort)0);
-				z.Write("DEV\0"u8.ToArray());
+				writer.Write("TZif2"u8.ToArray());
+				writer.Write(new byte[15]);
+				foreach (int n in new[] { 0, 0, 0, 0, 1, 4 }) writer.Write(System.Buffers.Binary.BinaryPrimitives.ReverseEndianness(n));
+				writer.Write(System.Buffers.Binary.BinaryPrimitives.ReverseEndianness(off * 60));
+				writer.Write((ushort)0);
+				writer.Write("DEV\0"u8.ToArray());
 			}
-			z.Write("\n\n"u8.ToArray());
+			writer.Write("\n\n"u8.ToArray());
 		}
 		Environment.SetEnvironmentVariable("TZ", file);
 		TimeZoneInfo.ClearCachedData();
