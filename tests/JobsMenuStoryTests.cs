@@ -58,7 +58,7 @@ wait 200
 	public void MenuTabsOpenTheirScreens()
 	{
 		using (GameRun run = new GameRun()) {
-			List<string> s = GameRun.Dumps(run.Play(GameRun.FirstRunToMenu + @"
+			List<string> dumps = GameRun.Dumps(run.Play(GameRun.FirstRunToMenu + @"
 dump
 tap 810 210
 wait 150
@@ -85,13 +85,13 @@ tap 568 484
 wait 150
 dump
 "));
-			Assert.Contains("tex menu", s[0]);
-			Assert.Contains("\"番外編\"", s[1]);
-			Assert.Contains("tex gacha_list", s[2]);
-			Assert.Contains("tex collection_top", s[3]);
-			Assert.Contains("\"あなたの情報\"", s[4]);
-			Assert.Contains("tex menu", s[5]);
-			Assert.Contains("\"番外編\"", s[6]);
+			Assert.Contains("tex menu", dumps[0]);
+			Assert.Contains("\"番外編\"", dumps[1]);
+			Assert.Contains("tex gacha_list", dumps[2]);
+			Assert.Contains("tex collection_top", dumps[3]);
+			Assert.Contains("\"あなたの情報\"", dumps[4]);
+			Assert.Contains("tex menu", dumps[5]);
+			Assert.Contains("\"番外編\"", dumps[6]);
 			Assert.True(File.Exists(Path.Combine(run.Data, "save", "menu.data")));
 		}
 	}
@@ -106,7 +106,7 @@ dump
 			ConcurrentQueue<string> paths = Requests(run, line => {
 				if (line.Contains("/getStoryPrice")) run.Server.Ahead = TimeSpan.FromDays(1);
 			});
-			List<string> s = GameRun.Dumps(run.Play("clock 3:50\n" + GameRun.FirstRunToMenu + @"
+			List<string> dumps = GameRun.Dumps(run.Play("clock 3:50\n" + GameRun.FirstRunToMenu + @"
 tap 326 210
 wait 150
 tap 78 44
@@ -124,7 +124,7 @@ dump
 			Assert.DoesNotContain("/getMast.nhn", after.Take(second));
 			Assert.Equal(new[] { "/getMast.nhn", "/login.privilix", "/getInfo.nhn" },
 				after.Skip(second + 1).Where(p => !p.StartsWith("/sp/") && !p.StartsWith("/spn/")).Take(3));
-			Assert.Contains("\"毎日ログインでプレゼント！\"", s[0]);
+			Assert.Contains("\"毎日ログインでプレゼント！\"", dumps[0]);
 			Assert.Equal(2, (int)run.Account()["logindays"]);
 		}
 	}
@@ -157,14 +157,14 @@ tap 437 510
 wait 30
 dump
 ");
-			List<string> s = GameRun.Dumps(output);
-			Assert.Contains("\"本編～恋のはじまり～\"", s[0]);
-			Assert.Contains("tex icon_ymt01", s[0]);
-			Assert.Contains("\"無料で読めるプロローグ\"", s[1]);
-			Assert.Contains("\"0モフ\"", s[2]);
-			Assert.Contains("\"12/1～12/31 23:59まで\"", s[2]);
+			List<string> dumps = GameRun.Dumps(output);
+			Assert.Contains("\"本編～恋のはじまり～\"", dumps[0]);
+			Assert.Contains("tex icon_ymt01", dumps[0]);
+			Assert.Contains("\"無料で読めるプロローグ\"", dumps[1]);
+			Assert.Contains("\"0モフ\"", dumps[2]);
+			Assert.Contains("\"12/1～12/31 23:59まで\"", dumps[2]);
 			Assert.Contains("HSP UI: open http://static.portal.example/games/event/ev04/index.html", output);
-			Assert.DoesNotContain("dialog_event01", s[3]);
+			Assert.DoesNotContain("dialog_event01", dumps[3]);
 			Assert.True(File.Exists(Path.Combine(run.Data, "save", "mainStory.dat")));
 		}
 	}
@@ -175,7 +175,7 @@ dump
 	public void BuyingAStoryWithGameMoney()
 	{
 		using (GameRun run = new GameRun()) {
-			List<string> s = GameRun.Dumps(run.Play(GameRun.FirstRunToMenu + GameRun.MenuToMainStory + @"
+			List<string> dumps = GameRun.Dumps(run.Play(GameRun.FirstRunToMenu + GameRun.MenuToMainStory + @"
 tap 628 512
 wait 60
 dump
@@ -188,9 +188,9 @@ tap 437 415
 wait 60
 dump
 "));
-			Assert.Contains("\"Ｇが不足しています。購入してください。\\n（未成年者の方は、購入前に保護者の許可を得てください。）\"", s[0]);
-			Assert.Contains("\"購入しますか？\"", s[1]);
-			Assert.Contains("\"ボイス追加\\nボイス有りシナリオ\\n100Ｇ\"", s[2]);
+			Assert.Contains("\"Ｇが不足しています。購入してください。\\n（未成年者の方は、購入前に保護者の許可を得てください。）\"", dumps[0]);
+			Assert.Contains("\"購入しますか？\"", dumps[1]);
+			Assert.Contains("\"ボイス追加\\nボイス有りシナリオ\\n100Ｇ\"", dumps[2]);
 			JsonNode a = run.Account();
 			Assert.Equal(0, (int)a["silver"]);
 			Assert.Equal(2, (int)a["stories"][GameRun.MainStory]);
@@ -203,7 +203,7 @@ dump
 	public void BuyingAndUsingAStoryTicket()
 	{
 		using (GameRun run = new GameRun()) {
-			List<string> s = GameRun.Dumps(run.Play(GameRun.FirstRunToMenu + GameRun.MenuToMainStory + @"
+			List<string> dumps = GameRun.Dumps(run.Play(GameRun.FirstRunToMenu + GameRun.MenuToMainStory + @"
 tap 628 592
 wait 30
 dump
@@ -220,10 +220,10 @@ tap 568 489
 wait 200
 dump
 "));
-			Assert.Contains("\"100Gを消費して\\n物語券1枚を\\n購入します\"", s[0]);
-			Assert.Contains("\"物語券：1枚\\n1話　パート1\"", s[1]);
-			Assert.Contains("\"物語券を1枚消費しました。\\n\\n自動セーブして終了します。\"", s[2]);
-			Assert.Contains("\"物語券：0枚", s[3]);
+			Assert.Contains("\"100Gを消費して\\n物語券1枚を\\n購入します\"", dumps[0]);
+			Assert.Contains("\"物語券：1枚\\n1話　パート1\"", dumps[1]);
+			Assert.Contains("\"物語券を1枚消費しました。\\n\\n自動セーブして終了します。\"", dumps[2]);
+			Assert.Contains("\"物語券：0枚", dumps[3]);
 			JsonNode a = run.Account();
 			Assert.Equal(100, (int)a["silver"]);
 			Assert.Equal(0, (int)a["tryalcnt"]);
@@ -242,15 +242,15 @@ dump
 				if (!line.Contains("/getStoryPrice")) return;
 				run.Ask("buyItem.nhn?uid=100000001&itemtype=8&selltype=1");
 			});
-			List<string> s = GameRun.Dumps(run.Play(GameRun.FirstRunToMenu + GameRun.MenuToMainStory + @"
+			List<string> dumps = GameRun.Dumps(run.Play(GameRun.FirstRunToMenu + GameRun.MenuToMainStory + @"
 tap 844 512
 wait 30
 tap 437 415
 wait 60
 dump
 "));
-			Assert.Contains("\"200\"", s[0]);
-			Assert.Contains("\"Gが足りません。\\nエラーコード:[2]\"", s[0]);
+			Assert.Contains("\"200\"", dumps[0]);
+			Assert.Contains("\"Gが足りません。\\nエラーコード:[2]\"", dumps[0]);
 			JsonNode a = run.Account();
 			Assert.Equal(100, (int)a["silver"]);
 			Assert.Null(a["stories"][GameRun.MainStory]);
@@ -264,7 +264,7 @@ dump
 	public void ReplayingAReadEpisodeFromTheMemories()
 	{
 		using (GameRun run = new GameRun()) {
-			List<string> s = GameRun.Dumps(run.Play(GameRun.FirstRunToMenu + @"
+			List<string> dumps = GameRun.Dumps(run.Play(GameRun.FirstRunToMenu + @"
 tap 326 210
 wait 150
 tap 206 320
@@ -293,12 +293,12 @@ wait 200
 dump
 "));
 			// The memories button (960, 480) shows only once there are memories.
-			Assert.DoesNotContain("pos (960, 480, 2)", s[0]);
-			Assert.Contains("\"思い出開放\"", s[1]);
+			Assert.DoesNotContain("pos (960, 480, 2)", dumps[0]);
+			Assert.Contains("\"思い出開放\"", dumps[1]);
 			Assert.True(File.Exists(Path.Combine(run.Data, "save", "script", "BL_ST00000_memory.dat")));
-			Assert.Contains("\"思い出　プロローグ\"", s[2]);
-			Assert.Contains("tex bg_001", s[3]);
-			Assert.Contains("\"思い出　プロローグ\"", s[4]);
+			Assert.Contains("\"思い出　プロローグ\"", dumps[2]);
+			Assert.Contains("tex bg_001", dumps[3]);
+			Assert.Contains("\"思い出　プロローグ\"", dumps[4]);
 		}
 	}
 }

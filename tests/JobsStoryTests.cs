@@ -55,7 +55,7 @@ wait 60
 	public void AStoryIsDownloadedReadSavedContinuedAndFinished()
 	{
 		using (GameRun run = new GameRun()) {
-			List<string> s = GameRun.Dumps(run.Play(GameRun.FirstRunToMenu + GameRun.MenuToMainStory + BUY_AND_START + @"
+			List<string> dumps = GameRun.Dumps(run.Play(GameRun.FirstRunToMenu + GameRun.MenuToMainStory + BUY_AND_START + @"
 dump
 tap 976 495
 wait 60
@@ -81,19 +81,19 @@ dump
 tap 568 415
 wait 30
 "));
-			Assert.Contains("\"完了\"", s[0]);
+			Assert.Contains("\"完了\"", dumps[0]);
 			Assert.True(File.Exists(Path.Combine(run.Data, "script", "YMT", "HON", "YMTHON_01_01A.nasb")));
-			Assert.Contains("tex bg_001", s[1]);
-			Assert.Contains("tex m_ymt_cos_01", s[1]);
-			Assert.Contains("\"花子、おはよう。\"", s[1]);
-			Assert.DoesNotContain("\"屋上へ行く\"", s[1]);
-			Assert.Contains("\"屋上へ行く\"", s[2]);
-			Assert.Contains("\"ヤマト\\n花子、おはよう。\\n放課後はどうする？\"", s[3]);
-			Assert.Contains("\"セーブが完了しました\"", s[4]);
+			Assert.Contains("tex bg_001", dumps[1]);
+			Assert.Contains("tex m_ymt_cos_01", dumps[1]);
+			Assert.Contains("\"花子、おはよう。\"", dumps[1]);
+			Assert.DoesNotContain("\"屋上へ行く\"", dumps[1]);
+			Assert.Contains("\"屋上へ行く\"", dumps[2]);
+			Assert.Contains("\"ヤマト\\n花子、おはよう。\\n放課後はどうする？\"", dumps[3]);
+			Assert.Contains("\"セーブが完了しました\"", dumps[4]);
 			Assert.True(File.Exists(Path.Combine(run.Data, "save", "script", GameRun.MainStory + ".dat")));
 			Assert.Equal(3, File.ReadAllBytes(Path.Combine(run.Data, "save", "option.dat"))[4]);
 
-			s = GameRun.Dumps(run.Play(GameRun.LaterStartToMenu + GameRun.MenuToMainStory + @"
+			dumps = GameRun.Dumps(run.Play(GameRun.LaterStartToMenu + GameRun.MenuToMainStory + @"
 tap 412 512
 wait 300
 dump
@@ -120,16 +120,16 @@ tap 568 516
 wait 200
 dump
 ", frames: 40000));
-			Assert.Contains("\"屋上へ行く\"", s[0]);
-			Assert.Contains("\"セーブしますか？\"", s[1]);
-			Assert.Contains("tex txt_str_next", s[1]);
-			Assert.Contains("\"パート2\"", s[2]);
-			Assert.Contains("tex txt_str_02", s[3]);
-			Assert.Contains("tex bg_end_00", s[4]);
-			Assert.DoesNotContain("セーブしますか？", s[4]);
-			Assert.Contains("前編が終わりました。", s[5]);
-			Assert.Contains("\"思い出開放\"", s[6]);
-			Assert.Contains("tex story_choice", s[7]);
+			Assert.Contains("\"屋上へ行く\"", dumps[0]);
+			Assert.Contains("\"セーブしますか？\"", dumps[1]);
+			Assert.Contains("tex txt_str_next", dumps[1]);
+			Assert.Contains("\"パート2\"", dumps[2]);
+			Assert.Contains("tex txt_str_02", dumps[3]);
+			Assert.Contains("tex bg_end_00", dumps[4]);
+			Assert.DoesNotContain("セーブしますか？", dumps[4]);
+			Assert.Contains("前編が終わりました。", dumps[5]);
+			Assert.Contains("\"思い出開放\"", dumps[6]);
+			Assert.Contains("tex story_choice", dumps[7]);
 			Assert.Contains(GameRun.MainStory, run.Account()["read"].ToJsonString());
 		}
 	}
@@ -150,7 +150,7 @@ wait 30
 tap 568 415
 wait 30
 ");
-			List<string> s = GameRun.Dumps(run.Play(GameRun.LaterStartToMenu + GameRun.MenuToMainStory + @"
+			List<string> dumps = GameRun.Dumps(run.Play(GameRun.LaterStartToMenu + GameRun.MenuToMainStory + @"
 tap 196 512
 wait 30
 dump
@@ -158,9 +158,9 @@ tap 699 489
 wait 60
 dump
 "));
-			Assert.Contains("既存のデータに上書きされます", s[0]);
-			Assert.Contains("tex story_explanation", s[1]);
-			Assert.DoesNotContain("既存のデータに上書きされます", s[1]);
+			Assert.Contains("既存のデータに上書きされます", dumps[0]);
+			Assert.Contains("tex story_explanation", dumps[1]);
+			Assert.DoesNotContain("既存のデータに上書きされます", dumps[1]);
 		}
 	}
 
@@ -171,7 +171,7 @@ dump
 	public void SettingsAreSavedAndReadBackAtTheNextStart()
 	{
 		using (GameRun run = new GameRun()) {
-			List<string> s = GameRun.Dumps(run.Play(GameRun.FirstRunToMenu + TO_SETTINGS + @"
+			List<string> dumps = GameRun.Dumps(run.Play(GameRun.FirstRunToMenu + TO_SETTINGS + @"
 dump
 drag 526 210 1000 210
 wait 5
@@ -184,13 +184,13 @@ wait 5
 tap 568 536
 wait 30
 "));
-			Assert.Contains("pos (526, 210, 7)  size 48x48  tex setting_dialog", s[0]);
+			Assert.Contains("pos (526, 210, 7)  size 48x48  tex setting_dialog", dumps[0]);
 			Assert.Equal(new byte[] { 10, 0, 5, 1, 3 }, File.ReadAllBytes(Path.Combine(run.Data, "save", "option.dat")));
 
-			s = GameRun.Dumps(run.Play(GameRun.LaterStartToMenu + TO_SETTINGS + "dump\n"));
-			Assert.Contains("pos (910, 210, 7)  size 48x48  tex setting_dialog", s[0]);
-			Assert.Contains("pos (430, 290, 7)  size 48x48  tex setting_dialog", s[0]);
-			Assert.Contains("pos (670, 372, 7)  size 48x48  tex setting_dialog", s[0]);
+			dumps = GameRun.Dumps(run.Play(GameRun.LaterStartToMenu + TO_SETTINGS + "dump\n"));
+			Assert.Contains("pos (910, 210, 7)  size 48x48  tex setting_dialog", dumps[0]);
+			Assert.Contains("pos (430, 290, 7)  size 48x48  tex setting_dialog", dumps[0]);
+			Assert.Contains("pos (670, 372, 7)  size 48x48  tex setting_dialog", dumps[0]);
 		}
 	}
 
@@ -203,8 +203,8 @@ wait 30
 			run.Play(GameRun.FirstRunToMenu + TO_SETTINGS + "drag 526 210 1000 210\nwait 5\ntap 845 448\nwait 5\n");
 			Assert.False(File.Exists(Path.Combine(run.Data, "save", "option.dat")));
 
-			List<string> s = GameRun.Dumps(run.Play(GameRun.LaterStartToMenu + TO_SETTINGS + "dump\n"));
-			Assert.Contains("pos (526, 210, 7)  size 48x48  tex setting_dialog", s[0]);
+			List<string> dumps = GameRun.Dumps(run.Play(GameRun.LaterStartToMenu + TO_SETTINGS + "dump\n"));
+			Assert.Contains("pos (526, 210, 7)  size 48x48  tex setting_dialog", dumps[0]);
 		}
 	}
 }
