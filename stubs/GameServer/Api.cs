@@ -240,7 +240,7 @@ namespace GameServer
 					["addcnt"] = a.newday ? 1 : 0,
 					["loginbonusinfo"] = new JsonArray( a.bonus.Select( pos => {
 						JsonNode s = m_cat.Stamp( pos );
-						return (JsonNode)new JsonObject {
+						return new JsonObject {
 							["stampcnt"] = pos, ["charaimg"] = Str( s["charaimg"] ), ["title"] = Str( s["title"] ),
 							["caption1"] = Str( s["caption1"] ), ["caption2"] = Str( s["caption2"] ),
 						};
@@ -258,7 +258,7 @@ namespace GameServer
 			// Cleared missions whose reward is pending.
 			if( want( 12 ) ){
 				r["clearinfo"] = new JsonArray( a.cleared.Where( id => !a.rewarded.Contains( id ) )
-					.Select( id => (JsonNode)new JsonObject { ["missionid"] = id } ).ToArray() );
+					.Select( id => new JsonObject { ["missionid"] = id } ).ToArray() );
 			}
 		}
 
@@ -271,7 +271,7 @@ namespace GameServer
 
 		static JsonArray Ids( List<string> ids, string key )
 		{
-			return new JsonArray( ids.Select( id => (JsonNode)new JsonObject { [key] = id } ).ToArray() );
+			return new JsonArray( ids.Select( id => new JsonObject { [key] = id } ).ToArray() );
 		}
 
 		// setName.nhn: the name, and once, the invite code of another player, who is then owed an
@@ -328,7 +328,7 @@ namespace GameServer
 		void StoryPrice( Account a, JsonObject r )
 		{
 			r["user"] = new JsonObject { ["ticket"] = a.ticket, ["tryalcnt"] = a.tryalcnt };
-			r["storylist"] = new JsonArray( m_cat.List( "stories" ).Select( s => (JsonNode)new JsonObject {
+			r["storylist"] = new JsonArray( m_cat.List( "stories" ).Select( s => new JsonObject {
 				["storyid"] = Str( s["storyid"] ),
 				["possessiontype"] = Owned( a, s ),
 				["selltypelist"] = new JsonArray( Offers( a, s ).ToArray() ),
@@ -434,13 +434,13 @@ namespace GameServer
 					JsonObject o = s.DeepClone().AsObject();
 					o["enabled"] = complete || (Int( s["selltype"] ) == 0 && freeUsed) ? 0 : 1;
 					o["onsale"] = 1;
-					return (JsonNode)o;
+					return o;
 				} ).ToArray() ),
 			};
 			// The mini-collection (type 2) lists its episodes, the story items, as
 			// SceneGacha_minicolle shows them: possst 2 once drawn, 0 before.
 			if( Int( g["gachatype"] ) == 2 ){
-				info["collectlist"] = new JsonArray( g["itemlist"].AsArray().Where( i => Int( i["itemtype"] ) == 0 ).Select( i => (JsonNode)new JsonObject {
+				info["collectlist"] = new JsonArray( g["itemlist"].AsArray().Where( i => Int( i["itemtype"] ) == 0 ).Select( i => new JsonObject {
 					["title"] = Str( i["caption"] ), ["storyid"] = Str( i["itemid"] ), ["label"] = 0, ["color"] = 0, ["possst"] = Has( a, i ) ? 2 : 0,
 				} ).ToArray() );
 			}
@@ -451,7 +451,7 @@ namespace GameServer
 		void GachaPrice( Account a, int type, JsonObject r )
 		{
 			r["user"] = new JsonObject { ["ticket"] = a.ticket, ["tryalcnt"] = a.tryalcnt };
-			r["gachalist"] = new JsonArray( m_cat.List( "gachas" ).Where( g => Int( g["gachatype"] ) == type ).Select( g => (JsonNode)GachaInfo( a, g ) ).ToArray() );
+			r["gachalist"] = new JsonArray( m_cat.List( "gachas" ).Where( g => Int( g["gachatype"] ) == type ).Select( g => GachaInfo( a, g ) ).ToArray() );
 		}
 
 		// gachaStart.privilix: the price in what the sale type takes (0 free once a day, 1 tickets,
@@ -582,11 +582,11 @@ namespace GameServer
 		// getStorySave.privilix: what setStorySave stored.
 		void GetStorySave( Account a, JsonObject r )
 		{
-			r["storysave"] = new JsonArray( a.saves.Select( kv => (JsonNode)new JsonObject {
+			r["storysave"] = new JsonArray( a.saves.Select( kv => new JsonObject {
 				["sid"] = kv.Key, ["epno"] = kv.Value.epno, ["ptno"] = kv.Value.ptno, ["brno"] = kv.Value.brno,
 				["stch"] = kv.Value.stch, ["isrd"] = kv.Value.isrd,
 			} ).ToArray() );
-			r["storymemory"] = new JsonArray( a.saves.Select( kv => (JsonNode)new JsonObject {
+			r["storymemory"] = new JsonArray( a.saves.Select( kv => new JsonObject {
 				["sid"] = kv.Key, ["clrd"] = kv.Value.clrd,
 			} ).ToArray() );
 		}

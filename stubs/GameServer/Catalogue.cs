@@ -121,7 +121,7 @@ namespace GameServer
 			JsonArray bonus = new JsonArray();
 			foreach( JsonNode round in List( "loginbonus" ) ){
 				JsonObject m = round.DeepClone().AsObject();
-				m["loginbonuslist"] = new JsonArray( round["stamps"].AsArray().Select( s => (JsonNode)new JsonObject {
+				m["loginbonuslist"] = new JsonArray( round["stamps"].AsArray().Select( s => new JsonObject {
 					["stampcnt"] = Int( s["stampcnt"] ),
 					["icon"] = Str( s["icon"] ),
 				} ).ToArray() );

@@ -60,7 +60,7 @@ namespace GameServer
 		{
 			JsonObject ver = new JsonObject {
 				["ver"] = m_cat.DataVer,
-				["master"] = new JsonArray( m_cat.List( "masters" ).Select( m => (JsonNode)new JsonObject {
+				["master"] = new JsonArray( m_cat.List( "masters" ).Select( m => new JsonObject {
 					["fn"] = Catalogue.Str( m["name"] ) + "_" + m_cat.DataVer + ".zip",
 				} ).ToArray() ),
 			};
