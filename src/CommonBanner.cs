@@ -94,6 +94,7 @@ public class CommonBanner
         {
             // m_end becomes true on error too, so callers must also check ErrorFlg.
             m_end = true;
+            m_mainFunc = null;
             Texture2D tex = m_file[m_cnt].GetImageData();
 
             //それぞれのテクスチャに対してエラーチェック

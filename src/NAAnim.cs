@@ -256,9 +256,8 @@ public class NAAnim
 			{
 				m_mesh.UV( m_rect[ m_cnt ] );
 			}
-			// Without looping, playback stops after the first frame change, not at the end of the
-			// sequence.
-			if( !m_loopFlg )
+			// Without looping, playback stops on the last frame of the sequence.
+			if( !m_loopFlg && m_cnt == m_animTime.Length-1 )
 			{
 				m_stepFunc = null;
 			}

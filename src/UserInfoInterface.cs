@@ -142,12 +142,13 @@ public class UserInfoInterface : NADB
 			m_movie = null;
 		}
 		
-		// Each LoginInfo.list is cleared without a null check; Login() only sets it when
-		// "loginbonusinfo" was an array.
+		// Login() only sets LoginInfo.list when "loginbonusinfo" was an array.
 		if(m_login != null){
 			foreach(LoginInfo info in m_login){
-				info.list.Clear();
-				info.list = null;
+				if(info.list != null){
+					info.list.Clear();
+					info.list = null;
+				}
 			}
 			m_login.Clear();
 			m_login = null;
@@ -499,9 +500,8 @@ public class UserInfoInterface : NADB
 				MiteruInfo list = new MiteruInfo();
 				list.id = info["miteruid"].ToString();
 				
-				// Unlike still and film, miteru and movie use Add without a key check, so a
-				// repeated id or a second call without reset throws.
-				m_miteru.Add(list.id, list);
+				// A repeated id (a second call without reset) replaces the old entry.
+				m_miteru[list.id] = list;
 			}
 		}
 	}
@@ -577,7 +577,7 @@ public class UserInfoInterface : NADB
 				MovieInfo list = new MovieInfo();
 				list.id = info["movieid"].ToString();
 				
-				m_movie.Add(list.id, list);
+				m_movie[list.id] = list;
 			}
 		}
 	}

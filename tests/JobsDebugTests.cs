@@ -137,6 +137,18 @@ public class JobsDebugTests : IClassFixture<JobsDebugTests.DebugBuild>
 		Assert.True(save.ScriptSave().param.sel.ContainsKey("ymthon_1_1_1_c001"));
 	}
 
+	// SceneSample02 (entry 0, then its second button): → twice picks the first sound effect, Sound
+	// Load fetches it from the sound folder and Sound Start plays it.
+	[Fact]
+	public void DebugBuild_TheSoundSampleLoadsAndPlaysASoundEffect()
+	{
+		string output = PlayDebug(GameRun.Boot + LONG_PRESS + "tap 172 33\nwait 60\ntap 352 33\nwait 60\n"
+			+ "tap 352 251\nwait 5\ntap 352 251\nwait 5\ntap 172 317\nwait 90\ntap 352 317\nwait 10\n");
+
+		GameRun.AssertNoException(output);
+		Assert.Contains("time:0/1", output);
+	}
+
 	[Fact]
 	public void DebugBuild_ShortOrLowPressStaysOnTheTitle()
 	{

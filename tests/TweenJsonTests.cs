@@ -1,11 +1,13 @@
 using System;
+using System.Collections;
 using System.IO;
 using CyneVia;
 using PrileLin;
 using UnityEngine;
 using Xunit;
 
-// The script engine's moves (GoKit tweens, the wipe) and the JSON version list the game keeps (ver.txt).
+// The script engine's moves (GoKit tweens, the wipe), the JSON version list the game keeps (ver.txt) and the
+// server's user data.
 // Host frames and Application.persistentDataPath are global, so these share the collection of the other tests that use them.
 [Collection("UnityHost")]
 public class TweenJsonTests
@@ -87,6 +89,30 @@ public class TweenJsonTests
 			Assert.Equal("still_0013", r.still[1].name);
 			Assert.Equal("1", r.still[1].ver);
 			Assert.Empty(r.story);
+		} finally {
+			Directory.Delete(dir, true);
+		}
+	}
+
+	// The user data fetched again (the campaign's or the reward check's refetch) repeats the owned
+	// miteru and movie ids, and a login record without bonus entries is released.
+	[Fact]
+	public void UserInfoConvertedTwiceKeepsEachIdOnceAndReleases()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "tweenjson-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(Path.Combine(dir, "save"));
+		Host.PersistentDataPath = dir;
+		try {
+			Hashtable table = Procurios.Public.JSON.JsonDecode("{\"retcode\": 0, \"retmsg\": \"\", \"retsubcode\": 0,"
+				+ " \"miteruinfo\": [{\"miteruid\": \"3\"}], \"movieinfo\": [{\"movieid\": \"7\"}],"
+				+ " \"logininfo\": {\"allcnt\": 1, \"addcnt\": 1}, \"clearinfo\": [{\"missionid\": 1001}]}") as Hashtable;
+			UserInfoInterface user = new UserInfoInterface();
+			user.ConvertData(table);
+			user.ConvertData(table);
+			Assert.Single(user.Miteru());
+			Assert.Single(user.Movie());
+			Assert.Equal(1001, user.Clear()[0].id);
+			user.Release();
 		} finally {
 			Directory.Delete(dir, true);
 		}

@@ -440,6 +440,7 @@ namespace MilaLia
 						{
 							m_textMeshs[i].FontSize( 9.5f );
 							m_textMeshs[i].Draw( voiceList[index].caption );
+							m_buttons[i].ButtonType( 0 );
 							
 							//サムネイルをセット
 							string fileName = voiceList[index].image;

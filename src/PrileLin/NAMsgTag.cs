@@ -252,8 +252,8 @@ namespace PrileLin
 				pos.y = rect.y;
 				break;
 
-			// The LEFT_* cases keep the current X and set only Y.
 			case (int)AnchorType.LEFT_MID:
+				pos.x = rect.x;
 				pos.y = center_y - m_rect.height/2;
 				break;
 			case (int)AnchorType.CENTER_MID:
@@ -266,6 +266,7 @@ namespace PrileLin
 				break;
 
 			case (int)AnchorType.LEFT_DOWN:
+				pos.x = rect.x;
 				pos.y = y - m_rect.height;
 				break;
 			case (int)AnchorType.CENTER_DOWN:
