@@ -99,22 +99,15 @@ public class TweenJsonTests
 	[Fact]
 	public void UserInfoConvertedTwiceKeepsEachIdOnceAndReleases()
 	{
-		string dir = Path.Combine(Path.GetTempPath(), "tweenjson-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(Path.Combine(dir, "save"));
-		Host.PersistentDataPath = dir;
-		try {
-			Hashtable table = Procurios.Public.JSON.JsonDecode("{\"retcode\": 0, \"retmsg\": \"\", \"retsubcode\": 0,"
-				+ " \"miteruinfo\": [{\"miteruid\": \"3\"}], \"movieinfo\": [{\"movieid\": \"7\"}],"
-				+ " \"logininfo\": {\"allcnt\": 1, \"addcnt\": 1}, \"clearinfo\": [{\"missionid\": 1001}]}") as Hashtable;
-			UserInfoInterface user = new UserInfoInterface();
-			user.ConvertData(table);
-			user.ConvertData(table);
-			Assert.Single(user.Miteru());
-			Assert.Single(user.Movie());
-			Assert.Equal(1001, user.Clear()[0].id);
-			user.Release();
-		} finally {
-			Directory.Delete(dir, true);
-		}
+		Hashtable table = Procurios.Public.JSON.JsonDecode("{\"retcode\": 0, \"retmsg\": \"\", \"retsubcode\": 0,"
+			+ " \"miteruinfo\": [{\"miteruid\": \"3\"}], \"movieinfo\": [{\"movieid\": \"7\"}],"
+			+ " \"logininfo\": {\"allcnt\": 1, \"addcnt\": 1}, \"clearinfo\": [{\"missionid\": 1001}]}") as Hashtable;
+		UserInfoInterface user = new UserInfoInterface();
+		user.ConvertData(table);
+		user.ConvertData(table);
+		Assert.Single(user.Miteru());
+		Assert.Single(user.Movie());
+		Assert.Equal(1001, user.Clear()[0].id);
+		user.Release();
 	}
 }
